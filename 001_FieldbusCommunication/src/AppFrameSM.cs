@@ -1,0 +1,268 @@
+using System;
+using Fieldbus.LogUtility;
+using System.Collections.Generic;
+using System.Linq;
+using Fieldbus.DAL.Constants;
+
+namespace Fieldbus.Communication
+{
+    /// <summary>
+    /// Splits queued link bytes into frames one byte at a time, so a frame may span any number of
+    /// received chunks. Field values are not compared against expected constants, and the checksum
+    /// is not verified.
+    /// </summary>
+    public class AppFrameSM
+    {
+        #region Variables
+        /// <summary>
+        /// True if frame is detected
+        /// False if frame is not detected
+        /// </summary>
+        private bool _bIsFrameComplete;
+
+        private bool _bIsFrameValid;
+
+        private ushort _usnDataLength;
+
+        private List<byte> _lstBufferData;
+
+        private List<byte> _lstMultiSegmentBufferData;
+
+        private Queue<byte> _lstTempBufferData;
+        //AppFrame State Initialisation 
+        private Enums.AppFrameState _etFrameState;
+        private int _ulnFieldCount;
+        #endregion Variables
+
+        #region Constructor & Destructor
+
+        /// <summary>
+        /// Starts in StartOfHeader with empty buffers, the same state ResetStateMachine restores.
+        /// </summary>
+        public AppFrameSM()
+        {
+            _bIsFrameComplete = false;
+            _bIsFrameValid = false;
+            _usnDataLength = 0;
+            _lstBufferData = new List<byte>();
+            _lstTempBufferData = new Queue<byte>();
+            _lstMultiSegmentBufferData = new List<byte>();
+            _etFrameState = Enums.AppFrameState.StartOfHeader;
+            _ulnFieldCount = 0;
+        }
+
+        #endregion Constructor & Destructor
+
+        #region Properties
+
+        public bool IsFrameComplete
+        {
+            get { return _bIsFrameComplete; }
+            set { _bIsFrameComplete = value; }
+        }
+
+        public bool IsFrameValid
+        {
+            get { return _bIsFrameValid; }
+            set { _bIsFrameValid = value; }
+        }
+
+        public List<byte> LstBufferData 
+        {
+            get { return _lstBufferData; }
+        }
+
+        public List<byte> LstMultiSegmentData
+        {
+            get { return _lstMultiSegmentBufferData; }
+        }
+
+        #endregion Properties
+
+        #region Methods
+
+        /// <summary>
+        /// Resets only parse state; the buffer lists keep their contents, so callers clear them
+        /// separately with ClearBuffer and ClearMultiSegmentBuffer.
+        /// </summary>
+        public void ResetStateMachine()
+        {
+            _bIsFrameComplete = false;
+            _bIsFrameValid = false;
+            _usnDataLength = 0;
+            _etFrameState = Enums.AppFrameState.StartOfHeader;
+            _ulnFieldCount = 0;
+        }
+
+        public void ClearMultiSegmentBuffer()
+        {
+            _lstMultiSegmentBufferData.Clear();
+        }
+
+        public void ClearBuffer()
+        {
+            _lstBufferData.Clear();
+        }
+
+        /// <summary>
+        /// Reports on the pending byte queue, not on LstBufferData.
+        /// </summary>
+        public bool IsBufferEmpty()
+        {
+            return _lstTempBufferData.Count() == 0;
+        }
+
+        /// <summary>
+        /// Bytes are only queued here; nothing is parsed until ProcessFrame runs. A null array
+        /// throws in the Linq ToArray call before anything is queued.
+        /// </summary>
+        public void EnqueueReceivedFrame(byte[] rcvdData)
+        {
+            Log.Instance.Log(NLog.LogLevel.Info, "Received Frame: " + BitConverter.ToString(rcvdData.ToArray()));
+
+            for (int i = 0; i < rcvdData.Length; i++)
+            {
+                _lstTempBufferData.Enqueue(rcvdData[i]);
+            }
+        }
+
+        /// <summary>
+        /// Returns true once a frame has finished. After that the loop will not run again until
+        /// IsFrameValid is set back to false or ResetStateMachine is called, and the remaining
+        /// bytes stay queued.
+        /// </summary>
+        public bool ProcessFrame()
+        {
+            while (_lstTempBufferData.Count > 0 && _bIsFrameValid == false)
+            {
+                byte bByteBuffer = _lstTempBufferData.Dequeue();
+
+                // Every consumed byte, header and checksum included, is kept in the frame buffer.
+                _lstBufferData.Add(bByteBuffer);
+
+                switch (_etFrameState)
+                {
+                    //Start Of The Frame
+                    case Enums.AppFrameState.StartOfHeader:
+                        {
+                            // Any byte value is accepted as the header; it only clears the
+                            // counters left over from the previous frame.
+                            ResetStateMachine();
+
+                            _etFrameState = Enums.AppFrameState.TransactionIDByte1;
+
+                        }
+                        break;
+                    //Transaction ID
+                    case Enums.AppFrameState.TransactionIDByte1:
+                        {
+                            _etFrameState = Enums.AppFrameState.TransactionIDByte2;
+                        }
+                        break;
+                    case Enums.AppFrameState.TransactionIDByte2:
+                        {
+                            _etFrameState = Enums.AppFrameState.ProtocolIDByte1;
+                        }
+                        break;
+                    //Protocol ID
+                    case Enums.AppFrameState.ProtocolIDByte1:
+                        {
+                            _etFrameState = Enums.AppFrameState.ProtocolIDByte2;
+                        }
+                        break;
+                    case Enums.AppFrameState.ProtocolIDByte2:
+                        {
+                            // Both bytes handled in this state form the length as a big-endian
+                            // value, using _ulnFieldCount to tell them apart. For example, 0x01
+                            // then 0x02 gives 0x0102 = 258.
+                            if (_ulnFieldCount == 0)
+                            {
+                                _usnDataLength = 0;
+                                _usnDataLength = (ushort)(bByteBuffer * 0x100);
+                                _etFrameState = Enums.AppFrameState.ProtocolIDByte2;
+                                _ulnFieldCount++;
+                            }
+                            else if (_ulnFieldCount == 1)
+                            {
+                                _usnDataLength += bByteBuffer;
+                                _etFrameState = Enums.AppFrameState.FunctionCode;
+                                _ulnFieldCount = 0;
+                            }
+                        }
+                        break;
+                    //Function Code
+                    case Enums.AppFrameState.FunctionCode:
+                        {
+                            // With a length of zero, the data and the four checksum bytes are
+                            // skipped. That frame is 8 bytes, while a frame with length n > 0 is
+                            // 12 + n bytes.
+                            if (_usnDataLength > 0)
+                            {
+                                _etFrameState = Enums.AppFrameState.DATA;
+                            }
+                            else
+                            {
+                                _etFrameState = Enums.AppFrameState.DelimiterCheck;
+                            }
+                        }
+                        break;
+                    //Data
+                    case Enums.AppFrameState.DATA:
+                        {
+                            _ulnFieldCount++;
+
+                            // The length counts payload bytes only. A length of 3 consumes three
+                            // data bytes and then moves to the checksum.
+                            if (_ulnFieldCount >= _usnDataLength)
+                            {
+                                _etFrameState = Enums.AppFrameState.CRCCheck;
+                                _ulnFieldCount = 0;
+                            }
+                            else
+                            {
+                                _etFrameState = Enums.AppFrameState.DATA;
+                            }
+                        }
+                        break;
+                    //CRC Check
+                    case Enums.AppFrameState.CRCCheck:
+                        {
+                            _ulnFieldCount++;
+
+                            // The checksum field is fixed at four bytes.
+                            if (_ulnFieldCount >= 4)
+                            {
+                                _etFrameState = Enums.AppFrameState.DelimiterCheck;
+                                _ulnFieldCount = 0;
+                            }
+                            else
+                            {
+                                _etFrameState = Enums.AppFrameState.CRCCheck;
+                            }
+                        }
+                        break;
+                    //Delimiter Check
+                    case Enums.AppFrameState.DelimiterCheck:
+                        {
+                            // Any byte value ends the frame. The state returns to StartOfHeader,
+                            // but _lstBufferData is not cleared here.
+                            _etFrameState = Enums.AppFrameState.StartOfHeader;
+                            _bIsFrameValid = true;
+                            _bIsFrameComplete = true;
+                            _ulnFieldCount = 0;
+
+                            // Finished frames accumulate here one after another until
+                            // ClearMultiSegmentBuffer is called.
+                            _lstMultiSegmentBufferData.AddRange(_lstBufferData);
+                        }
+                        break;
+                }
+            }
+
+            return _bIsFrameValid;
+        }
+
+        #endregion Methods
+
+    }
+}

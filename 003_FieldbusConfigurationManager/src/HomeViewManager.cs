@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Fieldbus.CommunicationManager;
+using Fieldbus.DAL.Constants;
+using Fieldbus.DAL.DTO;
+using Fieldbus.LogUtility;
+
+namespace Fieldbus.ConfigurationManager
+{
+   public class HomeViewManager
+    {
+       private readonly Dictionary<int, short> _dictModelDetails = new Dictionary<int, short>();
+       #region IO Module Status
+
+        /// <summary>
+        /// Assign Module Data
+        /// </summary>
+        public void AssignModuleData()
+        {
+            // Only payload entries whose ConfigData is exactly IOConfigDTO are used, so subclasses
+            // are skipped.
+            var obj =
+                SerialComManager.Instance.LstObjPayload.Where(x => x.ConfigData.GetType() == typeof(IOConfigDTO))
+                .Select(x => x.ConfigData).ToList().Cast<IOConfigDTO>().ToList();
+
+
+            if (_dictModelDetails != null)
+                _dictModelDetails.Clear();
+
+            foreach (var _modItem in obj)
+            {
+                // Only installed modules are kept. If a location appears more than once, the first
+                // entry wins.
+                if (Convert.ToBoolean(_modItem.Installed) && !_dictModelDetails.ContainsKey((int)_modItem.ModuleLocation))
+                {
+                    _dictModelDetails.Add((int)_modItem.ModuleLocation, _modItem.ModuleType);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Assign Module Images
+        /// </summary>
+        /// <param name="moduleLocation"></param>
+        public string AssignModImage(int moduleLocation)
+        {
+            // Returns an empty string if building the path throws. Locations with no installed
+            // module get the empty-slot picture.
+            string strModImage1 = string.Empty;
+            bool containsKey = _dictModelDetails.ContainsKey(moduleLocation);
+            try
+            {
+                if (containsKey)
+                {
+                    KeyValuePair<int, short> dictData = _dictModelDetails.First(x => x.Key == moduleLocation);
+                    AssignModImage(ref dictData, out strModImage1);
+                }
+                else
+                {
+                    strModImage1 = "/Images/Empty.png";
+                }         
+            }
+            catch (Exception ex)
+            {
+                Log.Instance.Log(NLog.LogLevel.Error, ex, ex.Message);
+            }
+            return strModImage1;
+        }
+
+        private void AssignModImage(ref KeyValuePair<int, short> partNumItem, out string strImagePath)
+        {
+            strImagePath = string.Empty;
+            DAL.Constants.Enums.MODULETYPE moduleType = (DAL.Constants.Enums.MODULETYPE)partNumItem.Value;
+            try
+            {
+                switch (moduleType)
+                {
+                    case DAL.Constants.Enums.MODULETYPE.DIGITALINPUT:
+                    case DAL.Constants.Enums.MODULETYPE.DIGITALOUTPUT:
+                    case DAL.Constants.Enums.MODULETYPE.COUNTERMODULE:
+                        // Status pictures for these types depend on the slot location. For
+                        // example, slot 2 maps to "/Images/Module_Status2.png".
+                        strImagePath = "/Images/Module_Status" + partNumItem.Key + ".png";
+                        break;
+                    case DAL.Constants.Enums.MODULETYPE.SAFETYOUTPUT:
+                        strImagePath = "/Images/Safety.png";
+                        break;
+                    default:
+                        strImagePath = "/Images/Empty.png";
+                        break;
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.Instance.Log(NLog.LogLevel.Error, ex, ex.Message);
+            }
+        }
+        #endregion
+
+    }
+}

@@ -1,0 +1,12 @@
+namespace Fieldbus.DAL
+{
+    public class IODDFileData
+    {
+        public byte[] IODDData
+        {
+            get;
+            set;
+        }
+
+    }
+}

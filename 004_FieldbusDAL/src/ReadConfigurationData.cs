@@ -1,0 +1,14 @@
+namespace Fieldbus.DAL
+{
+    /// <summary>
+    /// ReadConfigurationData  Response Message frame
+    /// </summary>
+    public class ReadConfigurationData
+    {
+        public byte[] ConfigurationData
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,177 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using Fieldbus.Configuration.View.CommonControls;
+using Fieldbus.Configuration.ViewModel;
+using Fieldbus.DAL.DTO;
+using Fieldbus.LogUtility;
+using NLog;
+
+namespace Fieldbus.Configuration.View.UserControls
+{
+    /// <summary>
+    /// Interaction logic for ValveConfigUserControl.xaml
+    /// </summary>
+    public partial class ValveConfigUserControl
+    {
+        private ValveConfigViewModel _valveConfigViewModel;
+
+        public ValveConfigUserControl()
+        {
+            InitializeComponent();
+        }
+
+        private void UIElement_OnPreviewTextInput(object sender, TextCompositionEventArgs args)
+        {
+            if (Validator.IsAlphabetic(args.Text))
+                args.Handled = true;
+        }
+
+
+        private void TextBox_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            try
+            {
+                var obj = sender as TextBox;
+                uint result;
+                // TryParse leaves result at 0 for empty, non-numeric or too-large text (above
+                // 4294967295), so all of these become "0" below.
+                UInt32.TryParse(obj.Text, out result);
+                if (obj != null)
+                {
+                    if (string.IsNullOrEmpty(result.ToString()) || result == 0)
+                    {
+                        obj.Text = "0";
+                        // Puts the caret after the forced "0" so the next digit is typed after it.
+                        obj.SelectionStart = 1;
+                    }
+                }
+                // Pushes each change to the view model at once instead of waiting for focus loss.
+                obj.GetBindingExpression(TextBox.TextProperty).UpdateSource();
+            }
+            catch (Exception ex)
+            {
+                Log.Instance.Log(LogLevel.Error, ex);
+            }
+        }
+
+        private void ScrollViewer_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
+        {
+            try
+            {
+                // Both grids get focus in turn, so the second grid ends up focused whichever one
+                // was scrolled.
+                DgValveConfigFirstGrid.Focus();
+                DgValveConfigSecondGrid.Focus();
+                var scroll = (ScrollViewer)sender;
+                // Turns the vertical wheel into horizontal scrolling. A forward notch with Delta
+                // 120 moves 120 units to the left.
+                scroll.ScrollToHorizontalOffset(scroll.HorizontalOffset - e.Delta);
+                // Marking the event handled stops the ScrollViewer's own vertical scroll.
+                e.Handled = true;
+            }
+            catch (Exception ex)
+            {
+                Log.Instance.Log(LogLevel.Error, ex);
+            }
+        }
+
+        private bool _handleSelection = true;
+
+        private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            // An empty RemovedItems means a first selection, such as when the row loads, so only
+            // later changes refresh the view model reference.
+            if (_handleSelection && e.RemovedItems.Count > 0)
+            {
+                _valveConfigViewModel = DataContext as ValveConfigViewModel;
+            }
+            _handleSelection = true;
+
+        }
+
+        private void Reset_OnClick(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                // Rows are found by the grid's current item. If neither grid has one, the second
+                // index is -1 and the indexer throws, which the catch below logs.
+                var firstGridIndex = DgValveConfigFirstGrid.Items.IndexOf(DgValveConfigFirstGrid.CurrentItem);
+                var secondGridIndex = DgValveConfigSecondGrid.Items.IndexOf(DgValveConfigSecondGrid.CurrentItem);
+                _valveConfigViewModel = DataContext as ValveConfigViewModel;
+                // The first grid wins when it has a current item; the second grid is used only
+                // when it has none.
+                if (firstGridIndex >= 0)
+                {
+                    // The dialog only appears when the flag is already 1. Answering No clears it
+                    // back to 0.
+                    if (_valveConfigViewModel.FirstGridValveDataList[firstGridIndex].ResetCycleCount == 1)
+                    {
+                        if (CustomMessageBox.Show("", LanguageResource.LanguageHandlerService.GetValue("wng_Msg_Valve_CycleCountType"),
+                                MessageBoxButton.YesNo, CustomMessageBox.MessageBoxImage.Question,
+                                CustomMessageBox.MessageBoxAlignment.Center,
+                                LanguageResource.LanguageHandlerService.GetValue("wng_Msg_Force")) ==
+                            MessageBoxResult.Yes)
+                            _valveConfigViewModel.FirstGridValveDataList[firstGridIndex].ResetCycleCount = 1;
+                        else
+                            _valveConfigViewModel.FirstGridValveDataList[firstGridIndex].ResetCycleCount = 0;
+                    }
+                }
+                else
+                {
+                    if (_valveConfigViewModel.SecondGridValveDataList[secondGridIndex].ResetCycleCount == 1)
+                    {
+                        if (
+                            CustomMessageBox.Show("", LanguageResource.LanguageHandlerService.GetValue("wng_Msg_Valve_CycleCountType"),
+                                MessageBoxButton.YesNo, CustomMessageBox.MessageBoxImage.Question,
+                                CustomMessageBox.MessageBoxAlignment.Center,
+                                LanguageResource.LanguageHandlerService.GetValue("wng_Msg_Force")) ==
+                            MessageBoxResult.Yes)
+                            _valveConfigViewModel.SecondGridValveDataList[secondGridIndex].ResetCycleCount = 1;
+                        else
+                            _valveConfigViewModel.SecondGridValveDataList[secondGridIndex].ResetCycleCount = 0;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.Instance.Log(LogLevel.Error, ex);
+            }
+        }
+
+        private void UIElement_OnPreviewKeyDown(object sender, KeyEventArgs args)
+        {
+            if (string.IsNullOrEmpty(args.Key.ToString()))
+            {
+                args.Handled = true;
+                return;
+            }
+            // Over 19 characters means 20 are already typed. Delete is excluded so the text can
+            // still be shortened, and the message does not block the key.
+            if (((sender as TextBox).Text.Length > 19) && (!Validator.IsInvalidKeyDown(args.Key) &&
+                args.Key!=Key.Delete))
+                CustomMessageBox.Show(LanguageResource.LanguageHandlerService.GetValue("lbl_DescriptionofChannel"));
+        }
+
+        private void UIElement_OnLostFocus(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                (sender as TextBox).Text = (sender as TextBox).Text.Trim();
+            }
+            catch (Exception ex)
+            {
+                Log.Instance.Log(LogLevel.Error, ex);
+            }
+        }
+
+        private void CycleLimit_OnPreviewKeyDown(object sender, KeyEventArgs e)
+        {
+            // Space does not raise PreviewTextInput, so the alphabetic check cannot catch it; it
+            // is blocked here.
+            if (e.Key == Key.Space)
+                e.Handled = true;
+        }
+    }
+}
