@@ -99,7 +99,17 @@ namespace Fieldbus.DAL.Constants
             [Description("enum_MODULETYPE_IOL_BAux")]
             IOLINK_B_AUX = 5,
             [Description("enum_MODULETYPE_Safety")]
-            SAFETY = 6
+            SAFETY = 6,
+            [Description("enum_MODULETYPE_RO8")]
+            RO8_ModuleType = 7,
+            [Description("enum_MODULETYPE_DO4")]
+            DO4_ModuleType = 8,
+            [Description("enum_MODULETYPE_IOLMaster_4DM")]
+            MODULETYPE_IOLinkMaster_1A_4DM = 9,
+            [Description("enum_MODULETYPE_IOLMaster_4DI")]
+            MODULETYPE_IOLinkMaster_1A_4DI = 10,
+            [Description("enum_MODULETYPE_IOLMaster_4DO")]
+            MODULETYPE_IOLinkMaster_1A_4DO = 11
         }
 
 
@@ -308,7 +318,12 @@ namespace Fieldbus.DAL.Constants
             Read_VendorImage = 42,
             Read_DeviceImage = 43,
             Read_AllFileNames = 44,
-            StartStopHeartBeatTimer = 45
+            StartStopHeartBeatTimer = 45,
+            SessionStart = 46,
+            SessionEnd = 47,
+            WrIOLinkMorInformationParam = 48,
+            SendFirmWareFile = 49,
+            TransferFirmWareFile = 50
         }
 
         public enum ERRORTAG
@@ -353,6 +368,7 @@ namespace Fieldbus.DAL.Constants
             PLC = 8,
             [Description("enum_DevSource_NoInterface")]
             NO_INTERFACE = 9,
+            Invalid = 10,
         }
 
         public enum AppFrameState
@@ -421,7 +437,9 @@ namespace Fieldbus.DAL.Constants
             [Description("enum_ErrorCode_COMMAND_NOT_SUPPORTED")]
             APP_COMMAND_NOT_SUPPORTED_IN_THIS_MODE,
             [Description("enum_ErrorCode_INVALID_TRC")]
-            APP_INVALID_TRC
+            APP_INVALID_TRC,
+            [Description("enum_ERRORTAG_Failure")]
+            NoError = 21
         }
         public enum ACKNACK
         {
@@ -465,7 +483,10 @@ namespace Fieldbus.DAL.Constants
             [Description("enum_ModelSpecStatus_Rotory")]
             ROTORY_ERROR = 2,
             [Description("enum_ModelSpecStatus_Modspec_Rotory")]
-            ROTORY_MODESPEC_ERROR = 3
+            ROTORY_MODESPEC_ERROR = 3,
+            MODULE_ERROR = 4,
+            ROTERY_OK = 5,
+            NOTPLUGGED = 6
         }
 
         public enum DEVICEMODE
@@ -487,7 +508,8 @@ namespace Fieldbus.DAL.Constants
             [Description("enum_DevMode_Run")]
             RUN = 7,
             [Description("enum_DevMode_Error")]
-            ERROR = 8
+            ERROR = 8,
+            none = 9
         }
         public enum LogsType
         {
@@ -525,7 +547,9 @@ namespace Fieldbus.DAL.Constants
         {
             HEX = 0,
             DEC = 1,
-            CHAR = 2
+            CHAR = 2,
+            Integer = 3,
+            Boolean = 4
         }
 
         public enum IOLINKEVENTSOURCE
@@ -621,9 +645,27 @@ namespace Fieldbus.DAL.Constants
             [Description("QuickConnectFastBoot")]
             QUICKFASTBOOT,
             [Description("QuickConnectQuickConnect250")]
-            QUICKCONNECT250,
-            [Description("QuickConnectFsu")]
-            FSU = 1
+            QUICKCONNECT250
+        }
+
+        public enum EOQ
+        {
+            Single = 0,
+            Multiple = 1
+        }
+
+        public enum Connection
+        {
+            No_Device = 0
+        }
+
+        public enum ParameterServer
+        {
+            Upload = 0,
+            Download = 1,
+            UploadAndDownload = 2,
+            Clear = 3,
+            Disable = 4
         }
 
 

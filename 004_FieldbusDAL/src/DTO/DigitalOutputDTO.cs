@@ -1,4 +1,3 @@
-using Fieldbus.DAL.Configuration;
 using Fieldbus.DAL.Constants;
 using Fieldbus.LogUtility;
 using System;

@@ -17,6 +17,11 @@ namespace Fieldbus.DAL.DTO
         CyanFlashing = 12,
         WhiteFlashing = 13,
         BlueFlashing = 14,
+        BlueBigWink = 15,
+        BlueSmallWink = 16,
+        YellowBigWink = 17,
+        YellowFastWink = 18,
+        YellowSmallWink = 19,
 
     }
 }

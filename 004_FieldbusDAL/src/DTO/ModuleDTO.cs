@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Fieldbus.DAL.Constants;
 using System.ComponentModel;
-using Fieldbus.LogUtility.Core;
 
 
 namespace Fieldbus.DAL.DTO

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Fieldbus.DAL.Constants;
-using Fieldbus.DAL.Utilities;
 
 namespace Fieldbus.DAL.DTO
 {
