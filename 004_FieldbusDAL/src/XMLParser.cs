@@ -66,11 +66,11 @@ namespace Fieldbus.DAL
                         {
                             bitLength = report.ChildNodes[indexName].Attributes["bitLength"].Value;
                         }
-                        else if (report.ChildNodes[indexName].ChildNodes.Count > 0 && report.ChildNodes[indexName].ChildNodes[indexName].Name == "SimpleDatatype")
+                        else if (report.ChildNodes[indexName].ChildNodes.Count > 0 && report.ChildNodes[indexName].ChildNodes[0].Name == "SimpleDatatype")
                         {
-                            if (report.ChildNodes[indexName].ChildNodes[indexName].Attributes["bitLength"] != null)
+                            if (report.ChildNodes[indexName].ChildNodes[0].Attributes["bitLength"] != null)
                             {
-                                bitLength = report.ChildNodes[indexName].ChildNodes[indexName].Attributes["bitLength"].Value;
+                                bitLength = report.ChildNodes[indexName].ChildNodes[0].Attributes["bitLength"].Value;
                             }
                         }
                         else if (report.ChildNodes[indexName].Attributes["fixedLength"] != null)

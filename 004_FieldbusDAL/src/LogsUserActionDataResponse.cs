@@ -1,0 +1,10 @@
+namespace Fieldbus.DAL
+{
+    /// <summary>
+    /// One chunk of the gzip events file, in arrival order.
+    /// </summary>
+    public class LogsUserActionDataResponse
+    {
+        public byte[] BytUserActionData { get; set; }
+    }
+}
