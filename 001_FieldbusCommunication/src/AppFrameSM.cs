@@ -37,7 +37,7 @@ namespace Fieldbus.Communication
         #region Constructor & Destructor
 
         /// <summary>
-        /// Starts in StartOfHeader with empty buffers, the same state ResetStateMachine restores.
+        /// Starts in APP_FRAME_STATE_SOF with empty buffers, the same state ResetStateMachine restores.
         /// </summary>
         public AppFrameSM()
         {
@@ -47,7 +47,7 @@ namespace Fieldbus.Communication
             _lstBufferData = new List<byte>();
             _lstTempBufferData = new Queue<byte>();
             _lstMultiSegmentBufferData = new List<byte>();
-            _etFrameState = Enums.AppFrameState.StartOfHeader;
+            _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_SOF;
             _ulnFieldCount = 0;
         }
 
@@ -90,7 +90,7 @@ namespace Fieldbus.Communication
             _bIsFrameComplete = false;
             _bIsFrameValid = false;
             _usnDataLength = 0;
-            _etFrameState = Enums.AppFrameState.StartOfHeader;
+            _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_SOF;
             _ulnFieldCount = 0;
         }
 
@@ -143,34 +143,34 @@ namespace Fieldbus.Communication
                 switch (_etFrameState)
                 {
                     //Start Of The Frame
-                    case Enums.AppFrameState.StartOfHeader:
+                    case Enums.AppFrameState.APP_FRAME_STATE_SOF:
                         {
                             // Any byte value is accepted as the header; it only clears the
                             // counters left over from the previous frame.
                             ResetStateMachine();
 
-                            _etFrameState = Enums.AppFrameState.TransactionIDByte1;
+                            _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_SID;
 
                         }
                         break;
                     //Transaction ID
-                    case Enums.AppFrameState.TransactionIDByte1:
+                    case Enums.AppFrameState.APP_FRAME_STATE_SID:
                         {
-                            _etFrameState = Enums.AppFrameState.TransactionIDByte2;
+                            _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_CMDID;
                         }
                         break;
-                    case Enums.AppFrameState.TransactionIDByte2:
+                    case Enums.AppFrameState.APP_FRAME_STATE_CMDID:
                         {
-                            _etFrameState = Enums.AppFrameState.ProtocolIDByte1;
+                            _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_EQB;
                         }
                         break;
                     //Protocol ID
-                    case Enums.AppFrameState.ProtocolIDByte1:
+                    case Enums.AppFrameState.APP_FRAME_STATE_EQB:
                         {
-                            _etFrameState = Enums.AppFrameState.ProtocolIDByte2;
+                            _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_LENGTH;
                         }
                         break;
-                    case Enums.AppFrameState.ProtocolIDByte2:
+                    case Enums.AppFrameState.APP_FRAME_STATE_LENGTH:
                         {
                             // Both bytes handled in this state form the length as a big-endian
                             // value, using _ulnFieldCount to tell them apart. For example, 0x01
@@ -179,35 +179,35 @@ namespace Fieldbus.Communication
                             {
                                 _usnDataLength = 0;
                                 _usnDataLength = (ushort)(bByteBuffer * 0x100);
-                                _etFrameState = Enums.AppFrameState.ProtocolIDByte2;
+                                _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_LENGTH;
                                 _ulnFieldCount++;
                             }
                             else if (_ulnFieldCount == 1)
                             {
                                 _usnDataLength += bByteBuffer;
-                                _etFrameState = Enums.AppFrameState.FunctionCode;
+                                _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_HEADER_CRC;
                                 _ulnFieldCount = 0;
                             }
                         }
                         break;
                     //Function Code
-                    case Enums.AppFrameState.FunctionCode:
+                    case Enums.AppFrameState.APP_FRAME_STATE_HEADER_CRC:
                         {
                             // With a length of zero, the data and the four checksum bytes are
                             // skipped. That frame is 8 bytes, while a frame with length n > 0 is
                             // 12 + n bytes.
                             if (_usnDataLength > 0)
                             {
-                                _etFrameState = Enums.AppFrameState.DATA;
+                                _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_DATA;
                             }
                             else
                             {
-                                _etFrameState = Enums.AppFrameState.DelimiterCheck;
+                                _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_EOF;
                             }
                         }
                         break;
                     //Data
-                    case Enums.AppFrameState.DATA:
+                    case Enums.AppFrameState.APP_FRAME_STATE_DATA:
                         {
                             _ulnFieldCount++;
 
@@ -215,38 +215,38 @@ namespace Fieldbus.Communication
                             // data bytes and then moves to the checksum.
                             if (_ulnFieldCount >= _usnDataLength)
                             {
-                                _etFrameState = Enums.AppFrameState.CRCCheck;
+                                _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_DATA_CRC;
                                 _ulnFieldCount = 0;
                             }
                             else
                             {
-                                _etFrameState = Enums.AppFrameState.DATA;
+                                _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_DATA;
                             }
                         }
                         break;
                     //CRC Check
-                    case Enums.AppFrameState.CRCCheck:
+                    case Enums.AppFrameState.APP_FRAME_STATE_DATA_CRC:
                         {
                             _ulnFieldCount++;
 
                             // The checksum field is fixed at four bytes.
                             if (_ulnFieldCount >= 4)
                             {
-                                _etFrameState = Enums.AppFrameState.DelimiterCheck;
+                                _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_EOF;
                                 _ulnFieldCount = 0;
                             }
                             else
                             {
-                                _etFrameState = Enums.AppFrameState.CRCCheck;
+                                _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_DATA_CRC;
                             }
                         }
                         break;
                     //Delimiter Check
-                    case Enums.AppFrameState.DelimiterCheck:
+                    case Enums.AppFrameState.APP_FRAME_STATE_EOF:
                         {
-                            // Any byte value ends the frame. The state returns to StartOfHeader,
+                            // Any byte value ends the frame. The state returns to APP_FRAME_STATE_SOF,
                             // but _lstBufferData is not cleared here.
-                            _etFrameState = Enums.AppFrameState.StartOfHeader;
+                            _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_SOF;
                             _bIsFrameValid = true;
                             _bIsFrameComplete = true;
                             _ulnFieldCount = 0;

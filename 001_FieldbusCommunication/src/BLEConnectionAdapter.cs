@@ -7,7 +7,6 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Threading;
-using Fieldbus.Common;
 using Fieldbus.Common.Common;
 using Fieldbus.Communication.BLE.Events.ATTClient;
 using Fieldbus.Communication.BLE.Events.Connection;
@@ -230,7 +229,7 @@ namespace Fieldbus.Communication
                 {
                     List<byte> lstBytes = new List<byte>();
                     DataFrame sessionFrame = new DataFrame();
-                    sessionFrame.CID = Convert.ToByte(Enums.CMDID.Session);
+                    sessionFrame.CID = Convert.ToByte(Enums.CMDID.SESSION_ID_REQUEST);
 
                     lstBytes.Add(sessionFrame.SOF);
                     lstBytes.Add(sessionFrame.SID);
@@ -637,10 +636,10 @@ namespace Fieldbus.Communication
                     else
                     {
                         // Once the limit is reached, new requests are blocked, the device gets a
-                        // DataNotReceived NACK and the UI is told the exchange failed.
+                        // FRAME_NOT_RECEIVED NACK and the UI is told the exchange failed.
                         _blnIsMaxRetry = true;
                         ResetCommandsPreSettings();
-                        ErrorCodeBytes = ObjToArray(Convert.ToUInt16(Enums.ErrorCode.DataNotReceived));
+                        ErrorCodeBytes = ObjToArray(Convert.ToUInt16(Enums.ErrorCode.FRAME_NOT_RECEIVED));
                         if (_serialPort.IsOpen)
                         {
                             SendNACKCommand();

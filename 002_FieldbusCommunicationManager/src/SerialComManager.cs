@@ -329,7 +329,7 @@ namespace Fieldbus.CommunicationManager
                     byte sessionID = binaryData.ReadByte();
                     var cmdID = (CMDID)Convert.ToInt32(binaryData.ReadByte());
                     byte EOQ = binaryData.ReadByte();
-                    if (cmdID != CMDID.ManageIODDFiles)
+                    if (cmdID != CMDID.ReadIODDFileInfo)
                     {
                         responseDataLength = binaryData.ReadUInt16();
                     }
@@ -360,33 +360,33 @@ namespace Fieldbus.CommunicationManager
                     {
                         // These replies return at once, before the session check and before any
                         // later frames in the same buffer are read.
-                        if (cmdID.Equals(CMDID.SessionIDStatus))
+                        if (cmdID.Equals(CMDID.SESSION_ID_REQUEST))
                         {
                             //// Fetch Session ID when COM is connected. 
                             //// Session ID will be as 0. Only when COM is connected and data are fetched.
                             return ParseSessionID(binaryData);
                         }
-                        else if (cmdID.Equals(CMDID.TxModeSpecific))
+                        else if (cmdID.Equals(CMDID.MODSPEC_REQUEST))
                         {
                             return ParseModSpecData(binaryData, ref responseDataLength);
                         }
-                        else if (cmdID.Equals(CMDID.TxSerialNo))
+                        else if (cmdID.Equals(CMDID.SERIALNUM_REQUEST))
                         {
                             return ParseSerialNumData(binaryData, ref responseDataLength);
                         }
-                        else if (cmdID.Equals(CMDID.TxStationName))
+                        else if (cmdID.Equals(CMDID.READ_STATIONNAME_PARAM))
                         {
                             return ParseStationName(binaryData, ref responseDataLength);
                         }
-                        else if (cmdID.Equals(CMDID.CheckDatabaseVersion))
+                        else if (cmdID.Equals(CMDID.DATABASE_VERSION))
                         {
                             return ParseDatabaseVersion(binaryData, ref responseDataLength);
                         }
-                        else if (cmdID.Equals(CMDID.CheckWEBVersion))
+                        else if (cmdID.Equals(CMDID.WEB_VERSION))
                         {
                             return ParseWebVersion(binaryData, ref responseDataLength);
                         }
-                        else if (cmdID.Equals(CMDID.ReadIODDFileName))
+                        else if (cmdID.Equals(CMDID.READ_IODD_FILENAME_ASSOCIATED))
                         {
                             return ParseIODDFileName(binaryData, ref responseDataLength);
                         }
@@ -407,13 +407,13 @@ namespace Fieldbus.CommunicationManager
                                     (binaryData.BaseStream.Position - (responseDataLength + _intDataCRCBytes)) : binaryData.BaseStream.Position;
 
                                 ////// Payload Bytes
-                                if (cmdID == CMDID.IOLinkEventsLogRead)
+                                if (cmdID == CMDID.GET_IOLINK_EVENTS)
                                 {
                                     // Event-log replies start with a 2-byte instance and a 1-byte
-                                    // record count. That count, not the byte length, bounds the
-                                    // parse loop, and a count of 0 skips parsing.
+                                    // record count. That count of 7-byte records, not the byte
+                                    // length, bounds the parse loop, and a count of 0 skips parsing.
                                     Common.Common.Constants.IOLinkInstanceNumber = binaryData.ReadUInt16();
-                                    int readCount = binaryData.ReadByte();
+                                    int readCount = binaryData.ReadByte() * 7;
                                     if (readCount > 0)
                                     {
                                         ParseDataReceived(ref binaryData, ref cmdID, ref readCount);
@@ -649,71 +649,71 @@ namespace Fieldbus.CommunicationManager
                 {
                     switch (cmdID)
                     {
-                        case CMDID.DevMode_status:
-                        case CMDID.DevMode_InfoRqst:
+                        case CMDID.DEVICEMODE_REQUEST:
+                        case CMDID.DEVICEMODE_RELEASE:
                             index = ParseDeviceModeData(ref binaryData, ref index, ref dataLength);
                             break;
-                        case CMDID.WriteData:
+                        case CMDID.PARAM_WRITE_REQUEST:
                             index = ParseWriteResponse(ref binaryData, ref index);
                             break;
-                        case CMDID.ReadData:
-                        case CMDID.ReadAllData:
+                        case CMDID.PARAM_READ_REQUEST:
+                        case CMDID.ALL_PARAM_READ_REQUEST:
                             index = ParseParamReadResponse(ref binaryData, ref index);
                             break;
-                        case CMDID.ACK_NACK:
-                        case CMDID.EndCaptureLogs:
+                        case CMDID.NACK: case CMDID.ACK:
+                        case CMDID.APP_MSG_LOG_PRINT_EN_CMD:
                         case CMDID.SessionStart:
                         case CMDID.SessionEnd:
-                        case CMDID.AbortFirmWareupdate:
+                        case CMDID.ABORT:
                             ParseNACKResponseData(ref binaryData, ref cmdID, ref dataLength);
                             // NACK-style replies are counted as the whole payload length, so they
                             // are parsed once per frame.
                             index = index + dataLength;
                             break;
-                        case CMDID.LogsRead:
+                        case CMDID.LOG_READ_REQUEST:
                             ParseLogsResponseData(ref binaryData, ref index,ref dataLength);
                             break;
-                        case CMDID.ReadIODD:
+                        case CMDID.READ_IODD_PARAM:
                             index = ParseIODDParamReadResponse(ref binaryData, ref index);
                             break;
-                        case CMDID.ReadIODDFile:
+                        case CMDID.Read_AllFileNames:
                             index = ParseIODDFileHeaders(binaryData, ref dataLength, ref index);
                             break;
-                        case CMDID.ManageIODDFiles:
+                        case CMDID.ReadIODDFileInfo:
                             ParseManageIODDResponseData(ref binaryData, ref index);
                             break;
-                        case CMDID.ReadFileIODD:
-                        case CMDID.ReadImageIODD:
-                        case CMDID.ReadVenLogo:
+                        case CMDID.Read_IODD:
+                        case CMDID.Read_DeviceImage:
+                        case CMDID.Read_VendorImage:
                             ParseIODDResponseData(ref binaryData, ref index, ref dataLength);
                             break;
 
-                        case CMDID.WriteIODD:
+                        case CMDID.WRITE_IODD_PARAM:
                             ParseWriteIODDResponse(ref binaryData, ref index);
                             break;
-                        case CMDID.ReadSysTime:
+                        case CMDID.READ_SYSTEMTIME:
                             ParseSystemTime(ref binaryData, ref index);
                             break;
-                        case CMDID.IOLinkMoreInformationParamRead:
+                        case CMDID.GETMOREIOLINKINFO:
                         case CMDID.WrIOLinkMorInformationParam:
                             ParseIOLinkMoreParameters(ref binaryData, ref index);
                             break;
-                        case CMDID.IOLinkEventsLogRead:
+                        case CMDID.GET_IOLINK_EVENTS:
                             ParseIOLinkEventResponseData(ref binaryData, ref index);
                             break;
-                        case CMDID.IOLinkLogEventsCountClear:
+                        case CMDID.CLEAR_IOLINK_EVENTS:
                             ParseIOLinkEventClearResponseData(ref binaryData, ref index);
                             break;
-                        case CMDID.RestoreFactory:
+                        case CMDID.RESTORE_FACTORY_SETTINGS:
                             ParseRestore(ref binaryData, ref index);
                             break;
-                        case CMDID.TxVendorLogoFileData:
+                        case CMDID.ADD_VENDOR_LOGO:
                             ParseVendorLogoData(ref binaryData, ref index);
                             break;
-                        case CMDID.ReadCommandSndConfigurationData:
+                        case CMDID.SAVE_CONFIGURATION:
                             index = ParseSaveConfigurationData(ref binaryData, ref index, ref dataLength);
                             break;
-                        case CMDID.LogsUserActionRead:
+                        case CMDID.READEVENTFILE:
                             ParseLogsUserActionData(ref binaryData, ref dataLength, ref index);
                             break;
                     }
@@ -1803,7 +1803,7 @@ namespace Fieldbus.CommunicationManager
             try
             {
                 var dt = DateTime.Now;
-                if (cmdId == CMDID.WriteData)
+                if (cmdId == CMDID.PARAM_WRITE_REQUEST)
                 {
                     while (ConnectionAdapter.BlnIsDataReceived == false)
                     {
@@ -1856,7 +1856,7 @@ namespace Fieldbus.CommunicationManager
 
                 // For this command the wait is skipped at once, so it is sent even when no reply
                 // to the previous request has arrived.
-                if (cmdId == CMDID.IOLinkMoreInformationParamRead)
+                if (cmdId == CMDID.GETMOREIOLINKINFO)
                     break;
             }
 
@@ -1932,7 +1932,7 @@ namespace Fieldbus.CommunicationManager
                 {
                     return;
                 }
-                if (cmdId == CMDID.IOLinkMoreInformationParamRead)
+                if (cmdId == CMDID.GETMOREIOLINKINFO)
                     break;
 
                 var timelaspsed = DateTime.Now - starttime;
@@ -1948,9 +1948,9 @@ namespace Fieldbus.CommunicationManager
             {
                 switch (cmdId)
                 {
-                    case CMDID.ReadData:
-                    case CMDID.ReadAllData:
-                    case CMDID.ReadIODD:
+                    case CMDID.PARAM_READ_REQUEST:
+                    case CMDID.ALL_PARAM_READ_REQUEST:
+                    case CMDID.READ_IODD_PARAM:
                         GetMaxTRCForFrame(ref cmdId);
 
                         // Splitting happens only when the payload exceeds one frame's capacity: 8
@@ -1969,11 +1969,11 @@ namespace Fieldbus.CommunicationManager
                         }
                         // Payloads that fit in one frame fall through to the single-frame path.
                         goto default;
-                    case CMDID.WriteFirmWare:
+                    case CMDID.FW_UPGRADE:
                     case CMDID.SendFirmWareFile:
                     case CMDID.TransferFirmWareFile:
-                    case CMDID.TxVendorLogoFileData:
-                    case CMDID.AbortFirmWareupdate:
+                    case CMDID.ADD_VENDOR_LOGO:
+                    case CMDID.ABORT:
                         lstResponseBytes = new List<byte>();
                         AddMultipleDataFrameForFWUpgrade(cmdId, lstCommunicationBytes, ref lstResponseBytes);
 
@@ -2140,8 +2140,8 @@ namespace Fieldbus.CommunicationManager
         {
             // ReadData allows one TRC per frame and is turned into ReadAllData. Every other read
             // allows 10 TRCs. The command is changed by ref for the caller.
-            _intMaxTRC = cmdId == CMDID.ReadData ? 1 : 10;
-            cmdId = cmdId == CMDID.ReadData ? CMDID.ReadAllData : cmdId;
+            _intMaxTRC = cmdId == CMDID.PARAM_READ_REQUEST ? 1 : 10;
+            cmdId = cmdId == CMDID.PARAM_READ_REQUEST ? CMDID.ALL_PARAM_READ_REQUEST : cmdId;
         }
 
         /// <summary>
@@ -2269,7 +2269,7 @@ namespace Fieldbus.CommunicationManager
             var lstHeaderBytes = new List<byte>();
             lstHeaderBytes.Add(_dataFrame.SOF);
             lstHeaderBytes.Add(ParseDataStructure.SessionID);
-            lstHeaderBytes.Add(Convert.ToByte(CMDID.Abort));
+            lstHeaderBytes.Add(Convert.ToByte(CMDID.ABORT));
             lstHeaderBytes.Add(_dataFrame.EOQ);
             // The abort frame has a zero-length field and therefore no payload or data CRC.
             lstHeaderBytes.Add(0x00);

@@ -87,7 +87,7 @@ namespace Fieldbus.ConfigurationManager
                     GetMaxTRCCountforAllInstances(maxTRCCount, intMaxInstCount);
                     // Send multiple Frames
                     List<byte> result = new List<byte>();
-                    SerialComManager.Instance.AddMultipleDataFrame(DAL.Constants.Enums.CMDID.READ_DATA_IN_RUN, LstBytArr.ToArray(), ref result);
+                    SerialComManager.Instance.AddMultipleDataFrame(DAL.Constants.Enums.CMDID.ALL_PARAM_READ_REQUEST, LstBytArr.ToArray(), ref result);
                     // The frames built for each object are collected here, because the next
                     // object's call refills _lstMultipleFrames.
                     matchingframeList.AddRange(SerialComManager.Instance._lstMultipleFrames);
@@ -138,13 +138,13 @@ namespace Fieldbus.ConfigurationManager
             // on here holds whatever that method left in it.
             CreateTRCListForAllInstances();
             //Send Command
-            SerialComManager.Instance.SendCommand(ref LstBytArr, DAL.Constants.Enums.CMDID.WRITE_CONFUGRATION_PARAMETERS);
+            SerialComManager.Instance.SendCommand(ref LstBytArr, DAL.Constants.Enums.CMDID.ALL_PARAM_READ_REQUEST);
         }
         internal void SendCommandForAllParams()
         {
             CreateTRCListForAllParams();
             //Send Command
-            SerialComManager.Instance.SendCommand(ref LstBytArr, DAL.Constants.Enums.CMDID.WRITE_CONFUGRATION_PARAMETERS);
+            SerialComManager.Instance.SendCommand(ref LstBytArr, DAL.Constants.Enums.CMDID.ALL_PARAM_READ_REQUEST);
         }
         #endregion
 
@@ -503,7 +503,7 @@ namespace Fieldbus.ConfigurationManager
         {
             try
             {
-                SerialComManager.Instance.SendCommand(ref lstModifiedData, DAL.Constants.Enums.CMDID.WRITE_OPERATION);
+                SerialComManager.Instance.SendCommand(ref lstModifiedData, DAL.Constants.Enums.CMDID.PARAM_WRITE_REQUEST);
             }
             catch (Exception ex)
             {

@@ -113,7 +113,7 @@ namespace Fieldbus.ConfigurationManager
         {
             try
             {
-                SerialComManager.Instance.SendSessionIDCommand(DAL.Constants.Enums.CMDID.READ_SESSIONID);
+                SerialComManager.Instance.SendSessionIDCommand(DAL.Constants.Enums.CMDID.SESSION_ID_REQUEST);
             }
             catch (System.Exception ex)
             {

@@ -76,14 +76,14 @@ namespace Fieldbus.ConfigurationManager
             {
                 switch (moduleType)
                 {
-                    case DAL.Constants.Enums.MODULETYPE.DIGITALINPUT:
-                    case DAL.Constants.Enums.MODULETYPE.DIGITALOUTPUT:
-                    case DAL.Constants.Enums.MODULETYPE.COUNTERMODULE:
+                    case DAL.Constants.Enums.MODULETYPE.IOLINK_A:
+                    case DAL.Constants.Enums.MODULETYPE.IOLINK_B:
+                    case DAL.Constants.Enums.MODULETYPE.IOLINK_B_AUX:
                         // Status pictures for these types depend on the slot location. For
                         // example, slot 2 maps to "/Images/Module_Status2.png".
                         strImagePath = "/Images/Module_Status" + partNumItem.Key + ".png";
                         break;
-                    case DAL.Constants.Enums.MODULETYPE.SAFETYOUTPUT:
+                    case DAL.Constants.Enums.MODULETYPE.SAFETY:
                         strImagePath = "/Images/Safety.png";
                         break;
                     default:

@@ -51,7 +51,7 @@ namespace Fieldbus.ConfigurationManager
                              // Each changed property becomes its own write frame for this channel.
                              // It is kept both as one flat byte run and as a separate array, so
                              // callers can send either form.
-                             traBytes = CommandsManager.CreateTRCForWriteParams(rownumber, objNewValue.ChannelNum, pInfo.GetValue(objNewValue, null), Enums.ConfigurationObject.DigitalInput,dataTypeLength);
+                             traBytes = CommandsManager.CreateTRCForWriteParams(rownumber, objNewValue.ChannelNum, pInfo.GetValue(objNewValue, null), Enums.ConfigurationObject.DI,dataTypeLength);
 
                                   LstModifiedData.AddRange(traBytes);
                                   LstData.Add(traBytes.ToArray());
@@ -99,7 +99,7 @@ namespace Fieldbus.ConfigurationManager
                                 int rownumber = rowNumberAttribute.RowNum;
                                 int dataTypeLength = rowNumberAttribute.DataTypeLength;
 
-                                traBytes = CommandsManager.CreateTRCForWriteParams(rownumber, objNewValue.ChannelNum, pInfo.GetValue(objNewValue, null), Enums.ConfigurationObject.DigitalOutput, dataTypeLength);
+                                traBytes = CommandsManager.CreateTRCForWriteParams(rownumber, objNewValue.ChannelNum, pInfo.GetValue(objNewValue, null), Enums.ConfigurationObject.DO, dataTypeLength);
 
                                 LstModifiedData.AddRange(traBytes);
                                 LstData.Add(traBytes.ToArray());
@@ -159,7 +159,7 @@ namespace Fieldbus.ConfigurationManager
                                 int rownumber = rowNumberAttribute.RowNum;
                                 int dataTypeLength = rowNumberAttribute.DataTypeLength;
 
-                                traBytes = CommandsManager.CreateTRCForWriteParams(rownumber, objNewValue.ChannelNum, pInfo.GetValue(objNewValue, null), Enums.ConfigurationObject.IOLink, dataTypeLength);
+                                traBytes = CommandsManager.CreateTRCForWriteParams(rownumber, objNewValue.ChannelNum, pInfo.GetValue(objNewValue, null), Enums.ConfigurationObject.IOLINK, dataTypeLength);
 
                                 LstModifiedData.AddRange(traBytes);
                                 LstData.Add(traBytes.ToArray());
@@ -189,34 +189,34 @@ namespace Fieldbus.ConfigurationManager
                 switch (chanType)
                 {
                
-                    case Enums.CHANNELTYPE.InputChannel:
+                    case Enums.CHANNELTYPE.DI:
                         
-                        objTrcbytes = commandMngr.CreateTRCListForSelectiveInstanceParams(2, 17, Convert.ToInt32(chanNum), Enums.ConfigurationObject.DigitalInput).ToList<byte>();  
+                        objTrcbytes = commandMngr.CreateTRCListForSelectiveInstanceParams(2, 17, Convert.ToInt32(chanNum), Enums.ConfigurationObject.DI).ToList<byte>();  
                         
                         break;
-                    case Enums.CHANNELTYPE.OutputChannel:
+                    case Enums.CHANNELTYPE.DO:
                         
-                        objTrcbytes = commandMngr.CreateTRCListForSelectiveInstanceParams(2, 21, Convert.ToInt32(chanNum), Enums.ConfigurationObject.DigitalOutput).ToList<byte>();  
+                        objTrcbytes = commandMngr.CreateTRCListForSelectiveInstanceParams(2, 21, Convert.ToInt32(chanNum), Enums.ConfigurationObject.DO).ToList<byte>();  
  
                         break;
-                    case Enums.CHANNELTYPE.IOLink:
+                    case Enums.CHANNELTYPE.IOLINK:
                         
-                        objTrcbytes = commandMngr.CreateTRCListForSelectiveInstanceParams(2, 6, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLink).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(10, 10, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLink))
-                            .Concat(commandMngr.CreateTRCListForSelectiveParams(24, 27, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLink)).Concat(commandMngr.CreateTRCListForSelectiveParams(32, 32, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLink)).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(4, 4, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLink)).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(74, 74, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLink)).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(76, 76, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLink)).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(78, 78, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLink)).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(80, 80, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLink)).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(82, 82, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLink)).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(92, 92, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLink)).
+                        objTrcbytes = commandMngr.CreateTRCListForSelectiveInstanceParams(2, 6, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(10, 10, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK))
+                            .Concat(commandMngr.CreateTRCListForSelectiveParams(24, 27, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).Concat(commandMngr.CreateTRCListForSelectiveParams(32, 32, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(4, 4, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(74, 74, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(76, 76, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(78, 78, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(80, 80, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(82, 82, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(92, 92, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
                             
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(94, 94, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLink)).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(96, 96, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLink)).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(98, 98, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLink)).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(68, 71, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLink)).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(102, 103, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLink))
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(94, 94, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(96, 96, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(98, 98, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(68, 71, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(102, 103, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK))
                             .ToList<byte>();
 
                         break;
@@ -224,7 +224,7 @@ namespace Fieldbus.ConfigurationManager
                 // A channel type without a case here leaves the list empty, and then no command is
                 // sent.
                 if (objTrcbytes.Count > 0)
-                SerialComManager.Instance.SendCommand(ref objTrcbytes, Enums.CMDID.ReadConfig);
+                SerialComManager.Instance.SendCommand(ref objTrcbytes, Enums.CMDID.ALL_PARAM_READ_REQUEST);
             }
             catch (Exception ex)
             {
@@ -242,25 +242,25 @@ namespace Fieldbus.ConfigurationManager
 
                 // Process data rows 24, 25 and 32 of this IO-Link instance are always read,
                 // together with row 47 of channel configuration instance 1.
-                List<byte> objTrcbytes = CommandsManager.CreateTRCListForReadForceParams(IOLinkInstance, IOLinkInstance, 24, Enums.ConfigurationObject.IOLink).
-                Concat(CommandsManager.CreateTRCListForReadForceParams(IOLinkInstance, IOLinkInstance, 25, Enums.ConfigurationObject.IOLink))
-                .Concat(CommandsManager.CreateTRCListForReadForceParams(IOLinkInstance, IOLinkInstance, 32, Enums.ConfigurationObject.IOLink))
-                            .Concat(CommandsManager.CreateTRCListForReadForceParams(1, 1, 47, Enums.ConfigurationObject.ChannelConfig)).ToList<byte>();
+                List<byte> objTrcbytes = CommandsManager.CreateTRCListForReadForceParams(IOLinkInstance, IOLinkInstance, 24, Enums.ConfigurationObject.IOLINK).
+                Concat(CommandsManager.CreateTRCListForReadForceParams(IOLinkInstance, IOLinkInstance, 25, Enums.ConfigurationObject.IOLINK))
+                .Concat(CommandsManager.CreateTRCListForReadForceParams(IOLinkInstance, IOLinkInstance, 32, Enums.ConfigurationObject.IOLINK))
+                            .Concat(CommandsManager.CreateTRCListForReadForceParams(1, 1, 47, Enums.ConfigurationObject.SYSTEM)).ToList<byte>();
                 
                 // Device information rows are added only when requested, which keeps routine polls
                 // short. They are a subset of the rows that GetIOConfigData reads.
                 if (PollDeviceInfo)
                 {
                     CommandsManager commandMngr = new CommandsManager();
-                    List<byte> pollDevinfoObjects = commandMngr.CreateTRCListForSelectiveParams(74, 74, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLink).
-                Concat(commandMngr.CreateTRCListForSelectiveParams(76, 76, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLink)).
-                Concat(commandMngr.CreateTRCListForSelectiveParams(78, 78, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLink)).
-                Concat(commandMngr.CreateTRCListForSelectiveParams(80, 80, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLink)).
-                Concat(commandMngr.CreateTRCListForSelectiveParams(82, 82, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLink)).
-                Concat(commandMngr.CreateTRCListForSelectiveParams(92, 92, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLink)).                
-                Concat(commandMngr.CreateTRCListForSelectiveParams(94, 94, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLink)).
-                Concat(commandMngr.CreateTRCListForSelectiveParams(96, 96, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLink)).
-                Concat(commandMngr.CreateTRCListForSelectiveParams(102, 103, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLink))
+                    List<byte> pollDevinfoObjects = commandMngr.CreateTRCListForSelectiveParams(74, 74, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLINK).
+                Concat(commandMngr.CreateTRCListForSelectiveParams(76, 76, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLINK)).
+                Concat(commandMngr.CreateTRCListForSelectiveParams(78, 78, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLINK)).
+                Concat(commandMngr.CreateTRCListForSelectiveParams(80, 80, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLINK)).
+                Concat(commandMngr.CreateTRCListForSelectiveParams(82, 82, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLINK)).
+                Concat(commandMngr.CreateTRCListForSelectiveParams(92, 92, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLINK)).                
+                Concat(commandMngr.CreateTRCListForSelectiveParams(94, 94, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLINK)).
+                Concat(commandMngr.CreateTRCListForSelectiveParams(96, 96, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLINK)).
+                Concat(commandMngr.CreateTRCListForSelectiveParams(102, 103, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLINK))
                 .ToList<byte>();
 
                
@@ -269,7 +269,7 @@ namespace Fieldbus.ConfigurationManager
 
                 // This send is not guarded by a count check because the list above always holds at
                 // least the four force-read blocks.
-                SerialComManager.Instance.SendCommand(ref objTrcbytes, Enums.CMDID.ReadConfig);
+                SerialComManager.Instance.SendCommand(ref objTrcbytes, Enums.CMDID.ALL_PARAM_READ_REQUEST);
 
             }
             catch (Exception ex)
@@ -283,17 +283,17 @@ namespace Fieldbus.ConfigurationManager
         /// </summary>
         public void SendIODDFile(int IOLinkInstance)
         {
-            SerialComManager.Instance.SendIODDInformationCommand((short)IOLinkInstance,  Enums.CMDID.IODDFile);
+            SerialComManager.Instance.SendIODDInformationCommand((short)IOLinkInstance,  Enums.CMDID.Read_IODD);
         }
 
         public void SendIODDFileNameCommand(int IOLinkInstance)
         {
-            SerialComManager.Instance.SendIODDInformationCommand((short)IOLinkInstance, Enums.CMDID.IODDFileName);
+            SerialComManager.Instance.SendIODDInformationCommand((short)IOLinkInstance, Enums.CMDID.READ_IODD_FILENAME_ASSOCIATED);
         }
 
         public void GetIOLinkParameters(int IOLinkInstance)
         {
-            SerialComManager.Instance.SendIODDInformationCommand((short)IOLinkInstance, Enums.CMDID.IOLinkParameters);
+            SerialComManager.Instance.SendIODDInformationCommand((short)IOLinkInstance, Enums.CMDID.GETMOREIOLINKINFO);
         }
         /// <summary>
         /// For NPN PNP selection of DI
@@ -334,11 +334,11 @@ namespace Fieldbus.ConfigurationManager
                                         // The value is passed as Int16 so its encoded size matches
                                         // what CreateTRCForWriteParams receives for the property's
                                         // DataTypeLength.
-                                        traBytes = CommandsManager.CreateTRCForWriteParams(rownumber, objNewValue[inst].ChannelNum, Convert.ToInt16(0), Enums.ConfigurationObject.DigitalInput, dataTypeLength);
+                                        traBytes = CommandsManager.CreateTRCForWriteParams(rownumber, objNewValue[inst].ChannelNum, Convert.ToInt16(0), Enums.ConfigurationObject.DI, dataTypeLength);
                                     }
                                     else
                                     {
-                                        traBytes = CommandsManager.CreateTRCForWriteParams(rownumber, objNewValue[inst].ChannelNum, Convert.ToInt16(1), Enums.ConfigurationObject.DigitalInput, dataTypeLength);
+                                        traBytes = CommandsManager.CreateTRCForWriteParams(rownumber, objNewValue[inst].ChannelNum, Convert.ToInt16(1), Enums.ConfigurationObject.DI, dataTypeLength);
                                     }
 
                                     LstModifiedData.AddRange(traBytes);
@@ -351,7 +351,7 @@ namespace Fieldbus.ConfigurationManager
                 }
                 // All inputs go out together as one WriteConfig command. An exception anywhere
                 // above skips the send entirely, so none of the inputs are changed.
-                SerialComManager.Instance.SendWriteCommand(ref LstData, Enums.CMDID.WriteConfig);
+                SerialComManager.Instance.SendWriteCommand(ref LstData, Enums.CMDID.PARAM_WRITE_REQUEST);
             }
             catch (Exception ex)
             {

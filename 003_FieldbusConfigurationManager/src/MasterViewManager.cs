@@ -34,8 +34,8 @@ namespace Fieldbus.ConfigurationManager
 			{
 				// Selective read of valve rows 2 through 19 across 32 instances.
 				List<byte> lstCommand = _commandManager.CreateTRCListForSelectiveParams(2, 19, 32,
-					ConfigurationObject.VALVE_CONFIG).ToList();
-				SerialComManager.Instance.SendCommand(ref lstCommand, CMDID.MULTIPLE_READ_FORCE);
+					ConfigurationObject.VALVE).ToList();
+				SerialComManager.Instance.SendCommand(ref lstCommand, CMDID.ALL_PARAM_READ_REQUEST);
 			}
 			catch (Exception ex)
 			{
@@ -48,7 +48,7 @@ namespace Fieldbus.ConfigurationManager
 			// Clearing first keeps only the objects added here, and avoids a duplicate-key
 			// exception from Add. This method has no try/catch, so exceptions reach the caller.
 			_commandManager.LstConfigObjects.Clear();
-			_commandManager.LstConfigObjects.Add(ConfigurationObject.VALVE_CONFIG, 32);
+			_commandManager.LstConfigObjects.Add(ConfigurationObject.VALVE, 32);
 			_commandManager.SendCommandForAllParams();
 		}
 
@@ -63,7 +63,7 @@ namespace Fieldbus.ConfigurationManager
 				// same instances but starts at row 2 and ends at row 36.
 				List<byte> lstCommand = _commandManager.CreateTRCListForSelectiveParams(3, 37, 3,
 					ConfigurationObject.IOCONFIG).ToList();
-				SerialComManager.Instance.SendCommand(ref lstCommand, CMDID.MULTIPLE_READ_FORCE);
+				SerialComManager.Instance.SendCommand(ref lstCommand, CMDID.ALL_PARAM_READ_REQUEST);
 			}
 			catch (Exception ex)
 			{
@@ -79,9 +79,9 @@ namespace Fieldbus.ConfigurationManager
 				// and 12 analog inputs.
 				_commandManager.LstConfigObjects.Clear();
 				_commandManager.LstConfigObjects.Add(ConfigurationObject.IOCONFIG, 3);
-				_commandManager.LstConfigObjects.Add(ConfigurationObject.DIGITAL_INPUT, 24);
-				_commandManager.LstConfigObjects.Add(ConfigurationObject.DIGITAL_OUTPUT, 24);
-				_commandManager.LstConfigObjects.Add(ConfigurationObject.ANALOG_INPUT, 12);
+				_commandManager.LstConfigObjects.Add(ConfigurationObject.DI, 24);
+				_commandManager.LstConfigObjects.Add(ConfigurationObject.DO, 24);
+				_commandManager.LstConfigObjects.Add(ConfigurationObject.IOLINK, 12);
 
 				_commandManager.SendCommandForAllParams();
 			}
@@ -99,7 +99,7 @@ namespace Fieldbus.ConfigurationManager
 			{
 				List<byte> lstCommand = _commandManager.CreateTRCListForSelectiveParams(2, 36, 3,
 					ConfigurationObject.IOCONFIG).ToList();
-				SerialComManager.Instance.SendCommand(ref lstCommand, CMDID.MULTIPLE_READ_FORCE);
+				SerialComManager.Instance.SendCommand(ref lstCommand, CMDID.ALL_PARAM_READ_REQUEST);
 			}
 			catch (Exception ex)
 			{
@@ -119,17 +119,17 @@ namespace Fieldbus.ConfigurationManager
 				// USB is not checked.
 				if (isUSBChecked)
 				{
-					lstcommand = CommandsManager.CreateTRCListForReadForceParams(1, 1, 47, ConfigurationObject.SYSTEM_CONFIG).ToList();
+					lstcommand = CommandsManager.CreateTRCListForReadForceParams(1, 1, 47, ConfigurationObject.SYSTEM).ToList();
 				}
 				else
 				{
 					// Without USB the request carries two system rows: row 47 first, then row 44,
 					// built as separate single-row reads and concatenated in that order.
-					lstcommand = CommandsManager.CreateTRCListForReadForceParams(1, 1, 47, ConfigurationObject.SYSTEM_CONFIG).
-						Concat(CommandsManager.CreateTRCListForReadForceParams(1, 1, 44, ConfigurationObject.SYSTEM_CONFIG)).ToList();
+					lstcommand = CommandsManager.CreateTRCListForReadForceParams(1, 1, 47, ConfigurationObject.SYSTEM).
+						Concat(CommandsManager.CreateTRCListForReadForceParams(1, 1, 44, ConfigurationObject.SYSTEM)).ToList();
 				}
 
-				SerialComManager.Instance.SendCommand(ref lstcommand, CMDID.MULTIPLE_READ_FORCE);
+				SerialComManager.Instance.SendCommand(ref lstcommand, CMDID.ALL_PARAM_READ_REQUEST);
 			}
 			catch (Exception ex)
 			{
@@ -144,7 +144,7 @@ namespace Fieldbus.ConfigurationManager
 		{
 			try
 			{
-				SerialComManager.Instance.SendModelSpecCommand(CMDID.READ_DEVICE);
+				SerialComManager.Instance.SendModelSpecCommand(CMDID.MODSPEC_REQUEST);
 			}
 			catch (Exception ex)
 			{
@@ -169,14 +169,14 @@ namespace Fieldbus.ConfigurationManager
 				// Seven selective reads are joined into one MULTIPLE_READ_FORCE request: four
 				// COMM_CONFIG ranges over 3 instances and four SYSTEM_CONFIG ranges over 1
 				// instance, sent in the order listed.
-				List<byte> lstCommand = _commandManager.CreateTRCListForSelectiveParams(22, 22, 3, ConfigurationObject.COMM_CONFIG).
-					Concat(_commandManager.CreateTRCListForSelectiveParams(11, 17, 3, ConfigurationObject.COMM_CONFIG)).
-					Concat(_commandManager.CreateTRCListForSelectiveParams(4, 4, 3, ConfigurationObject.COMM_CONFIG)).
-					Concat(_commandManager.CreateTRCListForSelectiveParams(8, 8, 1, ConfigurationObject.SYSTEM_CONFIG)).
-					Concat(_commandManager.CreateTRCListForSelectiveParams(26, 28, 1, ConfigurationObject.SYSTEM_CONFIG)).
-					Concat(_commandManager.CreateTRCListForSelectiveParams(22, 22, 1, ConfigurationObject.SYSTEM_CONFIG)).
-					Concat(_commandManager.CreateTRCListForSelectiveParams(30, 47, 1, ConfigurationObject.SYSTEM_CONFIG)).ToList();
-				SerialComManager.Instance.SendCommand(ref lstCommand, CMDID.MULTIPLE_READ_FORCE);
+				List<byte> lstCommand = _commandManager.CreateTRCListForSelectiveParams(22, 22, 3, ConfigurationObject.COMM).
+					Concat(_commandManager.CreateTRCListForSelectiveParams(11, 17, 3, ConfigurationObject.COMM)).
+					Concat(_commandManager.CreateTRCListForSelectiveParams(4, 4, 3, ConfigurationObject.COMM)).
+					Concat(_commandManager.CreateTRCListForSelectiveParams(8, 8, 1, ConfigurationObject.SYSTEM)).
+					Concat(_commandManager.CreateTRCListForSelectiveParams(26, 28, 1, ConfigurationObject.SYSTEM)).
+					Concat(_commandManager.CreateTRCListForSelectiveParams(22, 22, 1, ConfigurationObject.SYSTEM)).
+					Concat(_commandManager.CreateTRCListForSelectiveParams(30, 47, 1, ConfigurationObject.SYSTEM)).ToList();
+				SerialComManager.Instance.SendCommand(ref lstCommand, CMDID.ALL_PARAM_READ_REQUEST);
 			}
 			catch (Exception ex)
 			{
@@ -187,8 +187,8 @@ namespace Fieldbus.ConfigurationManager
 		private void ReadAllSystemAndCOMMData()
 		{
 			_commandManager.LstConfigObjects.Clear();
-			_commandManager.LstConfigObjects.Add(ConfigurationObject.SYSTEM_CONFIG, 1);
-			_commandManager.LstConfigObjects.Add(ConfigurationObject.COMM_CONFIG, 3);
+			_commandManager.LstConfigObjects.Add(ConfigurationObject.SYSTEM, 1);
+			_commandManager.LstConfigObjects.Add(ConfigurationObject.COMM, 3);
 			_commandManager.SendCommandForAllParams();
 		}
 		#region Home
@@ -201,11 +201,11 @@ namespace Fieldbus.ConfigurationManager
 				_commandManager.LstAllInstanceConfigObjects.Clear();
 				_commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.IOCONFIG,
 					new Dictionary<int, int>() { { 3, 37 } });
-				_commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.VALVE_CONFIG,
+				_commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.VALVE,
 					new Dictionary<int, int>() { { 5, 11 } });
-				_commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.DIGITAL_OUTPUT,
+				_commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.DO,
 					new Dictionary<int, int>() { { 7, 7 }, { 10, 10 } });
-				_commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.SYSTEM_CONFIG,
+				_commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.SYSTEM,
 					new Dictionary<int, int>() { { 16, 17 }, { 29, 47 }, { 61, 61 } });
 			
 				_commandManager.CreateTRCListForAllInstances();
@@ -225,19 +225,19 @@ namespace Fieldbus.ConfigurationManager
 				_commandManager.LstAllInstanceConfigObjects.Clear();
 				_commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.IOCONFIG,
 					new Dictionary<int, int>() { { 2, 37 } });
-				_commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.VALVE_CONFIG,
+				_commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.VALVE,
 					new Dictionary<int, int>() { { 5, 11 }, { 20, 20 } });
-				_commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.COMM_CONFIG,
+				_commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.COMM,
 					new Dictionary<int, int>() { { 4, 4 }, { 11, 11 }, { 6, 6 }, { 17, 17 } });
-				_commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.DIGITAL_INPUT,
+				_commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.DI,
 					new Dictionary<int, int>() { { 5, 6 }, { 8, 8 }, { 10, 10 } });
-				_commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.DIGITAL_OUTPUT,
+				_commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.DO,
 					new Dictionary<int, int>() { { 5, 7 }, { 10, 10 }, { 19, 19 } });
-				_commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.ANALOG_INPUT,
+				_commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.IOLINK,
 					new Dictionary<int, int>() { { 5, 6 }, { 36, 36 }, { 32, 32 } });
-				_commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.SYSTEM_CONFIG,
+				_commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.SYSTEM,
 					new Dictionary<int, int>() { { 5, 5 }, { 15, 57 }, { 61, 61 } });
-				_commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.ACTION_CONFIG,
+				_commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.MODULE,
 					new Dictionary<int, int>() { { 6, 7 }, { 12, 13 }, { 15, 15 }, { 18, 18 } });
 				_commandManager.CreateTRCListForAllInstances();
 			}
@@ -255,9 +255,9 @@ namespace Fieldbus.ConfigurationManager
 				// left by an earlier call stay in it, and Add throws if a key is already present;
 				// that exception is caught and logged below.
 				_commandManager.LstConfigObjects.Add(ConfigurationObject.IOCONFIG, 3);
-				_commandManager.LstConfigObjects.Add(ConfigurationObject.SYSTEM_CONFIG, 1);
-				_commandManager.LstConfigObjects.Add(ConfigurationObject.COMM_CONFIG, 3);
-				_commandManager.LstConfigObjects.Add(ConfigurationObject.VALVE_CONFIG, 32);
+				_commandManager.LstConfigObjects.Add(ConfigurationObject.SYSTEM, 1);
+				_commandManager.LstConfigObjects.Add(ConfigurationObject.COMM, 3);
+				_commandManager.LstConfigObjects.Add(ConfigurationObject.VALVE, 32);
 
 				_commandManager.SendCommandForAllParams();
 			}
@@ -277,7 +277,7 @@ namespace Fieldbus.ConfigurationManager
 			// have no try/catch, so exceptions from the serial link reach the caller.
 			List<byte> lstCommand = new List<byte>();
 			lstCommand.Add(CommandIdentifier);
-			SerialComManager.Instance.SendCommand(ref lstCommand, CMDID.READ_STATE_TRANITIONS_LOG);
+			SerialComManager.Instance.SendCommand(ref lstCommand, CMDID.LOG_READ_REQUEST);
 		}
 
 		/// <summary>
@@ -285,7 +285,7 @@ namespace Fieldbus.ConfigurationManager
 		/// </summary>
 		public void ReadSerialNumber()
 		{
-			SerialComManager.Instance.SendModelSpecCommand(CMDID.READ_ATO_SPECIAL);
+			SerialComManager.Instance.SendModelSpecCommand(CMDID.SERIALNUM_REQUEST);
 		}
 
 		/// <summary>
@@ -296,7 +296,7 @@ namespace Fieldbus.ConfigurationManager
 			List<byte> lstCommand = new List<byte>();
 			// Convert.ToByte throws OverflowException if the mode value is outside 0 to 255.
 			lstCommand.Add(Convert.ToByte(deviceMode));
-			SerialComManager.Instance.SendCommand(ref lstCommand, CMDID.REQUEST_DEVICE_MODE);
+			SerialComManager.Instance.SendCommand(ref lstCommand, CMDID.DEVICEMODE_REQUEST);
 		}
 
 		/// <summary>
@@ -306,7 +306,7 @@ namespace Fieldbus.ConfigurationManager
 		{
 			List<byte> lstCommand = new List<byte>();
 			lstCommand.Add(Convert.ToByte(deviceMode));
-			SerialComManager.Instance.SendCommand(ref lstCommand, CMDID.RELEASE_DEVICE_MODE);
+			SerialComManager.Instance.SendCommand(ref lstCommand, CMDID.DEVICEMODE_RELEASE);
 		}
 
 		/// <summary>
@@ -314,7 +314,7 @@ namespace Fieldbus.ConfigurationManager
 		/// </summary>
 		public void ReadAllFileHeaders()
 		{
-			SerialComManager.Instance.SendModelSpecCommand(CMDID.READ_FILE_HEADER_INFO);
+			SerialComManager.Instance.SendModelSpecCommand(CMDID.Read_AllFileNames);
 		}
 		#endregion
 		#endregion

@@ -94,15 +94,15 @@ namespace Fieldbus.ConfigurationManager
 				// mode is set before the value.
 				GetRowNumberDetails(ref rowNum, ref dataTypeLen, "UserMode");
 				LstModifiedData.AddRange(CommandsManager.CreateTRCForWriteParams(rowNum, instance,
-				(short)Enums.ForceMode.ForceEnable, ConfigurationObject.DIGITAL_OUTPUT, dataTypeLen));
+				(short)Enums.USERMODE.FORCE, ConfigurationObject.DO, dataTypeLen));
 
 				GetRowNumberDetails(ref rowNum, ref dataTypeLen, "ForceValue");
 				LstModifiedData.AddRange(CommandsManager.CreateTRCForWriteParams(rowNum, instance,
-					dataValue, ConfigurationObject.DIGITAL_OUTPUT, dataTypeLen));
+					dataValue, ConfigurationObject.DO, dataTypeLen));
 
 				// This flag is set before sending; nothing in this method clears it.
 				SerialComManager.Instance.BlnInProgress = true;
-				SerialComManager.Instance.SendCommand(ref LstModifiedData, CMDID.MULTIPLE_WRITE);
+				SerialComManager.Instance.SendCommand(ref LstModifiedData, CMDID.PARAM_WRITE_REQUEST);
 
 			}
 			catch (Exception ex)
@@ -178,7 +178,7 @@ namespace Fieldbus.ConfigurationManager
 				CommandsManager commandManager = new CommandsManager();
 				List<byte> lstCommand = commandManager.CreateTRCListForSelectiveParams(2, 36, 3,
 						  ConfigurationObject.IOCONFIG).ToList();
-				SerialComManager.Instance.SendCommand(ref lstCommand, CMDID.MULTIPLE_READ_FORCE);
+				SerialComManager.Instance.SendCommand(ref lstCommand, CMDID.ALL_PARAM_READ_REQUEST);
 			}
 			catch (Exception ex)
 			{

@@ -8,9 +8,8 @@ using Fieldbus.LogUtility;
 using NLog;
 using Fieldbus.DAL;
 using Fieldbus.DAL.DTO;
-using Fieldbus.DAL.Repository;
 using Fieldbus.DAL.Constants;
-using Fieldbus.DAL.Constants.Enums;
+using static Fieldbus.DAL.Constants.Enums;
 using Fieldbus.ConfigurationManager;
 
 
@@ -68,7 +67,7 @@ namespace Fieldbus.ConfigurationManager
                                 int DataSize = rowNumberAttribute.DataTypeLength;
                                 // Writes the caller's ForceOption into the ForceExitMode row of
                                 // this channel.
-                                List<byte> readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objNewValue.ChanNum), ForceOption, ConfigurationObject.Valve, DataSize);
+                                List<byte> readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objNewValue.ChanNum), ForceOption, ConfigurationObject.VALVE, DataSize);
                                 LstModifiedData.AddRange(readCmds);
                                 LstData.Add(readCmds.ToArray());
                             }
@@ -85,7 +84,7 @@ namespace Fieldbus.ConfigurationManager
                                 int Rownum = rowNumberAttribute.RowNum;
                                 int DataSize = rowNumberAttribute.DataTypeLength;
                                 //write value  to DB for usermode change
-                                List<byte> readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objNewValue.ChanNum), Convert.ToInt16(0), ConfigurationObject.Valve, DataSize);
+                                List<byte> readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objNewValue.ChanNum), Convert.ToInt16(0), ConfigurationObject.VALVE, DataSize);
                                 LstModifiedData.AddRange(readCmds);
                                 LstData.Add(readCmds.ToArray());
                             }
@@ -135,7 +134,7 @@ namespace Fieldbus.ConfigurationManager
                                     {
                                         int Rownum = rowNumberAttribute.RowNum;
                                         int DataSize = rowNumberAttribute.DataTypeLength;
-                                        List<byte> readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objDigitalOutputDTO.ChannelNum), ForceOption, ConfigurationObject.DigitalOut, DataSize);
+                                        List<byte> readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objDigitalOutputDTO.ChannelNum), ForceOption, ConfigurationObject.DO, DataSize);
                                         LstModifiedData.AddRange(readCmds);
                                         LstData.Add(readCmds.ToArray());
                                     }
@@ -151,7 +150,7 @@ namespace Fieldbus.ConfigurationManager
                                         int Rownum = rowNumberAttribute.RowNum;
                                         int DataSize = rowNumberAttribute.DataTypeLength;
                                         //write value  to DB for usermode change
-                                        List<byte> readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objDigitalOutputDTO.ChannelNum), Convert.ToInt16(0), ConfigurationObject.DigitalOut, DataSize);
+                                        List<byte> readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objDigitalOutputDTO.ChannelNum), Convert.ToInt16(0), ConfigurationObject.DO, DataSize);
                                         LstModifiedData.AddRange(readCmds);
                                         LstData.Add(readCmds.ToArray());
                                     }
@@ -192,7 +191,7 @@ namespace Fieldbus.ConfigurationManager
                             // This lookup is not used to build the frame.
                             PropertyInfo propForceValue = typeof(DigitalOutputDTO).GetProperty("ForceValue");
                             //write value  to DB for usermode change
-                            List<byte> ReadCmd = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objDigitalOutputDTO.ChannelNum), objDigitalOutputDTO.UserMode, ConfigurationObject.DigitalOut, DataSize);
+                            List<byte> ReadCmd = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objDigitalOutputDTO.ChannelNum), objDigitalOutputDTO.UserMode, ConfigurationObject.DO, DataSize);
                             LstModifiedData.AddRange(ReadCmd);
                             LstData.Add(ReadCmd.ToArray());
 
@@ -237,7 +236,7 @@ namespace Fieldbus.ConfigurationManager
                             if (propForceValue != null)
                             {
                                 //write value  to DB for usermode change
-                                List<byte> readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, firstGridValveDataList[i].ChanNum, firstGridValveDataList[i].UserMode, ConfigurationObject.Valve, DataSize);
+                                List<byte> readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, firstGridValveDataList[i].ChanNum, firstGridValveDataList[i].UserMode, ConfigurationObject.VALVE, DataSize);
                                 LstModifiedData.AddRange(readCmds);
                                 LstData.Add(readCmds.ToArray());
                             }
@@ -263,15 +262,15 @@ namespace Fieldbus.ConfigurationManager
             try
             {
                 _commandManager.LstAllInstanceConfigObjects.Clear();
-                _commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.BOIcard, new Dictionary<int, int>() { { 3, 37 } });
+                _commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.IOCONFIG, new Dictionary<int, int>() { { 3, 37 } });
 
-                _commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.Valve, new Dictionary<int, int>() { { 8, 8 }, { 11, 11 }, { 20, 20 } });
-                _commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.Comm, new Dictionary<int, int>() { { 4, 4 }, { 6, 6 }, { 11, 11 }, { 18, 21 } });
-                _commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.AnalogOut, new Dictionary<int, int>() { { 8, 8 }, { 10, 10 } });
-                _commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.DigitalOut, new Dictionary<int, int>() { { 7, 7 }, { 10, 10 }, { 19, 19 } });
-                _commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.ChannelsCorrection, new Dictionary<int, int>() { { 32, 32 } });
-                _commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.System, new Dictionary<int, int>() { { 16, 19 }, { 22, 22 }, { 29, 31 }, { 44, 44 }, { 46, 57 }, { 61, 61 } });
-                _commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.Device, new Dictionary<int, int>() { { 6, 7 }, { 12, 13 }, { 15, 15 }, { 18, 18 } });
+                _commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.VALVE, new Dictionary<int, int>() { { 8, 8 }, { 11, 11 }, { 20, 20 } });
+                _commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.COMM, new Dictionary<int, int>() { { 4, 4 }, { 6, 6 }, { 11, 11 }, { 18, 21 } });
+                _commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.DI, new Dictionary<int, int>() { { 8, 8 }, { 10, 10 } });
+                _commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.DO, new Dictionary<int, int>() { { 7, 7 }, { 10, 10 }, { 19, 19 } });
+                _commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.IOLINK, new Dictionary<int, int>() { { 32, 32 } });
+                _commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.SYSTEM, new Dictionary<int, int>() { { 16, 19 }, { 22, 22 }, { 29, 31 }, { 44, 44 }, { 46, 57 }, { 61, 61 } });
+                _commandManager.LstAllInstanceConfigObjects.Add(ConfigurationObject.MODULE, new Dictionary<int, int>() { { 6, 7 }, { 12, 13 }, { 15, 15 }, { 18, 18 } });
                 _commandManager.CreateTRCListForAllInstances();
             }
             catch (Exception ex)
@@ -288,7 +287,7 @@ namespace Fieldbus.ConfigurationManager
             List<byte> readCmds = new List<byte>();
 
                     readCmds.Add(Convert.ToByte(deviceMode));
-                    SerialComManager.Instance.SendCommand(ref readCmds, CMDID.ChangeMode);
+                    SerialComManager.Instance.SendCommand(ref readCmds, CMDID.DEVICEMODE_REQUEST);
         }
         private readonly CommandsManager _commandManager = new CommandsManager();
     }

@@ -1,9 +1,8 @@
 using Fieldbus.ConfigurationManager;
 using Fieldbus.DAL;
 using Fieldbus.DAL.Constants;
-using Fieldbus.DAL.Constants.Enums;
+using static Fieldbus.DAL.Constants.Enums;
 using Fieldbus.DAL.DTO;
-using Fieldbus.DAL.Repository;
 using Fieldbus.LogUtility;
 using NLog;
 using System;
@@ -54,7 +53,7 @@ namespace Fieldbus.ConfigurationManager
                                 int Rownum = rowNumberAttribute.RowNum;
                                 int DataSize = rowNumberAttribute.DataTypeLength;
                                 // System settings are always written to instance 1.
-                                LstModifiedData.AddRange(CommandsManager.CreateTRCForWriteParams(Rownum, 1, prop.GetValue(objNewValue, null), ConfigurationObject.System, DataSize));
+                                LstModifiedData.AddRange(CommandsManager.CreateTRCForWriteParams(Rownum, 1, prop.GetValue(objNewValue, null), ConfigurationObject.SYSTEM, DataSize));
                             }
                         }
                     }
@@ -93,7 +92,7 @@ namespace Fieldbus.ConfigurationManager
                                 int Rownum = rowNumberAttribute.RowNum;
                                 int DataSize = rowNumberAttribute.DataTypeLength;
                                 // Communication settings are always written to instance 3.
-                                LstModifiedData.AddRange(CommandsManager.CreateTRCForWriteParams(Rownum, 3, prop.GetValue(objNewValue, null), ConfigurationObject.Comm, DataSize));
+                                LstModifiedData.AddRange(CommandsManager.CreateTRCForWriteParams(Rownum, 3, prop.GetValue(objNewValue, null), ConfigurationObject.COMM, DataSize));
                             }
                         }
                 }

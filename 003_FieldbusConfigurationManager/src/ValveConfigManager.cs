@@ -2,9 +2,8 @@ using Fieldbus.ConfigurationManager;
 using Fieldbus.CommunicationManager;
 using Fieldbus.DAL;
 using Fieldbus.DAL.Constants;
-using Fieldbus.DAL.Constants.Enums;
+using static Fieldbus.DAL.Constants.Enums;
 using Fieldbus.DAL.DTO;
-using Fieldbus.DAL.Repository;
 using Fieldbus.LogUtility;
 using NLog;
 using System;
@@ -103,7 +102,7 @@ namespace Fieldbus.ConfigurationManager
                                 int DataSize = rowNumberAttribute.DataTypeLength;
                                 // Each changed property becomes one frame addressed by the row's
                                 // channel number.
-                                List<byte> readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, objNewValue.ChanNum, prop.GetValue(objNewValue, null), ConfigurationObject.Valve, DataSize);
+                                List<byte> readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, objNewValue.ChanNum, prop.GetValue(objNewValue, null), ConfigurationObject.VALVE, DataSize);
                                 LstModifiedData.AddRange(readCmds);
                                 LstData.Add(readCmds.ToArray());
                             }
@@ -145,7 +144,7 @@ namespace Fieldbus.ConfigurationManager
                 }
                 // If UserMode lacks the attribute, row 0 with size 0 is sent. The value 1 sets the
                 // user mode ahead of the force value in the same frame.
-                readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToUInt16(valveEntity.ChanNum), Convert.ToInt16(1), ConfigurationObject.Valve, DataSize);
+                readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToUInt16(valveEntity.ChanNum), Convert.ToInt16(1), ConfigurationObject.VALVE, DataSize);
                 PropertyInfo propForceValue = valveEntity.GetType().GetProperty("ForceValue");
                 if (propForceValue != null)
                 {
@@ -158,10 +157,10 @@ namespace Fieldbus.ConfigurationManager
                 }
                 // Both parameters go in one Write command, user mode first and then force value.
                 readCmds = readCmds.Concat(CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToUInt16(valveEntity.ChanNum),
-                    Convert.ToUInt16(ForceVal), ConfigurationObject.Valve, DataSize)).ToList();
+                    Convert.ToUInt16(ForceVal), ConfigurationObject.VALVE, DataSize)).ToList();
                 // Set before sending so the serial manager treats a transfer as in progress.
                 SerialComManager.Instance.BlnInProgress = true;
-                SerialComManager.Instance.SendCommand(ref readCmds, CMDID.Write);
+                SerialComManager.Instance.SendCommand(ref readCmds, CMDID.PARAM_WRITE_REQUEST);
             }
             catch (Exception ex)
             {
@@ -176,8 +175,8 @@ namespace Fieldbus.ConfigurationManager
                 CommandsManager _commandManager = new CommandsManager();
                 // The arguments 4, 19 and 32 are passed to CommandsManager as they stand; their
                 // meaning is defined there.
-                List<byte> readCmds = _commandManager.CreateTRCListForSelectiveParams(4, 19, 32, ConfigurationObject.Valve).ToList();
-                SerialComManager.Instance.SendCommand(ref readCmds, CMDID.Read);
+                List<byte> readCmds = _commandManager.CreateTRCListForSelectiveParams(4, 19, 32, ConfigurationObject.VALVE).ToList();
+                SerialComManager.Instance.SendCommand(ref readCmds, CMDID.ALL_PARAM_READ_REQUEST);
             }
             catch (Exception ex)
             {

@@ -8,9 +8,8 @@ using Fieldbus.LogUtility;
 using NLog;
 using Fieldbus.DAL;
 using Fieldbus.DAL.DTO;
-using Fieldbus.DAL.Repository;
 using Fieldbus.DAL.Constants;
-using Fieldbus.DAL.Constants.Enums;
+using static Fieldbus.DAL.Constants.Enums;
 using Fieldbus.ConfigurationManager;
 
 namespace Fieldbus.ConfigurationManager
@@ -40,8 +39,8 @@ namespace Fieldbus.ConfigurationManager
                     }
                 }
                 // If ForceValue lacks the attribute, row 0 with size 0 is sent.
-                List<byte> readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToUInt16(valveEntity.ChanNum), Convert.ToInt32(ForceVal), ConfigurationObject.Valve, DataSize);
-                SerialComManager.Instance.SendCommand(ref readCmds, CMDID.Write);
+                List<byte> readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToUInt16(valveEntity.ChanNum), Convert.ToInt32(ForceVal), ConfigurationObject.VALVE, DataSize);
+                SerialComManager.Instance.SendCommand(ref readCmds, CMDID.PARAM_WRITE_REQUEST);
             }
             catch (Exception ex)
             {
