@@ -1066,12 +1066,10 @@ namespace Fieldbus.CommunicationManager
                 {
                     byte[] resultBytes = binaryData.ReadBytes(2);
                     rcvReadDataResponseFrame.Data = resultBytes;
-                    index = index + (_intTRCLength + 1 + rcvReadDataResponseFrame.DataLengthOfParam);
                 }
                 else
                 {
                     rcvReadDataResponseFrame.Data = binaryData.ReadBytes(rcvReadDataResponseFrame.DataLengthOfParam);
-                    index = index + (_intTRCLength + 1 + rcvReadDataResponseFrame.DataLengthOfParam);
                 }
                 _lstPayload.Add(rcvReadDataResponseFrame);
             }
