@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using Fieldbus.Common;
 using Fieldbus.Common.Common;
 using Fieldbus.Configuration.LanguageResource;
 using Fieldbus.Configuration.View.CommonControls;
@@ -656,6 +655,13 @@ namespace Fieldbus.Configuration.ViewModel
             var temp = CommunicationStatus;
             if (temp != null)
                 temp(this, null);
+        }
+
+        /// <summary>
+        /// Implements method from the interface IViewModel. No reply is routed to this page.
+        /// </summary>
+        public void Execute(ref DataEventArgs args)
+        {
         }
 
         /// <summary>

@@ -4,6 +4,7 @@ using Fieldbus.DAL;
 using Fieldbus.DAL.DTO;
 using Fieldbus.LogUtility;
 using NLog;
+using static Fieldbus.DAL.Constants.Enums;
 using System;
 using System.Globalization;
 using System.Linq;
@@ -237,7 +238,7 @@ namespace Fieldbus.Configuration.ViewModel
         
         private bool ConnectionVisibility()
         {
-            if (this.CommData.PortOwner == (ushort)PortOwner.PortAly1)
+            if (this.CommData.PortOwner == (ushort)PORTOWNER.ETHERNETIP)
             {
                 return true;
             }
@@ -267,7 +268,7 @@ namespace Fieldbus.Configuration.ViewModel
                     // BlueToothOnOffStatus and BlueToothStatus share SystemData.BlueToothStatus.
                     // Each setter raises only its own name, so BlueToothStatus is raised
                     // separately below.
-                    this.BlueToothOnOffStatus = (ushort)ProductSupportStatus.DefaultStatus;
+                    this.BlueToothOnOffStatus = (ushort)ON_OFF.OFF;
                     this.IsBlueToothOn = false;
                     this.NotifyPropertyChanged("BlueToothStatus");
                 }
@@ -308,7 +309,7 @@ namespace Fieldbus.Configuration.ViewModel
         /// </summary>
         public void AssignDeviceName()
         {
-            if (this.CommData.PortOwner == (ushort)PortOwner.PortDeviceNet2)
+            if (this.CommData.PortOwner == (ushort)PORTOWNER.PROFINET)
             {
                 DeviceName = StationName;
             }

@@ -10,15 +10,12 @@ using Fieldbus.Common.Common;
 using Fieldbus.ConfigurationManager;
 using Fieldbus.Configuration.View.CommonControls;
 using Fieldbus.Configuration.ViewModel.CommonControlsViewModel;
-using Fieldbus.DAL.Model;
 using Fieldbus.CommunicationManager;
 using Fieldbus.DAL;
 using Fieldbus.DAL.DTO;
 using Fieldbus.DAL.Constants;
 using static Fieldbus.DAL.Constants.Enums;
 using NLog;
-using Fieldbus.DAL.Utilities;
-using Fieldbus.DAL.Constants.Constants;
 using Constants = Fieldbus.Common.Common.Constants;
 using Fieldbus.LogUtility;
 using Fieldbus.Configuration.LanguageResource;
@@ -300,7 +297,7 @@ namespace Fieldbus.Configuration.ViewModel
 				// control.
 				if(IsForced && Constants.IsReconnected)
 				{
-					MessageBoxResult result = CustomMessageBox.Show(LanguageHandlerService.GetValue("Warning"), String.Format("{0} {1}", LanguageHandlerService.GetValue("status_Instruction_Valve_Force").Replace('*', ' '), LanguageHandlerService.GetValue("wng_Msg_Force")), MessageBoxButton.YesNo, CustomMessageBox.MessageBoxImage.Warning, CustomMessageBox.MessageBoxAlignment.Center);
+					MessageBoxResult result = CustomMessageBox.Show(LanguageHandlerService.GetValue("msg_Warning"), String.Format("{0} {1}", LanguageHandlerService.GetValue("status_Instruction_Valve_Force").Replace('*', ' '), LanguageHandlerService.GetValue("wng_Msg_Force")), MessageBoxButton.YesNo, CustomMessageBox.MessageBoxImage.Warning, CustomMessageBox.MessageBoxAlignment.Center);
 					if(result == MessageBoxResult.Yes)
 					{
 						blnIsWait = true;
@@ -372,7 +369,7 @@ namespace Fieldbus.Configuration.ViewModel
 			SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_ForceExit");
 			// Writes the collected restore list. The reply comes back under the Action_ForceExit
 			// topic and is handled in CheckForceModeExitStatus.
-			SerialComManager.Instance.SendWriteCommand(ref _statusViewManager.LstData, CMDID.Write);
+			SerialComManager.Instance.SendWriteCommand(ref _statusViewManager.LstData, CMDID.PARAM_WRITE_REQUEST);
 		}
 
 		private void ReleaseDeviceControl()
@@ -522,7 +519,7 @@ namespace Fieldbus.Configuration.ViewModel
 				}
 				else
 				{
-					MasterViewViewModel.Instance.deviceMode = DEVICEMODE.PLC;
+					MasterViewViewModel.Instance.deviceMode = DEVICEMODE.RUN;
 					if(task != null && !task.IsCompleted)
 					{
 						task.Start();
@@ -549,7 +546,7 @@ namespace Fieldbus.Configuration.ViewModel
 				{
 					// First throws when no PASSWORD frame is present. The catch below logs it, and
 					// polling is then not restarted.
-					WriteDataResponseFrame response = args.LstAckPayload.First(x => x.ObjCode == (short)SYSTEM_DATA.PASSWORD);
+					WriteDataResponseFrame response = args.LstAckPayload.First(x => x.ObjCode == (short)Enums.ConfigurationObject.SYSTEM);
 					if(response.AckOrNack == (short)ACKNACK.ACK)
 					{
 						SaveStatusAck();
@@ -588,7 +585,7 @@ namespace Fieldbus.Configuration.ViewModel
 			// into the ErrorCode enum. Enum.Parse throws if that text names no member.
 			ErrorCode error = (ErrorCode)Enum.Parse(typeof(ErrorCode), response.ErrorCode[1].ToString());
 			Constants.StatusBarStatus = LanguageHandlerService.GetValue(Enums.GetEnumDescription(error));
-			CustomMessageBox.Show(LanguageHandlerService.GetValue("msg_SaveError"), 
+			CustomMessageBox.Show(LanguageHandlerService.GetValue("err_Msg_SaveError"), 
                 LanguageHandlerService.GetValue(Enums.GetEnumDescription(error)), MessageBoxButton.OK, CustomMessageBox.MessageBoxImage.Error);
 		}
 		#endregion
@@ -699,14 +696,14 @@ namespace Fieldbus.Configuration.ViewModel
                 // then skips CallBack and the timer restart.
                 if (args.LstAckPayload.Count > 0)
                 {
-                    WriteDataResponseFrame doForceResponse = args.LstAckPayload.First(x => x.ObjCode == (short)ForceDataCode.DO_FORCE);
+                    WriteDataResponseFrame doForceResponse = args.LstAckPayload.First(x => x.ObjCode == (short)Enums.ConfigurationObject.DO);
                     if (doForceResponse.AckOrNack == (short)ACKNACK.ACK)
                     {
                         // Constants.IsForced is true only while the row is being updated. It is
                         // reset right after the update.
                         Constants.IsForced = true;
                         int lstIndex = _deviceStatusControlViewModel.LstDOData.FindIndex(x => x.ChannelNum == doForceResponse.Instance);
-                        _deviceStatusControlViewModel.LstDOData[lstIndex].UserMode = (short)DataMode.FORCED;
+                        _deviceStatusControlViewModel.LstDOData[lstIndex].UserMode = (short)USERMODE.FORCE;
                         // Flips the displayed value, e.g. 0 becomes 1, and any other value becomes
                         // 0. A FindIndex miss gives -1, which throws on indexing.
                         _deviceStatusControlViewModel.LstDOData[lstIndex].SelectedValue = (_deviceStatusControlViewModel.LstDOData[lstIndex].SelectedValue.ToString() == "0") ? (short)1 : (short)0;
@@ -716,7 +713,7 @@ namespace Fieldbus.Configuration.ViewModel
                     }
                     else
                     {
-                        PortConfigViewModel.SaveStatusNack(doForceResponse);
+                        SaveStatusNack(doForceResponse);
                     }
                 }
 
@@ -736,7 +733,7 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 if (args.LstAckPayload.Count > 0)
                 {
-                    WriteDataResponseFrame valveForceResponse = args.LstAckPayload.First(x => x.ObjCode == (short)ForceDataCode.VALVE_FORCE);
+                    WriteDataResponseFrame valveForceResponse = args.LstAckPayload.First(x => x.ObjCode == (short)Enums.ConfigurationObject.VALVE);
                     if (valveForceResponse.AckOrNack == (short)ACKNACK.ACK)
                     {
                         Constants.IsForced = true;
@@ -748,7 +745,7 @@ namespace Fieldbus.Configuration.ViewModel
                     }
                     else
                     {
-                        PortConfigViewModel.SaveStatusNack(valveForceResponse);
+                        SaveStatusNack(valveForceResponse);
                     }
                 }
                 CallBack();
@@ -768,7 +765,7 @@ namespace Fieldbus.Configuration.ViewModel
         {
             if (index >= 0)
             {
-                _valveStatusControlViewModel.FirstGridValveDataList[index].UserMode = (short)DataMode.FORCED;
+                _valveStatusControlViewModel.FirstGridValveDataList[index].UserMode = (short)USERMODE.FORCE;
                 _valveStatusControlViewModel.FirstGridValveDataList[index].SelectedValue = (_valveStatusControlViewModel.FirstGridValveDataList[index].SelectedValue.ToString() == "0") ? (short)1 : (short)0;
                 NotifyPropertyChanged("ValveStatusControlViewModel");
                 Constants.IsForced = false;
@@ -776,7 +773,7 @@ namespace Fieldbus.Configuration.ViewModel
             }
             else if (indexSecondGridIndex >= 0)
             {
-                _valveStatusControlViewModel.SecondGridValveDataList[indexSecondGridIndex].UserMode = (short)DataMode.FORCED;
+                _valveStatusControlViewModel.SecondGridValveDataList[indexSecondGridIndex].UserMode = (short)USERMODE.FORCE;
                 _valveStatusControlViewModel.SecondGridValveDataList[indexSecondGridIndex].SelectedValue = (_valveStatusControlViewModel.SecondGridValveDataList[indexSecondGridIndex].SelectedValue.ToString() == "0") ? (short)1 : (short)0;
                 NotifyPropertyChanged("ValveStatusControlViewModel");
                 Constants.IsForced = false;
@@ -792,15 +789,15 @@ namespace Fieldbus.Configuration.ViewModel
 		{
 			try
 			{
-				if(_valveStatusControlViewModel.FirstGridValveDataList.Where(x => x.UserMode == (short)DataMode.FORCED).Count() > 0 || _valveStatusControlViewModel.LstFirstGridValveDataCache.Where(x => x.UserMode == (short)DataMode.FORCED).Count() > 0)
+				if(_valveStatusControlViewModel.FirstGridValveDataList.Where(x => x.UserMode == (short)USERMODE.FORCE).Count() > 0 || _valveStatusControlViewModel.LstFirstGridValveDataCache.Where(x => x.UserMode == (short)USERMODE.FORCE).Count() > 0)
 				{
 					IsForced = true;
 				}
-				else if(_valveStatusControlViewModel.SecondGridValveDataList.Where(x => x.UserMode == (short)DataMode.FORCED).Count() > 0 || _valveStatusControlViewModel.LstSecondGridValveDataCache.Where(x => x.UserMode == (short)DataMode.FORCED).Count() > 0)
+				else if(_valveStatusControlViewModel.SecondGridValveDataList.Where(x => x.UserMode == (short)USERMODE.FORCE).Count() > 0 || _valveStatusControlViewModel.LstSecondGridValveDataCache.Where(x => x.UserMode == (short)USERMODE.FORCE).Count() > 0)
 				{
 					IsForced = true;
 				}
-				else if(_deviceStatusControlViewModel.LstDOData.Where(x => x.UserMode == (short)DataMode.FORCED).Count() > 0 || _deviceStatusControlViewModel.LstDODataCache.Where(x => x.UserMode == (short)DataMode.FORCED).Count() > 0)
+				else if(_deviceStatusControlViewModel.LstDOData.Where(x => x.UserMode == (short)USERMODE.FORCE).Count() > 0 || _deviceStatusControlViewModel.LstDODataCache.Where(x => x.UserMode == (short)USERMODE.FORCE).Count() > 0)
 				{
 					IsForced = true;
 				}

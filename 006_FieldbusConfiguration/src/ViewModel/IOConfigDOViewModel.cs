@@ -12,9 +12,7 @@ namespace Fieldbus.Configuration.ViewModel
     using Fieldbus.Configuration.LanguageResource;
     using Fieldbus.Configuration.View.CommonControls;
     using Fieldbus.DAL.DTO;
-    using ConfigurationManager = Fieldbus.CommunicationManager.ConfigurationManager;
     using Fieldbus.LogUtility;
-    using Fieldbus.Configuration.View.CommonControls.FDTOperationStatus;
     #endregion NameSpaces
 
     [ExcludeFromCodeCoverage]

@@ -9,7 +9,6 @@ using Fieldbus.Common.Common;
 using Fieldbus.Configuration.LanguageResource;
 using Fieldbus.Configuration.Utils;
 using Fieldbus.Configuration.View.CommonControls;
-using Fieldbus.Common;
 using Fieldbus.CommunicationManager;
 using Fieldbus.DAL;
 using Fieldbus.DAL.Constants;
@@ -491,7 +490,7 @@ namespace Fieldbus.Configuration.ViewModel
                     // ActionName must be set before sending. Execute routes the reply by comparing
                     // its Topic to these same localized strings.
                     SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_UploadIODD");
-                    SerialComManager.Instance.SendCommand(ref LstFileData, CMDID.WriteIODD);
+                    SerialComManager.Instance.SendCommand(ref LstFileData, CMDID.ADD_IODD_FILE);
                     UploadIsEnabled = false;
                     // ShowDialog blocks here. The loading dialog is closed from Execute when the
                     // final reply or a NACK arrives.
@@ -542,7 +541,7 @@ namespace Fieldbus.Configuration.ViewModel
                         Constants._retryMaxCount = 30;
                         SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_DeleteIODD");
 
-                        SerialComManager.Instance.SendIODDInformationCommand((short)fileSeqNum, CMDID.WriteDeleteIODD);
+                        SerialComManager.Instance.SendIODDInformationCommand((short)fileSeqNum, CMDID.DELETE_IODD_FILE);
 
                         loadingControl.ShowDialog();
                     }
@@ -665,7 +664,7 @@ namespace Fieldbus.Configuration.ViewModel
                     }
 
                     SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_UploadGraphic");
-                    SerialComManager.Instance.SendCommand(ref LstImageFileData, CMDID.WriteGraphics);
+                    SerialComManager.Instance.SendCommand(ref LstImageFileData, CMDID.ADD_GRAPHIC_FILE);
                 }
             }
             catch (Exception ex)
@@ -743,7 +742,7 @@ namespace Fieldbus.Configuration.ViewModel
             try
             {
                 SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_UploadVendorGraphic");
-                SerialComManager.Instance.SendCommand(ref LstVendorImageFileData, CMDID.WriteVendorGraphics);
+                SerialComManager.Instance.SendCommand(ref LstVendorImageFileData, CMDID.ADD_VENDOR_LOGO);
 
             }
             catch (Exception ex)
@@ -784,7 +783,7 @@ namespace Fieldbus.Configuration.ViewModel
         private void GetIODDFileInfo()
         {
             SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_ReadAllFileNames");
-            SerialComManager.Instance.SendModelSpecCommand(CMDID.ReadAllFileNames);
+            SerialComManager.Instance.SendModelSpecCommand(CMDID.Read_AllFileNames);
         }
 
         /// <summary>

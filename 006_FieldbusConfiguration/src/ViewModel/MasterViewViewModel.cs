@@ -3,7 +3,6 @@ using Fieldbus.Configuration.LanguageResource;
 using Fieldbus.Configuration.View;
 using Fieldbus.Configuration.View.CommonControls;
 using Fieldbus.Configuration.ViewModel.CommonControlsViewModel;
-using Fieldbus.Configuration.ViewModel.ModuleViewModel;
 using Fieldbus.Communication;
 using Fieldbus.CommunicationManager;
 using Fieldbus.ConfigurationManager;
@@ -480,7 +479,7 @@ namespace Fieldbus.Configuration.ViewModel
                     _moduleConfigChecked = true;
                     SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_DeviceModeRequest");
                     // The reply is handled by the DeviceModeRequest branch of Execute.
-                    deviceMode = DEVICEMODE.FORCEMODEREQUEST;
+                    deviceMode = DEVICEMODE.CONFIGURATION;
                     _masterManager.RequestDeviceMode(deviceMode);
                     _blnIsLoginWindow = false;
                     
@@ -536,7 +535,7 @@ namespace Fieldbus.Configuration.ViewModel
                 // it to close.
                 if (_moduleConfigChecked)
                 {
-                    if (Instance.deviceMode == DEVICEMODE.FORCEMODE && PLCIsChecked == false)
+                    if (Instance.deviceMode == DEVICEMODE.FORCE && PLCIsChecked == false)
                     {
                         _moduleConfigChecked = !_moduleConfigChecked;
                     }
@@ -552,7 +551,7 @@ namespace Fieldbus.Configuration.ViewModel
                 if (SerialConnectionAdapter.DisplayConnectionStatus && Instance.IsConfigEnabled == true && _moduleConfigChecked == false)
                 {
                     SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_DeviceModeRelease");
-                    _masterManager.ReleaseDeviceMode(DEVICEMODE.FORCEMODEREQUEST);
+                    _masterManager.ReleaseDeviceMode(DEVICEMODE.CONFIGURATION);
                 }
             }
         }
@@ -599,7 +598,7 @@ namespace Fieldbus.Configuration.ViewModel
                 _uiContent = value;
                 // Device mode selection is off in force mode, on the force page, or while a PLC is
                 // connected.
-                IsDeviceMode = (deviceMode == DEVICEMODE.FORCEMODE || (UIContent != null && UIContent is ForceModeViewModel) || Constants.PLCConnectionStatus) ? false : true;
+                IsDeviceMode = (deviceMode == DEVICEMODE.FORCE || (UIContent != null && UIContent is ForceModeViewModel) || Constants.PLCConnectionStatus) ? false : true;
                 NotifyPropertyChanged("UIContent");
             }
         }
@@ -1320,7 +1319,7 @@ namespace Fieldbus.Configuration.ViewModel
 
             // A module error or mismatch disables force login, but the read still proceeds.
             if (_statusControlViewModel.DeviceInformationControlViewModel.SystemData.ModuleStatus == Convert.ToInt32(MODELSPECSTATUS.MODULE_ERROR) ||
-                _statusControlViewModel.DeviceInformationControlViewModel.SystemData.ModuleStatus == Convert.ToInt32(MODELSPECSTATUS.MISMATCH))
+                _statusControlViewModel.DeviceInformationControlViewModel.SystemData.ModuleStatus == Convert.ToInt32(MODELSPECSTATUS.MODESPEC_ERROR))
             {
                 CustomMessageBox.Show(LanguageHandlerService.GetValue("wng_Msg_ModuleErrorConfiguration"), System.Windows.MessageBoxButton.OK, CustomMessageBox.MessageBoxImage.Warning);
                 _forceControlViewModel.IsLoggedInEnable = false;
@@ -1378,12 +1377,12 @@ namespace Fieldbus.Configuration.ViewModel
             // Start Task only when valid
             if (!(UIContent is ForceModeViewModel) || (UIContent is ForceModeViewModel) && !_forceControlViewModel.blnIsWait)
             {
-                // A menu item chosen while deviceMode is FORCEMODE resets it to IDLE. The task
+                // A menu item chosen while deviceMode is FORCE resets it to RUN. The task
                 // then starts only if configuration access is already cleared; otherwise it stays
                 // unstarted until the DeviceModeRelease response starts it.
-                if (deviceMode == DEVICEMODE.FORCEMODE)
+                if (deviceMode == DEVICEMODE.FORCE)
                 {
-                    deviceMode = DEVICEMODE.IDLE;
+                    deviceMode = DEVICEMODE.RUN;
                     // For device mode request, there is a possiblity of task start due to timeout, so the following check is to ensure task is started only when configuration tab is disabled.
                     if (IsConfigEnabled == false)
                     {
@@ -1517,7 +1516,7 @@ namespace Fieldbus.Configuration.ViewModel
                     task = null;
                     task = new Task(act);
 
-                    // The task starts directly, so a FORCEMODE deviceMode is not reset and
+                    // The task starts directly, so a FORCE deviceMode is not reset and
                     // IsConfigEnabled is not checked.
                     if (!(UIContent is ForceModeViewModel) || (UIContent is ForceModeViewModel) && !_forceControlViewModel.blnIsWait)
                     {
@@ -1552,7 +1551,7 @@ namespace Fieldbus.Configuration.ViewModel
                 {
                     // Unlike the other log menus, this waits even when no poll is in progress.
                     commandGate.WaitOne(new TimeSpan(0, 0, 0, 10));
-                    ReadLogsData(LogsType.ERRORLOGS, 8,
+                    ReadLogsData(LogsType.Errors, 8,
                         LanguageHandlerService.GetValue("mnuItem_Errors"));
                 };
 
@@ -1578,7 +1577,7 @@ namespace Fieldbus.Configuration.ViewModel
                         commandGate.WaitOne(new TimeSpan(0, 0, 0, 10));
                     }
 
-                    ReadLogsData(LogsType.NORMALLOGS, 2,
+                    ReadLogsData(LogsType.Events, 2,
                         LanguageHandlerService.GetValue("mnuItem_Events"));
                 };
 
@@ -1604,7 +1603,7 @@ namespace Fieldbus.Configuration.ViewModel
                         commandGate.WaitOne(new TimeSpan(0, 0, 0, 10));
                     }
 
-                    ReadLogsData(LogsType.WARNINGLOGS, 4,
+                    ReadLogsData(LogsType.Warnings, 4,
                         LanguageHandlerService.GetValue("mnuItem_Warnings"));
                 };
 
@@ -1632,7 +1631,7 @@ namespace Fieldbus.Configuration.ViewModel
                         commandGate.WaitOne(new TimeSpan(0, 0, 0, 10));
                     }
 
-                    ReadLogsData(LogsType.DEBUGLOGS, 1,
+                    ReadLogsData(LogsType.Debug, 1,
                         LanguageHandlerService.GetValue("mnuItem_Debug"));
                 };
 
@@ -1698,7 +1697,7 @@ namespace Fieldbus.Configuration.ViewModel
                     // An expired session is never passed to a page. Configuration access is
                     // dropped, pop-ups are closed and a new session ID is requested; its response
                     // restarts the start-up chain in Execute.
-                    if (sessionError == ErrorCode.SESSION_ID_NOT_ACTIVE)
+                    if (sessionError == ErrorCode.SESSION_ID_NOT_ASSIGNED)
                     {
                         CloseProgress();
                         CustomMessageBox.Show("", LanguageHandlerService.GetValue("err_Msg_SessionTimeout"), System.Windows.MessageBoxButton.OK, CustomMessageBox.MessageBoxImage.Error);
@@ -1878,7 +1877,7 @@ namespace Fieldbus.Configuration.ViewModel
                 // Polling stops before the send; the ExtendBLETimer reply calls ContinueProcess.
                 StopCurrentProcess();
                 Instance.ShowProgress();
-                SerialComManager.Instance.SendCommand(ref upCmd.LstModifiedData, CMDID.SYSTEMDATASAVE);
+                SerialComManager.Instance.SendCommand(ref upCmd.LstModifiedData, CMDID.PARAM_WRITE_REQUEST);
                 cSystemData.BlueToothTime = OldSystemData.BlueToothTime;
                 upCmd.LstModifiedData.Clear();
             }
@@ -1972,7 +1971,7 @@ namespace Fieldbus.Configuration.ViewModel
             // Checks run in priority order: module error or mismatch, pending reboot, PLC
             // connected, then normal.
             if (_statusControlViewModel.DeviceInformationControlViewModel.SystemData.ModuleStatus == Convert.ToInt32(MODELSPECSTATUS.MODULE_ERROR) ||
-                _statusControlViewModel.DeviceInformationControlViewModel.SystemData.ModuleStatus == Convert.ToInt32(MODELSPECSTATUS.MISMATCH))
+                _statusControlViewModel.DeviceInformationControlViewModel.SystemData.ModuleStatus == Convert.ToInt32(MODELSPECSTATUS.MODESPEC_ERROR))
             {
                 ConfigTabEnabled = false;
                 _forceControlViewModel.IsLoggedInEnable = false;
@@ -2006,7 +2005,7 @@ namespace Fieldbus.Configuration.ViewModel
                 _forceControlViewModel.IsLoggedInEnable = true;
                 // Pin configuration is enabled only outside force mode and with configuration
                 // access.
-                _portConfigControlViewModel.PinConfigEnabled = (deviceMode != DEVICEMODE.FORCEMODE) && IsConfigEnabled ? true : false;
+                _portConfigControlViewModel.PinConfigEnabled = (deviceMode != DEVICEMODE.FORCE) && IsConfigEnabled ? true : false;
 
                 ModuleConfigEnabled = true;
             }
@@ -2199,8 +2198,8 @@ namespace Fieldbus.Configuration.ViewModel
             if (args.Topic == LanguageHandlerService.GetValue("Action_ReadSerialNumber"))
             {
                 _statusControlViewModel.DeviceInformationControlViewModel.SerialNumber = args.SerialNum;
-                // deviceMode returns to IDLE once the serial number is known.
-                deviceMode = DEVICEMODE.IDLE;
+                // deviceMode returns to RUN once the serial number is known.
+                deviceMode = DEVICEMODE.RUN;
                 ReadLogsUserActionData();
                 return;
             }
@@ -2255,14 +2254,14 @@ namespace Fieldbus.Configuration.ViewModel
                         _forceControlViewModel.IsLoggedIn = false;
                     }
 
-                    if (lstdevice.First().DeviceSourceType == SOURCETYPE.BLUETOOTH)
+                    if (lstdevice.First().DeviceSourceType == SOURCETYPE.BLUETOOTH_SOURCE)
                     {
                         CustomMessageBox.Show(LanguageHandlerService.GetValue("err_Msg_DeviceModeRequest_SelfMode"));
 
                     }
                     else
                     {
-                        CustomMessageBox.Show(String.Format(LanguageHandlerService.GetValue(deviceMode == DEVICEMODE.FORCEMODE ? "err_Msg_DeviceModeRequest_ForceError" : "err_Msg_DeviceModeRequestError"),
+                        CustomMessageBox.Show(String.Format(LanguageHandlerService.GetValue(deviceMode == DEVICEMODE.FORCE ? "err_Msg_DeviceModeRequest_ForceError" : "err_Msg_DeviceModeRequestError"),
                             LanguageHandlerService.GetValue(Enums.GetEnumDescription(lstdevice.First().DeviceSourceType)),
                             LanguageHandlerService.GetValue(Enums.GetEnumDescription(lstdevice.First().DeviceMode))));
                     }
@@ -2289,7 +2288,7 @@ namespace Fieldbus.Configuration.ViewModel
                 EnableDisableConfigControls();
                 // For a login-triggered request, pin configuration follows the result, and the
                 // status page swaps the keep-alive for its own polling.
-                if (deviceMode == DEVICEMODE.FORCEMODEREQUEST)
+                if (deviceMode == DEVICEMODE.CONFIGURATION)
                 {
                     _portConfigControlViewModel.PinConfigEnabled = IsConfigEnabled;
                     if (UIContent is StatusViewModel)
@@ -2298,13 +2297,13 @@ namespace Fieldbus.Configuration.ViewModel
                         _statusControlViewModel.StartStatusMonitoring();
                     }
                 }
-                // On refusal, deviceMode returns to IDLE. A grant while in FORCEMODE enables the
+                // On refusal, deviceMode returns to RUN. A grant while in FORCE enables the
                 // force page controls and polling and stops the keep-alive.
                 if (lstdevice.Any() == true)
                 {
-                    deviceMode = DEVICEMODE.IDLE;
+                    deviceMode = DEVICEMODE.RUN;
                 }
-                else if (deviceMode == DEVICEMODE.FORCEMODE)
+                else if (deviceMode == DEVICEMODE.FORCE)
                 {
                     StopSessionActiveTimer();
                     _forceControlViewModel.IsDeviceInUse = !IsConfigEnabled;
@@ -2338,7 +2337,7 @@ namespace Fieldbus.Configuration.ViewModel
                 // After any release reply, configuration access is cleared.
                 IsConfigEnabled = false;
 
-                if (deviceMode == DEVICEMODE.FORCEMODE)
+                if (deviceMode == DEVICEMODE.FORCE)
                 {
                     PLCIsChecked = Constants.PLCConnectionStatus;
                 }
@@ -2364,11 +2363,11 @@ namespace Fieldbus.Configuration.ViewModel
                     if (UIContent is ForceModeViewModel)
                     {
                         StopSessionActiveTimer();
-                        // After a login on the force page, releasing FORCEMODEREQUEST is followed
-                        // by a request for FORCEMODE.
-                        if (_forceControlViewModel.IsLoggedIn == true && deviceMode == DEVICEMODE.FORCEMODEREQUEST)
+                        // After a login on the force page, releasing CONFIGURATION is followed
+                        // by a request for FORCE.
+                        if (_forceControlViewModel.IsLoggedIn == true && deviceMode == DEVICEMODE.CONFIGURATION)
                         {
-                            deviceMode = DEVICEMODE.FORCEMODE;
+                            deviceMode = DEVICEMODE.FORCE;
                             RequestDeviceAccess(deviceMode);
                         }
                         else if (_forceControlViewModel.isForcePageClosed == false)
@@ -2378,11 +2377,11 @@ namespace Fieldbus.Configuration.ViewModel
                         }
                         else if (_forceControlViewModel.isForcePageClosed == true)
                         {
-                            deviceMode = DEVICEMODE.IDLE;
+                            deviceMode = DEVICEMODE.RUN;
                         }
                     }
                     else
-                    { deviceMode = DEVICEMODE.IDLE; }
+                    { deviceMode = DEVICEMODE.RUN; }
                 }
 
                 // Start Task only when valid
@@ -2481,9 +2480,9 @@ namespace Fieldbus.Configuration.ViewModel
 
         public void RequestDeviceAccess(DEVICEMODE deviceMode)
         {
-            // The shared instance's deviceMode becomes FORCEMODE whatever the argument; the
+            // The shared instance's deviceMode becomes FORCE whatever the argument; the
             // argument itself goes to the device.
-            Instance.deviceMode = DEVICEMODE.FORCEMODE;
+            Instance.deviceMode = DEVICEMODE.FORCE;
             SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_DeviceModeRequest");
             _masterManager.RequestDeviceMode(deviceMode);
         }
@@ -2610,7 +2609,7 @@ namespace Fieldbus.Configuration.ViewModel
         private void ReadLogsUserActionData()
         {
             SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_Events_Logs");
-            SerialComManager.Instance.SendModelSpecCommand(CMDID.LOGSUSERACTIONBYTE);
+            SerialComManager.Instance.SendModelSpecCommand(CMDID.READEVENTFILE);
         }
 
         private void SaveErrorCode(ACKNACKResponseFrame aCKNACKResponseFrame)
@@ -2857,7 +2856,7 @@ namespace Fieldbus.Configuration.ViewModel
         internal void CloseBLESession()
         {
             SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_BLEAPPClose");
-            SerialComManager.Instance.SendBluetoothCloseCmd(CMDID.SESSION_CLOSE);
+            SerialComManager.Instance.SendBluetoothCloseCmd(CMDID.BT_APPCLOSE);
         }
 
         public event EventHandler AppCloseEvent;

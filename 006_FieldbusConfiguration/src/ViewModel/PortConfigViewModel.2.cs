@@ -1,7 +1,6 @@
 using Fieldbus.Common.Common;
 using Fieldbus.CommunicationManager;
 using Fieldbus.Configuration.LanguageResource;
-using Fieldbus.Configuration.Model;
 using Fieldbus.Configuration.View;
 using Fieldbus.Configuration.View.CommonControls;
 using Fieldbus.DAL.Constants;
@@ -59,12 +58,6 @@ namespace Fieldbus.Configuration.ViewModel
         private bool _IOConfigEnabled = false;
         private bool _isConfigEnabled = false;
         private bool _modulePortEnabled = false;
-        /// <summary>
-        /// Holds the digital output list bound by the view. Setting it replaces the whole list and
-        /// raises a change notification; edits made inside the existing list raise no notification
-        /// here.
-        /// </summary>
-        private List<DigitalOutputDTO> _lstDOData;
         /// <summary>
         /// Port configuration starts enabled, while the IO config and IO-Link buttons start
         /// disabled.
@@ -175,7 +168,7 @@ namespace Fieldbus.Configuration.ViewModel
                 {
                     // The B port status is converted through its string form into CHANNELTYPE
                     // before it is compared with IOLink.
-                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module1VM.UIPortStatusB1.ToString()) == Enums.CHANNELTYPE.IOLink)
+                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module1VM.UIPortStatusB1.ToString()) == Enums.CHANNELTYPE.IOLINK)
                     {
                         return 1;
                     }
@@ -198,7 +191,7 @@ namespace Fieldbus.Configuration.ViewModel
                 if (Module1VM.ModType == Enums.MODULETYPE.RO8_ModuleType ||
                     Module1VM.ModType == Enums.MODULETYPE.DO4_ModuleType)
                 {
-                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module1VM.UIPortStatusB2.ToString()) == Enums.CHANNELTYPE.IOLink)
+                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module1VM.UIPortStatusB2.ToString()) == Enums.CHANNELTYPE.IOLINK)
                     {
                         return 1;
                     }
@@ -219,7 +212,7 @@ namespace Fieldbus.Configuration.ViewModel
                 if (Module1VM.ModType == Enums.MODULETYPE.RO8_ModuleType ||
                     Module1VM.ModType == Enums.MODULETYPE.DO4_ModuleType)
                 {
-                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module1VM.UIPortStatusB3.ToString()) == Enums.CHANNELTYPE.IOLink)
+                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module1VM.UIPortStatusB3.ToString()) == Enums.CHANNELTYPE.IOLINK)
                     {
                         return 1;
                     }
@@ -240,7 +233,7 @@ namespace Fieldbus.Configuration.ViewModel
                 if (Module1VM.ModType == Enums.MODULETYPE.RO8_ModuleType ||
                     Module1VM.ModType == Enums.MODULETYPE.DO4_ModuleType)
                 {
-                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module1VM.UIPortStatusB4.ToString()) == Enums.CHANNELTYPE.IOLink)
+                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module1VM.UIPortStatusB4.ToString()) == Enums.CHANNELTYPE.IOLINK)
                     {
                         return 1;
                     }
@@ -262,7 +255,7 @@ namespace Fieldbus.Configuration.ViewModel
                 if (Module2VM.ModType == Enums.MODULETYPE.RO8_ModuleType ||
                     Module2VM.ModType == Enums.MODULETYPE.DO4_ModuleType)
                 {
-                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module2VM.UIPortStatusB1.ToString()) == Enums.CHANNELTYPE.IOLink)
+                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module2VM.UIPortStatusB1.ToString()) == Enums.CHANNELTYPE.IOLINK)
                     {
                         return 1;
                     }
@@ -283,7 +276,7 @@ namespace Fieldbus.Configuration.ViewModel
                 if (Module2VM.ModType == Enums.MODULETYPE.RO8_ModuleType ||
                     Module2VM.ModType == Enums.MODULETYPE.DO4_ModuleType)
                 {
-                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module2VM.UIPortStatusB2.ToString()) == Enums.CHANNELTYPE.IOLink)
+                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module2VM.UIPortStatusB2.ToString()) == Enums.CHANNELTYPE.IOLINK)
                     {
                         return 1;
                     }
@@ -304,7 +297,7 @@ namespace Fieldbus.Configuration.ViewModel
                 if (Module2VM.ModType == Enums.MODULETYPE.RO8_ModuleType ||
                     Module2VM.ModType == Enums.MODULETYPE.DO4_ModuleType)
                 {
-                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module2VM.UIPortStatusB3.ToString()) == Enums.CHANNELTYPE.IOLink)
+                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module2VM.UIPortStatusB3.ToString()) == Enums.CHANNELTYPE.IOLINK)
                     {
                         return 1;
                     }
@@ -324,7 +317,7 @@ namespace Fieldbus.Configuration.ViewModel
                 if (Module2VM.ModType == Enums.MODULETYPE.RO8_ModuleType ||
                     Module2VM.ModType == Enums.MODULETYPE.DO4_ModuleType)
                 {
-                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module2VM.UIPortStatusB4.ToString()) == Enums.CHANNELTYPE.IOLink)
+                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module2VM.UIPortStatusB4.ToString()) == Enums.CHANNELTYPE.IOLINK)
                     {
                         return 1;
                     }
@@ -346,7 +339,7 @@ namespace Fieldbus.Configuration.ViewModel
                 if (Module3VM.ModType == Enums.MODULETYPE.RO8_ModuleType ||
                     Module3VM.ModType == Enums.MODULETYPE.DO4_ModuleType)
                 {
-                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module3VM.UIPortStatusB1.ToString()) == Enums.CHANNELTYPE.IOLink)
+                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module3VM.UIPortStatusB1.ToString()) == Enums.CHANNELTYPE.IOLINK)
                     {
                         return 1;
                     }
@@ -367,7 +360,7 @@ namespace Fieldbus.Configuration.ViewModel
                 if (Module3VM.ModType == Enums.MODULETYPE.RO8_ModuleType ||
                     Module3VM.ModType == Enums.MODULETYPE.DO4_ModuleType)
                 {
-                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module3VM.UIPortStatusB2.ToString()) == Enums.CHANNELTYPE.IOLink)
+                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module3VM.UIPortStatusB2.ToString()) == Enums.CHANNELTYPE.IOLINK)
                     {
                         return 1;
                     }
@@ -388,7 +381,7 @@ namespace Fieldbus.Configuration.ViewModel
                 if (Module3VM.ModType == Enums.MODULETYPE.RO8_ModuleType ||
                     Module3VM.ModType == Enums.MODULETYPE.DO4_ModuleType)
                 {
-                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module3VM.UIPortStatusB3.ToString()) == Enums.CHANNELTYPE.IOLink)
+                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module3VM.UIPortStatusB3.ToString()) == Enums.CHANNELTYPE.IOLINK)
                     {
                         return 1;
                     }
@@ -408,7 +401,7 @@ namespace Fieldbus.Configuration.ViewModel
                 if (Module3VM.ModType == Enums.MODULETYPE.RO8_ModuleType ||
                     Module3VM.ModType == Enums.MODULETYPE.DO4_ModuleType)
                 {
-                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module3VM.UIPortStatusB4.ToString()) == Enums.CHANNELTYPE.IOLink)
+                    if ((Enums.CHANNELTYPE)Enum.Parse(typeof(Enums.CHANNELTYPE), Module3VM.UIPortStatusB4.ToString()) == Enums.CHANNELTYPE.IOLINK)
                     {
                         return 1;
                     }
@@ -615,7 +608,6 @@ namespace Fieldbus.Configuration.ViewModel
             set { _module3VM = value; NotifyPropertyChanged("Module3VM"); }
         }
 
-        private ObservableCollection<IOLinkEventData> _ioLinkDataCollection;
 
         public ObservableCollection<IOLinkEventData> IOLinkEventDataCollection
         {
@@ -629,14 +621,12 @@ namespace Fieldbus.Configuration.ViewModel
             }
         }
 
-        private bool _clearIsEnabled;
         public bool ClearIsEnabled
         {
             get { return _clearIsEnabled; }
             set { _clearIsEnabled = value; NotifyPropertyChanged("ClearIsEnabled"); }
         }
 
-        private bool _portConfigIsEnabled;
         public bool PortConfigIsEnabled
         {
             get { return _portConfigIsEnabled; }
@@ -995,7 +985,7 @@ namespace Fieldbus.Configuration.ViewModel
             // edit while the command is in flight.
             MasterViewViewModel.Instance.ShowProgress();
             IsPageActive = false;
-            SerialComManager.Instance.SendWriteCommand(ref _ioConfigManager.LstData, Enums.CMDID.WRITE);
+            SerialComManager.Instance.SendWriteCommand(ref _ioConfigManager.LstData, Enums.CMDID.PARAM_WRITE_REQUEST);
 
             //updating cache
             DIViewModel.DigitalInputDataCache = (DigitalInputDTO)DIViewModel.DigitalInputData.Clone();

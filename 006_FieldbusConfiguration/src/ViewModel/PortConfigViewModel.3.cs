@@ -12,10 +12,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Fieldbus.Common.Common;
 using Fieldbus.DAL.Constants;
-using Fieldbus.Configuration.IOLinkUpload;
 using System.Timers;
-using Fieldbus.Configuration.View.CommonControls.DialogBoxes;
-using Utilities;
 using System.Collections.ObjectModel;
 
 namespace Fieldbus.Configuration.ViewModel
@@ -181,17 +178,17 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 switch (IOLinkConfigViewModel.IOLinkData.InsLevel)
                 {
-                    case (int)Enums.InspectionLevel.NoValidation:
+                    case (int)Enums.INSPECTIONLEVEL.NOVALIDATION:
                         IOLinkConfigViewModel.InspectionLevelSelectionCompatibility = false;
                         IOLinkConfigViewModel.InspectionLevelSelectionIdentical = false;
                         IOLinkConfigViewModel.InspectionLevelSelectionNoValidation = true;
                         break;
-                    case (int)Enums.InspectionLevel.Compatibility:
+                    case (int)Enums.INSPECTIONLEVEL.COMPATIBILITY:
                         IOLinkConfigViewModel.InspectionLevelSelectionNoValidation = false;
                         IOLinkConfigViewModel.InspectionLevelSelectionIdentical = false;
                         IOLinkConfigViewModel.InspectionLevelSelectionCompatibility = true;
                         break;
-                    case (int)Enums.InspectionLevel.Identical:
+                    case (int)Enums.INSPECTIONLEVEL.IDENTICAL:
                         IOLinkConfigViewModel.InspectionLevelSelectionCompatibility = false;
                         IOLinkConfigViewModel.InspectionLevelSelectionNoValidation = false;
                         IOLinkConfigViewModel.InspectionLevelSelectionIdentical = true;
@@ -354,7 +351,7 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 switch (_channelType)
                 {
-                    case Enums.CHANNELTYPE.DigitalInput:
+                    case Enums.CHANNELTYPE.DI:
                         StopIOLinkMonitoring();
                         IsPageActive = true;
                         AssignDigitalInputData(_channelNum.ToString());
@@ -367,14 +364,14 @@ namespace Fieldbus.Configuration.ViewModel
                         }
                         MasterViewViewModel.Instance.StartSessionActiveTimer();
                         break;
-                    case Enums.CHANNELTYPE.DigitalOutput:
+                    case Enums.CHANNELTYPE.DO:
                         IsPageActive = true;
                         StopIOLinkMonitoring();
                         AssignDigitalOutputData(_channelNum.ToString());
                         NotifyPropertyChanged("DOViewModel");
                         MasterViewViewModel.Instance.StartSessionActiveTimer();
                         break;
-                    case Enums.CHANNELTYPE.IOLink:
+                    case Enums.CHANNELTYPE.IOLINK:
                         IOLinkConfigViewModel.ReadAllEnabled = false;
                         AssignIOLinkData(IOLinkInstance.ToString());
 
@@ -531,7 +528,7 @@ namespace Fieldbus.Configuration.ViewModel
                 // The optional device texts are cleared when no device is connected or when the
                 // device ID differs from the cached snapshot. This keeps a previously attached
                 // device's vendor and product text from showing against a new device.
-                if (IOLinkConfigViewModel.IOLinkData.DeviceConnectionStatus == (int)Constants.Enums.Connection.No_Device ||
+                if (IOLinkConfigViewModel.IOLinkData.DeviceConnectionStatus == (int)Enums.Connection.No_Device ||
                     ((IOLinkConfigViewModel.IOLinkDataCache != null) && IOLinkConfigViewModel.IOLinkDataCache.DevDeviceID != IOLinkConfigViewModel.IOLinkData.DevDeviceID ))
                 {
                     ClearOptionalDeviceInfo();
@@ -672,10 +669,10 @@ namespace Fieldbus.Configuration.ViewModel
                 {
                     // First throws when the acknowledge list has no SaveToFlash frame. The catch
                     // logs it, and then neither refresh nor callback runs.
-                    WriteDataResponseFrame saveToFlashFrame = args.LstAckPayload.First(x => x.ObjCode == (int)Enums.Codes.SaveToFlash);
-                    if (saveToFlashFrame.AckOrNack == (int)Enums.ResponseStatus.Acknowledge)
+                    WriteDataResponseFrame saveToFlashFrame = args.LstAckPayload.First(x => x.ObjCode == (int)Enums.ConfigurationObject.DI);
+                    if (saveToFlashFrame.AckOrNack == (int)Enums.ACKNACK.ACK)
                     {
-                        SaveStatusAck();
+                        StatusViewModel.SaveStatusAck();
                         // On an acknowledge, the current selections become the new baseline. On a
                         // negative acknowledge, the selections are put back to that baseline.
                         _PNPIsCheckedCache = _PNPIsChecked;
@@ -684,7 +681,7 @@ namespace Fieldbus.Configuration.ViewModel
                     }
                     else
                     {
-                        SaveStatusNack(saveToFlashFrame);
+                        StatusViewModel.SaveStatusNack(saveToFlashFrame);
 
                         _PNPIsChecked = _PNPIsCheckedCache;
                         _NPNIsChecked = _NPNIsCheckedCache;

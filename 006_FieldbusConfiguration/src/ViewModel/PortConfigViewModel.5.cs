@@ -288,7 +288,7 @@ namespace Fieldbus.Configuration.ViewModel
 
                     // The force is written only after both prompts are accepted. Cancelling either
                     // one leaves the device untouched.
-                    if (CustomMessageBox.Show(LanguageHandlerService.GetValue("Warning"),
+                    if (CustomMessageBox.Show(LanguageHandlerService.GetValue("msg_Warning"),
                                               LanguageHandlerService.GetValue("wng_Msg_Actuation"), System.Windows.MessageBoxButton.OKCancel,
                                               CustomMessageBox.MessageBoxImage.Warning, CustomMessageBox.MessageBoxAlignment.Center) ==
                         System.Windows.MessageBoxResult.OK)
@@ -297,7 +297,7 @@ namespace Fieldbus.Configuration.ViewModel
 
                         #region Warning Message
 
-                        if (CustomMessageBox.Show(LanguageHandlerService.GetValue("Warning"),
+                        if (CustomMessageBox.Show(LanguageHandlerService.GetValue("msg_Warning"),
                                                   LanguageHandlerService.GetValue("wng_Msg_Force"), System.Windows.MessageBoxButton.YesNo,
                                                   CustomMessageBox.MessageBoxImage.Question, CustomMessageBox.MessageBoxAlignment.Manual) ==
                             System.Windows.MessageBoxResult.Yes)
@@ -333,7 +333,7 @@ namespace Fieldbus.Configuration.ViewModel
                 // notifications below.
                 if (_PNPIsChecked)
                 {
-                    if (CustomMessageBox.Show(LanguageHandlerService.GetValue("Warning"),
+                    if (CustomMessageBox.Show(LanguageHandlerService.GetValue("msg_Warning"),
                                               LanguageHandlerService.GetValue("wng_Msg_ApplyConfigToAll"), System.Windows.MessageBoxButton.YesNo,
                                               CustomMessageBox.MessageBoxImage.Warning, CustomMessageBox.MessageBoxAlignment.Center) ==
                     System.Windows.MessageBoxResult.Yes)
@@ -375,7 +375,7 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 if (_NPNIsChecked)
                 {
-                    if (CustomMessageBox.Show(LanguageHandlerService.GetValue("Warning"),
+                    if (CustomMessageBox.Show(LanguageHandlerService.GetValue("msg_Warning"),
                                               LanguageHandlerService.GetValue("wng_Msg_ApplyConfigToAll"), System.Windows.MessageBoxButton.YesNo,
                                               CustomMessageBox.MessageBoxImage.Warning, CustomMessageBox.MessageBoxAlignment.Center) ==
                         System.Windows.MessageBoxResult.Yes)
@@ -427,9 +427,9 @@ namespace Fieldbus.Configuration.ViewModel
             IEnumerable<string> cache2A = _portConfigDataGridListCache.Select(n => n.Pin2A.ToString());
             try
             {
-                var digitalInput = LanguageHandlerService.GetValue(Enums.GetEnumDescription(Enums.CHANNELTYPE.DigitalInput));
-                var digitalOutput = LanguageHandlerService.GetValue(Enums.GetEnumDescription(Enums.CHANNELTYPE.DigitalOutput));
-                var ioLink = LanguageHandlerService.GetValue(Enums.GetEnumDescription(Enums.CHANNELTYPE.IOLink));
+                var digitalInput = LanguageHandlerService.GetValue(Enums.GetEnumDescription(Enums.CHANNELTYPE.DI));
+                var digitalOutput = LanguageHandlerService.GetValue(Enums.GetEnumDescription(Enums.CHANNELTYPE.DO));
+                var ioLink = LanguageHandlerService.GetValue(Enums.GetEnumDescription(Enums.CHANNELTYPE.IOLINK));
 
                 // Rows are paired by position, which assumes the grid list and its cache have the
                 // same order and count. A shorter cache makes ElementAt throw. That exception is
@@ -513,7 +513,7 @@ namespace Fieldbus.Configuration.ViewModel
                             // The action name is set again right before sending, because
                             // PortSaveCallMethod runs in between and may change it.
                             SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_PortConfigSave");
-                            SerialComManager.Instance.SendWriteCommand(ref _portManager.LstData, Enums.CMDID.ConfigurationPortConfig);
+                            SerialComManager.Instance.SendWriteCommand(ref _portManager.LstData, Enums.CMDID.PARAM_WRITE_REQUEST);
 
                             // After a successful send the module data is reloaded. The pending
                             // lists are then emptied so the next save starts from a clean state.
@@ -538,7 +538,7 @@ namespace Fieldbus.Configuration.ViewModel
                         MasterViewViewModel.Instance.ShowProgress();
                         MasterViewViewModel.Instance.StopSessionActiveTimer();
                         SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_PortConfigSave");
-                        SerialComManager.Instance.SendWriteCommand(ref _portManager.LstData, Enums.CMDID.ConfigurationPortConfig);
+                        SerialComManager.Instance.SendWriteCommand(ref _portManager.LstData, Enums.CMDID.PARAM_WRITE_REQUEST);
                         AssignModuleData();
                         _portManager.LstModifiedData.Clear();
                         _portManager.LstData.Clear();
@@ -577,23 +577,23 @@ namespace Fieldbus.Configuration.ViewModel
 
             switch (chanType)
             {
-                case Enums.CHANNELTYPE.DigitalInput:
+                case Enums.CHANNELTYPE.DI:
                     // The live DI value is XORed with its invert mode, so Live 1 with InvertMode 1
                     // gives 0. FirstOrDefault returns null when no DI row has this channel number,
                     // and the next line then throws.
                     var data = LstDIData.Where(x => x.ChannelNum == instance).FirstOrDefault();
                     return data.Live ^ data.InvertMode;
 
-                case Enums.CHANNELTYPE.DigitalOutput:
+                case Enums.CHANNELTYPE.DO:
                     // For DO and IO-Link, a missing row yields 0 from FirstOrDefault.
                     return LstDOData.Where(x => x.ChannelNum == instance).Select(x => x.SelectedValue).FirstOrDefault();
 
-                case Enums.CHANNELTYPE.IOLink:
+                case Enums.CHANNELTYPE.IOLINK:
                     // IO-Link rows are looked up by their own instance number, not by the DI/DO
                     // instance.
                     return LstIOLink.Where(x => x.ChannelNum == ioLinkInstance).Select(x => x.IOLinkStatus).FirstOrDefault();
 
-                case Enums.CHANNELTYPE.UnDefined:
+                case Enums.CHANNELTYPE.NONE:
                     // UnDefined returns -1 so it can be told apart from a real 0 value.
                     return -1;
 

@@ -4,19 +4,13 @@ using System.Windows;
 using Fieldbus.CommunicationManager;
 using Fieldbus.Configuration.LanguageResource;
 using Fieldbus.Configuration.View.CommonControls;
-using Fieldbus.Configuration.View.Controls;
-using Fieldbus.Configuration.View.Interface;
-using Fieldbus.Configuration.View.DRAVAVANLayout;
 using Fieldbus.Common.Common;
-using Fieldbus.Common.Event;
 using Fieldbus.ConfigurationManager;
 using Fieldbus.DAL;
 using Fieldbus.DAL.Constants;
-using Fieldbus.DAL.DALFactory;
 using Fieldbus.DAL.DTO;
-using Fieldbus.DAL.DTO.IOLinkEventDTO;
 using Fieldbus.LogUtility;
-using Fieldbus.DAL.Constants.Enums;
+using static Fieldbus.DAL.Constants.Enums;
 using Microsoft.Win32;
 
 namespace Fieldbus.Configuration.ViewModel
@@ -181,11 +175,11 @@ namespace Fieldbus.Configuration.ViewModel
                     var res = args.LstAckPayload.First(x => x.ObjCode == 8);
                     if (res.AckOrNack == 1)
                     {
-                        SaveStatusAck();
+                        StatusViewModel.SaveStatusAck();
                     }
                     else
                     {
-                        SaveStatusNack(res);
+                        StatusViewModel.SaveStatusNack(res);
                         MasterViewViewModel.Instance.StopSessionActiveTimer();
                         SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_PortConfig");
                         _masterManager.ReadPortConfigData();
@@ -221,7 +215,7 @@ namespace Fieldbus.Configuration.ViewModel
                     {
                         return LstDOData.Where(x => x.ChannelNum == instanceNum).Select(x => x.ChanDescription_20).FirstOrDefault();
                     }
-                case Fieldbus.DAL.Constants.Enums.CHANNELTYPE.IOLink:
+                case Fieldbus.DAL.Constants.Enums.CHANNELTYPE.IOLINK:
                     {
                         // The passed-in channel number is ignored for IO-Link. The instance is
                         // recomputed from slot, port and the current types of all three modules.
@@ -483,17 +477,17 @@ namespace Fieldbus.Configuration.ViewModel
 
                 foreach (var port in _portConfigDataGridList)
                 {
-                    switch (port.Modules)
+                    switch (port.ModuleType)
                     {
-                        // Mode is compared by the exact strings "Output" and module keys. An IOL_A
+                        // Pins set to the localized Output text add by module key. An IOL_A
                         // port can add 0.25 for each pin, while IOL_B ports add it only for pin 4.
                         case "enum_MODULETYPE_IOL_A":
                             {
-                                if (port.Pin2A == "Output")
+                                if (port.Pin2A == LanguageHandlerService.GetValue("mnuItem_Output"))
                                 {
                                     AddLogic();
                                 }
-                                if (port.Pin4B == "Output")
+                                if (port.Pin4B == LanguageHandlerService.GetValue("mnuItem_Output"))
                                 {
                                     AddLogic();
                                 }
@@ -502,7 +496,7 @@ namespace Fieldbus.Configuration.ViewModel
                         case "enum_MODULETYPE_IOL_B":
                         case "enum_MODULETYPE_IOL_BAux":
                             {
-                                if (port.Pin4B == "Output")
+                                if (port.Pin4B == LanguageHandlerService.GetValue("mnuItem_Output"))
                                 {
                                     AddLogic();
                                 }
@@ -556,6 +550,7 @@ namespace Fieldbus.Configuration.ViewModel
 
         private enum IoConfigState
         {
+            NotConnected,
             Load,
             Refresh,
             Save,

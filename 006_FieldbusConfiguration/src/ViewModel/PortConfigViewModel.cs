@@ -1,28 +1,21 @@
 using System;
 using Fieldbus.Configuration.View.CommonControls;
-using Fieldbus.Configuration.View.ConfigureDeviceDescription;
 using Fieldbus.Configuration.View.UserControls;
 using Fieldbus.ConfigurationManager;
 using Fieldbus.DAL.DTO;
 using System.Collections.Generic;
 using Fieldbus.Common.Common;
-using Fieldbus.DAL.Constants.Enums;
+using static Fieldbus.DAL.Constants.Enums;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
-using Fieldbus.Utility.Common;
 using System.Windows;
-using MenuItem = Fieldbus.DAL.DTO.MenuItem;
 using System.ComponentModel;
 using System.Windows.Threading;
 using System.Timers;
-using Fieldbus.Configuration.View.ModuleConfiguration;
-using Fieldbus.Configuration.View.Common;
 
 using System.Security.Authentication;
 
-using Fieldbus.CommunicationManager.CommunicationContracts;
 
-using Fieldbus.CommunicationManager.CommunicationServices;
 
 
 
@@ -33,7 +26,6 @@ using System.Runtime.CompilerServices;
 
 using System.Security.Permissions;
 
-using Fieldbus.Configuration.View.ADI;
 
 
 
@@ -74,17 +66,7 @@ namespace Fieldbus.Configuration.ViewModel
         private object _module2UIContent;
         private object _module3UIContent;
 
-        private bool _portConfigEnabled = true;
 
-        private ModuleViewModel _module1VM;
-        private ModuleViewModel _module2VM;
-        private ModuleViewModel _module3VM;
-        private ICommand _portConfigSaveCommand;
-        private ICommand _portConfigCancelCommand;
-        private ICommand _DOForceCommand;
-        private ICommand _PNPCheckedCommand;
-        private ICommand _NPNCheckedCommand;
-        private bool _isConfigEnabled;
 
         private string _ioConfigHeader;
 
@@ -129,6 +111,11 @@ namespace Fieldbus.Configuration.ViewModel
         private IOConfigDTO _module3Cache = new IOConfigDTO();
 
         private string _strForcedField = string.Empty;
+        /// <summary>
+        /// Holds the digital output list bound by the view. Setting it replaces the whole list and
+        /// raises a change notification; edits made inside the existing list raise no notification
+        /// here.
+        /// </summary>
         private List<DigitalOutputDTO> _lstDOData = new List<DigitalOutputDTO>();
 
         private readonly MasterViewManager _masterManager = new MasterViewManager();
@@ -145,16 +132,6 @@ namespace Fieldbus.Configuration.ViewModel
 
         private readonly IOConfigManager _ioConfigManager = new IOConfigManager();
 
-        private ICommand _ioConfigSaveCommand;
-        private ICommand _ioConfigCancelCommand;
-        private ICommand _cancelCommand;
-        private ICommand _ioConfigCloseCommand;
-        private ICommand _viewIODDPopUpCommand;
-        private ICommand _iOConfigRefreshCommand;
-        private ICommand _ioLinkEventCommand;
-        private ICommand _iOLinkRefreshCommand;
-        private ICommand _iOLinkClearCommand;
-        private ICommand _exportToCSVCommand;
 
         private bool _isA1Checked;
         private bool _isA2Checked;
@@ -191,18 +168,11 @@ namespace Fieldbus.Configuration.ViewModel
         private bool _PNPIsCheckedCache;
         private bool _NPNIsCheckedCache;
 
-        private bool _IOLinkButtonEnabled = true;
-        private bool _IOLinkCloseButtonEnabled = true;
-        private bool _IOLinkRefreshButtonEnabled = true;
         private bool _clearIsEnabled = true;
         private bool _portConfigIsEnabled = true;
         private bool _pinConfigEnabled = true;
-        private bool _IOConfigEnabled = false;
         private bool _IODDControlVisibility = false;
         private bool _IOConfigInputVisibility = false;
-        private bool _instructionVisibility = false;
-        private bool _modulePortEnabled;
-        private bool _isPageActive = true;
         private readonly DispatcherTimer _periodicUPdateTimerIOLink = new DispatcherTimer();
 
 

@@ -473,9 +473,9 @@ namespace Fieldbus.Configuration.ViewModel
             // Enum.Parse on the numeric text accepts values that are not defined in the enum, and
             // those values fall through to Blue. It only throws for text that is not numeric.
             var outtype = (Enums.BTConnectionState)Enum.Parse(typeof(Enums.BTConnectionState), bTConnectionStatus.ToString());
-            if (outtype == Enums.BTConnectionState.Silent) return Indicators.Blue;
-            if (outtype == Enums.BTConnectionState.Adertising) return Indicators.BlueBigWink;
-            if (outtype == Enums.BTConnectionState.Connectable) return Indicators.BlueSmallWink;
+            if (outtype == Enums.BTConnectionState.OFF) return Indicators.Blue;
+            if (outtype == Enums.BTConnectionState.PAIRING) return Indicators.BlueBigWink;
+            if (outtype == Enums.BTConnectionState.ON) return Indicators.BlueSmallWink;
             return Indicators.Blue;
         }
 
@@ -774,7 +774,7 @@ namespace Fieldbus.Configuration.ViewModel
             if (Auxvoltages.Count > 0 && Auxvoltages.Contains(0))///Low Volts
                 return Indicators.Red;
             if (curindexes.Count > 0 && curindexes.Contains(0))//Current Limit
-                return Indicators.YellowWink;
+                return Indicators.YellowFlashing;
 
             if (Auxvoltages.Count > 0 && Auxvoltages.Contains(2))///High Warning
                 return Indicators.Yellow;
@@ -798,7 +798,7 @@ namespace Fieldbus.Configuration.ViewModel
             var Logicvoltages = PositionIndexes(bitsLogic_power, '1');
 
             if (curindexes.Count > 0 && curindexes.Contains(1))///High Volts
-                return Indicators.YellowWink;
+                return Indicators.YellowFlashing;
             if (Logicvoltages.Count > 0 && Logicvoltages.Contains(0))///Low Volts
                 return Indicators.Red;
             if (curindexes.Count > 0 && curindexes.Contains(0))//Current Limit
@@ -827,7 +827,7 @@ namespace Fieldbus.Configuration.ViewModel
             // This has the same bit-to-priority order as GetDeviceStatusDescription. Keep the two
             // in step when adding or reordering a bit.
             if (indexeselco.Count > 0 && indexeselco.Contains(8))///Factory Reset  
-                return Indicators.BlueWink;
+                return Indicators.BlueFlashing;
             if (indexeselco.Count > 0 && indexeselco.Contains(1))///Backplane fault
                 return Indicators.Red;
             if (indexeselco.Count > 0 && indexeselco.Contains(2))///B40 fault
@@ -843,29 +843,29 @@ namespace Fieldbus.Configuration.ViewModel
             if (indexesval.Count > 0 && indexesval.Contains(1))///SHort circuit
                 return Indicators.Yellow;
             if (indexesval.Count > 0 && indexesval.Contains(3))///EEPROM Corrupt
-                return Indicators.YellowWink;
+                return Indicators.YellowFlashing;
             if (indexesval.Count > 0 && indexesval.Contains(4))///SPI Communcation Fault
-                return Indicators.YellowWink;
+                return Indicators.YellowFlashing;
             if (indexesval.Count > 0 && indexesval.Contains(5))///I2C Communcation Fault
-                return Indicators.YellowWink;
+                return Indicators.YellowFlashing;
             if (indexesiolk.Count > 0 && indexesiolk.Contains(7))///Ext Flash Corrupt
-                return Indicators.YellowWink;
+                return Indicators.YellowFlashing;
             if (indexesiolk.Count > 0 && indexesiolk.Contains(8))///Comm ADC Fault
-                return Indicators.YellowWink;
+                return Indicators.YellowFlashing;
             if (indexesiolk.Count > 0 && indexesiolk.Contains(9))///IOLInk(Master) SPI Fault
-                return Indicators.YellowWink;
+                return Indicators.YellowFlashing;
             if (indexesiolk.Count > 0 && indexesiolk.Contains(10))///IOLInk(Slave) SPI Fault
-                return Indicators.YellowWink;
+                return Indicators.YellowFlashing;
             if (indexeselco.Count > 0 && indexeselco.Contains(7))///Invalid Comm Config
                 return Indicators.YellowSmallWink;
             if (indexeselco.Count > 0 && indexeselco.Contains(6))///SPI Comm B40 warning
                 return Indicators.YellowBigWink;
             if (indexesnet.Count > 0 && indexesnet.Contains(0))///Model Spec rotory warning
-                return Indicators.GreenWink;
+                return Indicators.GreenFlashing;
             if (indexeselco.Count > 0 && indexeselco.Contains(4))///Comm Break
-                return Indicators.RedWink;
+                return Indicators.RedFlashing;
             if (indexestem.Count > 0 && indexestem.Contains(0))///Temperature with in range
-                return Indicators.BlueWink;
+                return Indicators.BlueFlashing;
             if (indexesval.Count > 0 && indexesval.Contains(2))///Valve communcation warning
                 return Indicators.YellowBigWink;
             if (indexesiolk.Count > 0 && indexesiolk.Contains(4))///IO Config Mismatch
@@ -875,7 +875,7 @@ namespace Fieldbus.Configuration.ViewModel
             if (indexesiolk.Count > 0 && indexesiolk.Contains(6))///IO Link Trans warning
                 return Indicators.YellowBigWink;
             if (indexeselco.Count > 0 && indexeselco.Contains(31))///System Error
-                return Indicators.Purple;
+                return Indicators.Magenta;
             return Indicators.Green;
         }
 
@@ -940,13 +940,13 @@ namespace Fieldbus.Configuration.ViewModel
 
                 // A valve module in App mode takes priority. The warning is shown and the method
                 // returns, so the I/O check and IORebootStatus are skipped.
-                if (lstModules.Where(x => x.ModuleType == (byte)Enums.ModuleType.Valve && x.ModuleMode == (byte)Enums.MODULEMODE.App).Any())
+                if (lstModules.Where(x => x.ModuleType == (byte)Enums.MODULETYPE.VALVE && x.ModuleMode == (byte)Enums.MODULEMODE.BOOT).Any())
                 {
                     CustomMessageBox.Show(LanguageHandlerService.GetValue("wng_Msg_ValveBoot"), MessageBoxButton.OK, CustomMessageBox.MessageBoxImage.Warning);
                     Constants.ValveRebootStatus = true;
                     return;
                 }
-                if (lstModules.Where(x => x.ModuleType == (byte)Enums.ModuleType.Digital || x.ModuleType == (byte)Enums.ModuleType.AnalogInput || x.ModuleType == (byte)Enums.ModuleType.AnalogOutput).Where(x => x.ModuleMode == (byte)Enums.MODULEMODE.App).Any())
+                if (lstModules.Where(x => x.ModuleType == (byte)Enums.MODULETYPE.IOLINK_A || x.ModuleType == (byte)Enums.MODULETYPE.IOLINK_B || x.ModuleType == (byte)Enums.MODULETYPE.IOLINK_B_AUX).Where(x => x.ModuleMode == (byte)Enums.MODULEMODE.BOOT).Any())
                 {
                     CustomMessageBox.Show(LanguageHandlerService.GetValue("wng_Msg_IOBoot"), MessageBoxButton.OK, CustomMessageBox.MessageBoxImage.Warning);
                     Constants.IORebootStatus = true;
@@ -966,11 +966,11 @@ namespace Fieldbus.Configuration.ViewModel
             if (modStatus == 0)
                 return Indicators.Green;
             if (modStatus == 1)
-                return Indicators.GreenWink;
+                return Indicators.GreenFlashing;
             if (modStatus == 2)
-                return Indicators.GreenWink;
+                return Indicators.GreenFlashing;
             if (modStatus == 3)
-                return Indicators.GreenWink;
+                return Indicators.GreenFlashing;
             return Indicators.Blue;
         }
 
@@ -989,7 +989,7 @@ namespace Fieldbus.Configuration.ViewModel
             if (networkStatus == 2)
                 return Indicators.Green;
             if (networkStatus == 3)
-                return Indicators.GreenWink;
+                return Indicators.GreenFlashing;
             if (networkStatus == 4)
                 return Indicators.Red;
             if (networkStatus == 5)
@@ -1013,9 +1013,9 @@ namespace Fieldbus.Configuration.ViewModel
             if (networkStatus == 2)
                 return Indicators.Green;//Idle
             if (networkStatus == 3)
-                return Indicators.GreenWink;//Star_Up
+                return Indicators.GreenFlashing;//Star_Up
             if (networkStatus == 4)
-                return Indicators.RedWink;//Running
+                return Indicators.RedFlashing;//Running
             if (networkStatus == 5)
                 return Indicators.YellowSmallWink;//Fault_Recive
             return Indicators.Blue;
@@ -1075,7 +1075,7 @@ namespace Fieldbus.Configuration.ViewModel
                         }
                         // For the PLCUSRT port owner the progress dialog stays open until the
                         // station name reply arrives and closes it.
-                        if (DeviceInformationControlViewModel.CommData.PortOwner == (int)Enums.PortOwner.PLCUSRT)
+                        if (DeviceInformationControlViewModel.CommData.PortOwner == (int)Enums.PORTOWNER.PROFINET)
                         {
                             ReadStationName();
                             return;
@@ -1170,14 +1170,14 @@ namespace Fieldbus.Configuration.ViewModel
         private void ReadModSpecData()
         {
             SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_ReadModSpecData");
-            SerialComManager.Instance.SendModelSpecCommand(Enums.CMDID.READ_DATA);
+            SerialComManager.Instance.SendModelSpecCommand(Enums.CMDID.MODSPEC_REQUEST);
         }
 
         public void ReadStationName()
         {
             SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_ReadStationNameForStatus");
             List<byte> lstPayload = new List<byte>();
-            SerialComManager.Instance.SendCommand(ref lstPayload, Enums.CMDID.READ_GENERIC_COMMUNICATION_DATA);
+            SerialComManager.Instance.SendCommand(ref lstPayload, Enums.CMDID.READ_STATIONNAME_PARAM);
         }
 
         #region Private Methods
@@ -1212,8 +1212,8 @@ namespace Fieldbus.Configuration.ViewModel
                 {
                     // First throws when there is no Device entry in the ack list. The exception is
                     // logged and ActionName is not reset.
-                    var nackResponse = args.LstAckPayload.First(x => x.ObjCode == (int)Enums.ObjectCode.Device);
-                    if (nackResponse.AckOrNack == (int)Enums.AckOrNack.ACK)
+                    var nackResponse = args.LstAckPayload.First(x => x.ObjCode == (int)Enums.ConfigurationObject.SYSTEM);
+                    if (nackResponse.AckOrNack == (int)Enums.ACKNACK.ACK)
                     {
                         SaveStatusAck();
                     }
@@ -1244,7 +1244,7 @@ namespace Fieldbus.Configuration.ViewModel
             // list.
             var err = (Enums.ErrorCode)Enum.Parse(typeof(Enums.ErrorCode), response.ErrorCode[1].ToString());
             Constants.StatusBarStatus = LanguageHandlerService.GetValue(Enums.GetEnumDescription(err));
-            CustomMessageBox.Show(LanguageHandlerService.GetValue("msg_SaveError"), LanguageHandlerService.GetValue(Enums.GetEnumDescription(err)), MessageBoxButton.OK, CustomMessageBox.MessageBoxImage.Error);
+            CustomMessageBox.Show(LanguageHandlerService.GetValue("err_Msg_SaveError"), LanguageHandlerService.GetValue(Enums.GetEnumDescription(err)), MessageBoxButton.OK, CustomMessageBox.MessageBoxImage.Error);
         }
 
         /// <summary>

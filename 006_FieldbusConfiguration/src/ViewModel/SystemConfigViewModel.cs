@@ -425,11 +425,11 @@ namespace Fieldbus.Configuration.ViewModel
                 if (value == LanguageHandlerService.GetValue("QuickConnectOff"))
                     LstSysData.QCMode = (ushort)QUICKCONNECTMODE.OFF;
                 else if (value == LanguageHandlerService.GetValue("QuickConnectFastBoot"))
-                    LstSysData.QCMode = (ushort)QUICKCONNECTMODE.FASTBOOT;
+                    LstSysData.QCMode = (ushort)QUICKCONNECTMODE.QUICKFASTBOOT;
                 else if (value == LanguageHandlerService.GetValue("QuickConnectQuickConnect250"))
-                    LstSysData.QCMode = (ushort)QUICKCONNECTMODE.QUICKCONECT;
+                    LstSysData.QCMode = (ushort)QUICKCONNECTMODE.QUICKCONNECT250;
                 else if (value == LanguageHandlerService.GetValue("QuickConnectFsu"))//FSU
-                    LstSysData.QCMode = (ushort)QUICKCONNECTMODE.FASTBOOT;
+                    LstSysData.QCMode = (ushort)QUICKCONNECTMODE.QUICKFASTBOOT;
                 NotifyPropertyChanged(nameof(QuickConnectMode));
             }
         }
@@ -582,7 +582,7 @@ namespace Fieldbus.Configuration.ViewModel
                 if (_systemManager.LstModifiedData.Count > 0)
                 {
                     MasterViewViewModel.Instance.ShowProgress();
-                    SerialComManager.Instance.SendCommand(ref _systemManager.LstModifiedData, CMDID.WRITE);
+                    SerialComManager.Instance.SendCommand(ref _systemManager.LstModifiedData, CMDID.PARAM_WRITE_REQUEST);
                     // The caches are updated when the write is sent, not when the acknowledgement
                     // arrives.
                     _lstNCDataCache = (CommDTO)LstNCdata.Clone();
@@ -596,7 +596,7 @@ namespace Fieldbus.Configuration.ViewModel
                         List<byte> lstTimeDate = SetTime();
                         MasterViewViewModel.Instance.ShowProgress();
                         SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_SystemWriteTime");
-                        SerialComManager.Instance.SendCommand(ref lstTimeDate, CMDID.WRITE_CURRENT_DATETIME);
+                        SerialComManager.Instance.SendCommand(ref lstTimeDate, CMDID.WRITE_SYSTEMTIME);
                     }
                 }
                 else if ((StationNameCache != StationName) && StationNameVisibility)
@@ -604,7 +604,7 @@ namespace Fieldbus.Configuration.ViewModel
                     List<byte> stationName = SetStationName();
                     MasterViewViewModel.Instance.ShowProgress();
                     SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_WriteStationName");
-                    SerialComManager.Instance.SendCommand(ref stationName, CMDID.WRITE_STATION_NAME);
+                    SerialComManager.Instance.SendCommand(ref stationName, CMDID.WRITE_STATIONNAME_PARAM);
                 }
                 else
                 {
@@ -683,7 +683,7 @@ namespace Fieldbus.Configuration.ViewModel
                         {
                             if (LstSysData.QCMode == (ushort)QUICKCONNECTMODE.OFF)
                                 QuickConnectMode = LanguageHandlerService.GetValue("QuickConnectOff");
-                            else if (LstSysData.QCMode == (ushort)QUICKCONNECTMODE.FASTBOOT)
+                            else if (LstSysData.QCMode == (ushort)QUICKCONNECTMODE.QUICKFASTBOOT)
                                 QuickConnectMode = LanguageHandlerService.GetValue("QuickConnectFsu");
                         }
                         else
@@ -719,7 +719,7 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 // Only replies for the communication and system config objects are evaluated.
                 // Frames for other object codes are ignored.
-                IEnumerable<WriteDataResponseFrame> lstResponseFrame = args.LstAckPayload.Where(x => x.ObjCode == (int)ConfigurationType.COMM_CONFIG || x.ObjCode == (int)ConfigurationType.SYSTEM_CONFIG);
+                IEnumerable<WriteDataResponseFrame> lstResponseFrame = args.LstAckPayload.Where(x => x.ObjCode == (int)ConfigurationObject.COMM || x.ObjCode == (int)ConfigurationObject.SYSTEM);
                 VerifyStatus(lstResponseFrame);
             }
         }
@@ -732,14 +732,14 @@ namespace Fieldbus.Configuration.ViewModel
                 var nackFrames = responseFrames.Where(x => x.AckOrNack == (int)CMDID.NACK);
                 if (nackFrames.Any())
                 {
-                    PortConfigViewModel.SaveStatusNack(nackFrames.FirstOrDefault());
+                    StatusViewModel.SaveStatusNack(nackFrames.FirstOrDefault());
                     LstNCdata = (CommDTO)_lstNCDataCache.Clone();
                     LstSysData = (SystemDTO)_lstSysDatacache.Clone();
                     if (LstNCdata.PortOwner == 4)
                     {
                         if (LstSysData.QCMode == (ushort)QUICKCONNECTMODE.OFF)
                             QuickConnectMode = LanguageHandlerService.GetValue("QuickConnectOff");
-                        else if (LstSysData.QCMode == (ushort)QUICKCONNECTMODE.FASTBOOT)
+                        else if (LstSysData.QCMode == (ushort)QUICKCONNECTMODE.QUICKFASTBOOT)
                             QuickConnectMode = LanguageHandlerService.GetValue("QuickConnectFsu");
                     }
                     else
@@ -756,7 +756,7 @@ namespace Fieldbus.Configuration.ViewModel
                     {
                         WriteResponseCollection.Add(new ACKNACKResponseFrame()
                         {
-                            ErrorCode = Convert.ToInt32(responseFrame.ErrorCode),
+                            ErrorCode = responseFrame.ErrorCode[1],
                             CmdId = (CMDID)responseFrame.AckOrNack
                         });
                     }
@@ -787,7 +787,7 @@ namespace Fieldbus.Configuration.ViewModel
                     {
                         ErrorCode errorCode = (ErrorCode)Enum.Parse(typeof(ErrorCode), args.LstAckNACKPayload[0].ErrorCode.ToString());
                         Common.Common.Constants.StatusBarStatus = LanguageHandlerService.GetValue(Enums.GetEnumDescription(errorCode));
-                        CustomMessageBox.Show((LanguageHandlerService.GetValue("msg_SaveError")), LanguageHandlerService.GetValue(Enums.GetEnumDescription(errorCode)), MessageBoxButton.OK, CustomMessageBox.MessageBoxImage.Error);
+                        CustomMessageBox.Show((LanguageHandlerService.GetValue("err_Msg_SaveError")), LanguageHandlerService.GetValue(Enums.GetEnumDescription(errorCode)), MessageBoxButton.OK, CustomMessageBox.MessageBoxImage.Error);
                         // A rejected time write restores only the date and time. Config and
                         // station name stay as they are.
                         SystemTimeUI = _cacheTime;
@@ -826,7 +826,7 @@ namespace Fieldbus.Configuration.ViewModel
                     {
                         ErrorCode errorCode = (ErrorCode)Enum.Parse(typeof(ErrorCode), args.LstAckNACKPayload[0].ErrorCode.ToString());
                         Common.Common.Constants.StatusBarStatus = LanguageHandlerService.GetValue(Enums.GetEnumDescription(errorCode));
-                        CustomMessageBox.Show((LanguageHandlerService.GetValue("msg_SaveError")), LanguageHandlerService.GetValue(Enums.GetEnumDescription(errorCode)), MessageBoxButton.OK, CustomMessageBox.MessageBoxImage.Error);
+                        CustomMessageBox.Show((LanguageHandlerService.GetValue("err_Msg_SaveError")), LanguageHandlerService.GetValue(Enums.GetEnumDescription(errorCode)), MessageBoxButton.OK, CustomMessageBox.MessageBoxImage.Error);
                         // A rejected name restores the cached name. The combined result is then
                         // reported by SystemDataSaveStatus, which Execute calls after this
                         // handler.
@@ -864,14 +864,14 @@ namespace Fieldbus.Configuration.ViewModel
                     {
                         ErrorCode errorCode = (ErrorCode)Enum.Parse(typeof(ErrorCode), ackNackResponse.FirstOrDefault().ErrorCode.ToString());
                         Common.Common.Constants.StatusBarStatus = LanguageHandlerService.GetValue(Enums.GetEnumDescription(errorCode));
-                        CustomMessageBox.Show((LanguageHandlerService.GetValue("msg_SaveError")), LanguageHandlerService.GetValue(Enums.GetEnumDescription(errorCode)), MessageBoxButton.OK, CustomMessageBox.MessageBoxImage.Error);
+                        CustomMessageBox.Show((LanguageHandlerService.GetValue("err_Msg_SaveError")), LanguageHandlerService.GetValue(Enums.GetEnumDescription(errorCode)), MessageBoxButton.OK, CustomMessageBox.MessageBoxImage.Error);
                         LstNCdata = (CommDTO)_lstNCDataCache.Clone();
                         LstSysData = (SystemDTO)_lstSysDatacache.Clone();
                         if (LstNCdata.PortOwner == 4)
                         {
                             if (LstSysData.QCMode == (ushort)QUICKCONNECTMODE.OFF)
                                 QuickConnectMode = LanguageHandlerService.GetValue("QuickConnectOff");
-                            else if (LstSysData.QCMode == (ushort)QUICKCONNECTMODE.FASTBOOT)
+                            else if (LstSysData.QCMode == (ushort)QUICKCONNECTMODE.QUICKFASTBOOT)
                                 QuickConnectMode = LanguageHandlerService.GetValue("QuickConnectFsu");
                         }
                         else
@@ -886,7 +886,7 @@ namespace Fieldbus.Configuration.ViewModel
                     }
                     else
                     {
-                        PortConfigViewModel.SaveStatusAck();
+                        StatusViewModel.SaveStatusAck();
                         _cacheTime = SystemTimeUI;
                         _cacheDate = SystemDateUI;
                         StationNameCache = StationName;
@@ -1049,14 +1049,14 @@ namespace Fieldbus.Configuration.ViewModel
             MasterViewViewModel.Instance.ShowProgress();
             SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_ReadStationName");
             List<byte> readByte = new List<byte>();
-            SerialComManager.Instance.SendCommand(ref readByte, CMDID.READ_STATION_NAME);
+            SerialComManager.Instance.SendCommand(ref readByte, CMDID.READ_STATIONNAME_PARAM);
         }
 
         public void ReadSystemDateTime()
         {
             SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_SystemReadTime");
             List<byte> readByte = new List<byte>();
-            SerialComManager.Instance.SendCommand(ref readByte, CMDID.READ_CURRENT_DATETIME);
+            SerialComManager.Instance.SendCommand(ref readByte, CMDID.READ_SYSTEMTIME);
         }
         #region Call Back
 
@@ -1102,7 +1102,7 @@ namespace Fieldbus.Configuration.ViewModel
                     else
                     {
                         SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_ReadWebVersion");
-                        SerialComManager.Instance.SendModelSpecCommand(CMDID.READ_APP_VERSION);
+                        SerialComManager.Instance.SendModelSpecCommand(CMDID.WEB_VERSION);
                     }
                 }
 
@@ -1111,7 +1111,7 @@ namespace Fieldbus.Configuration.ViewModel
                     StationNameCache = args.StationName;
                     StationName = args.StationName;
                     SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_ReadWebVersion");
-                    SerialComManager.Instance.SendModelSpecCommand(CMDID.READ_APP_VERSION);
+                    SerialComManager.Instance.SendModelSpecCommand(CMDID.WEB_VERSION);
                 }
 
                 else if (args.Topic == LanguageHandlerService.GetValue("Action_SystemWriteTime"))
@@ -1165,7 +1165,7 @@ namespace Fieldbus.Configuration.ViewModel
                 QuickConnectItemSource.Add(LanguageHandlerService.GetValue("QuickConnectOff"));
                 QuickConnectItemSource.Add(LanguageHandlerService.GetValue("QuickConnectFsu"));
                 // For owner 4 any mode other than FASTBOOT is shown as Off.
-                if (LstSysData.QCMode == (ushort)QUICKCONNECTMODE.FASTBOOT)
+                if (LstSysData.QCMode == (ushort)QUICKCONNECTMODE.QUICKFASTBOOT)
                     QuickConnectMode = LanguageHandlerService.GetValue("QuickConnectFsu");
                 else
                     QuickConnectMode = LanguageHandlerService.GetValue(Enums.GetEnumDescription(QUICKCONNECTMODE.OFF));
@@ -1197,13 +1197,13 @@ namespace Fieldbus.Configuration.ViewModel
                     MasterViewViewModel.Instance.ShowProgress();
                     List<byte> lstTimeDate = SetTime();
                     SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_SystemWriteTime");
-                    SerialComManager.Instance.SendCommand(ref lstTimeDate, CMDID.WRITE_CURRENT_DATETIME);
+                    SerialComManager.Instance.SendCommand(ref lstTimeDate, CMDID.WRITE_SYSTEMTIME);
                 }
                 else if ((StationNameCache != StationName) && StationNameVisibility)
                 {
                     List<byte> stationName = SetStationName();
                     SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_WriteStationName");
-                    SerialComManager.Instance.SendCommand(ref stationName, CMDID.WRITE_STATION_NAME);
+                    SerialComManager.Instance.SendCommand(ref stationName, CMDID.WRITE_STATIONNAME_PARAM);
                 }
                 else
                     SystemDataSaveStatus();
@@ -1223,7 +1223,7 @@ namespace Fieldbus.Configuration.ViewModel
                     MasterViewViewModel.Instance.ShowProgress();
                     List<byte> stationName = SetStationName();
                     SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_WriteStationName");
-                    SerialComManager.Instance.SendCommand(ref stationName, CMDID.WRITE_STATION_NAME);
+                    SerialComManager.Instance.SendCommand(ref stationName, CMDID.WRITE_STATIONNAME_PARAM);
                 }
                 else
                     SystemDataSaveStatus();

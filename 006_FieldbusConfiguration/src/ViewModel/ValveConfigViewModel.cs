@@ -5,14 +5,11 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
-using Fieldbus.Common;
 using Fieldbus.Common.Common;
 using Fieldbus.CommunicationManager;
 using Fieldbus.ConfigurationManager;
 using Fieldbus.DAL;
-using Fieldbus.DAL.Services;
 using Fieldbus.LogUtility;
-using Fieldbus.Configuration.Resource;
 using Fieldbus.Configuration.View.CommonControls;
 using Fieldbus.Configuration.ViewModel;
 using Fieldbus.DAL.DTO;
@@ -366,9 +363,9 @@ namespace Fieldbus.Configuration.ViewModel
                     // The session timer runs only while the prompts are open. It is stopped on
                     // every path out of the prompts.
                     MasterViewViewModel.Instance.StartSessionActiveTimer();
-                    if (CustomMessageBox.Show(LanguageHandlerService.GetValue("Warning"), LanguageHandlerService.GetValue("wng_Msg_Actuation"), MessageBoxButton.OKCancel, CustomMessageBox.MessageBoxImage.Warning, CustomMessageBox.MessageBoxAlignment.Center) == MessageBoxResult.OK)
+                    if (CustomMessageBox.Show(LanguageHandlerService.GetValue("msg_Warning"), LanguageHandlerService.GetValue("wng_Msg_Actuation"), MessageBoxButton.OKCancel, CustomMessageBox.MessageBoxImage.Warning, CustomMessageBox.MessageBoxAlignment.Center) == MessageBoxResult.OK)
                     {
-                        if (CustomMessageBox.Show(LanguageHandlerService.GetValue("Warning"), LanguageHandlerService.GetValue("wng_Msg_Force"), MessageBoxButton.YesNo, CustomMessageBox.MessageBoxImage.Question, alignment: CustomMessageBox.MessageBoxAlignment.Manual) == MessageBoxResult.Yes)
+                        if (CustomMessageBox.Show(LanguageHandlerService.GetValue("msg_Warning"), LanguageHandlerService.GetValue("wng_Msg_Force"), MessageBoxButton.YesNo, CustomMessageBox.MessageBoxImage.Question, CustomMessageBox.MessageBoxAlignment.Manual) == MessageBoxResult.Yes)
                         {
                             MasterViewViewModel.Instance.StopSessionActiveTimer();
                             // IsForced is set before the write, so other handlers can tell that
@@ -546,7 +543,7 @@ namespace Fieldbus.Configuration.ViewModel
                         // LstData is the pending write data held by the manager. It is cleared
                         // right after the send. The cache is then refreshed, so the written values
                         // become the new baseline before any acknowledgement arrives.
-                        SerialComManager.Instance.SendWriteCommand(ref _valveConfigManager.LstData, Enums.CMDID.WriteDataToBBForValve);
+                        SerialComManager.Instance.SendWriteCommand(ref _valveConfigManager.LstData, Enums.CMDID.PARAM_WRITE_REQUEST);
                         _valveConfigManager.LstData.Clear();
                         _valveConfigManager.LstModifiedData.Clear();
                         CloneCurrentData();
@@ -563,7 +560,7 @@ namespace Fieldbus.Configuration.ViewModel
                     MasterViewViewModel.Instance.StopSessionActiveTimer();
                     MasterViewViewModel.Instance.ShowProgress();
                     SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_ValveConfigSave");
-                    SerialComManager.Instance.SendWriteCommand(ref _valveConfigManager.LstData, Enums.CMDID.WriteDataToBBForValve);
+                    SerialComManager.Instance.SendWriteCommand(ref _valveConfigManager.LstData, Enums.CMDID.PARAM_WRITE_REQUEST);
                     _valveConfigManager.LstData.Clear();
                     _valveConfigManager.LstModifiedData.Clear();
                     CloneCurrentData();
@@ -675,14 +672,14 @@ namespace Fieldbus.Configuration.ViewModel
                 {
                     // First throws if no frame for the valve table is present. The catch below
                     // then logs it, so neither the status update nor the read-back happens.
-                    var ackOrNackFrame = args.LstAckPayload.First(x => x.ObjCode == Enums.ObjCode.ValveConfigTable);
-                    if (ackOrNackFrame != null && ackOrNackFrame.AckOrNack == (byte)Enums.AckOrNack.ACK)
+                    var ackOrNackFrame = args.LstAckPayload.First(x => x.ObjCode == (int)Enums.ConfigurationObject.VALVE);
+                    if (ackOrNackFrame != null && ackOrNackFrame.AckOrNack == (byte)Enums.ACKNACK.ACK)
                     {
-                        PortConfigViewModel.SaveStatusAck();
+                        StatusViewModel.SaveStatusAck();
                     }
                     else
                     {
-                        PortConfigViewModel.SaveStatusNack(ackOrNackFrame);
+                        StatusViewModel.SaveStatusNack(ackOrNackFrame);
                     }
 
                     // The read-back runs on a separate task. It marks a poll as in progress and

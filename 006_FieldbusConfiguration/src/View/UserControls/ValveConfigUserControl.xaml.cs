@@ -159,6 +159,8 @@ namespace Fieldbus.Configuration.View.UserControls
             try
             {
                 (sender as TextBox).Text = (sender as TextBox).Text.Trim();
+                // Re-checks the descriptions of both grids for duplicates.
+                (DataContext as ValveConfigViewModel)?.OnDescriptionChangeCommand.Execute(null);
             }
             catch (Exception ex)
             {

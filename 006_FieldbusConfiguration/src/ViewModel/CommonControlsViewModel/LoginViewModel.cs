@@ -317,7 +317,7 @@ namespace Fieldbus.Configuration.ViewModel.CommonControlsViewModel
                 // this method.
                 MasterViewViewModel.Instance.StopSessionActiveTimer();
                 List<byte> writebytes = new List<byte>();
-                writebytes.AddRange(CommandsManager.CreateTRCForWriteParams(46, 1, NewPassword, Fieldbus.DAL.Constants.Enums.ConfigurationObject.Device, 21));
+                writebytes.AddRange(CommandsManager.CreateTRCForWriteParams(46, 1, NewPassword, Fieldbus.DAL.Constants.Enums.ConfigurationObject.SYSTEM, 21));
                 // The device write comes before the local values change, so an exception leaves
                 // the old password in Constants.
                 CommandsManager.WriteModifiedData(ref writebytes);

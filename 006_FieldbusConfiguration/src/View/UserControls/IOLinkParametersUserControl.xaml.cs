@@ -1,0 +1,13 @@
+namespace Fieldbus.Configuration.View.UserControls
+{
+    /// <summary>
+    /// Interaction logic for IOLinkParametersUserControl.xaml
+    /// </summary>
+    public partial class IOLinkParametersUserControl
+    {
+        public IOLinkParametersUserControl()
+        {
+            InitializeComponent();
+        }
+    }
+}
