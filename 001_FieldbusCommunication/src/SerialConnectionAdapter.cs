@@ -72,6 +72,8 @@ namespace Fieldbus.Communication
                     //for setting default timeout as 3 seconds
                     _resendCommandTimer.Interval = new TimeSpan(0, 0, 0, 3, 0);
                     BlnIsDataReceived = true;
+                    // A new link is not held back by a retry limit reached on the old one.
+                    _blnIsMaxRetry = false;
                     blnConnect = true;
                 }
             }

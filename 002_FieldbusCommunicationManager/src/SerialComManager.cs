@@ -83,12 +83,12 @@ namespace Fieldbus.CommunicationManager
 
         #region Attach
         /// <summary>
-        /// Creates the BLE adapter only when no adapter exists yet, so repeated scans reuse the
-        /// first one and its event subscription.
+        /// Creates the BLE adapter only when no BLE adapter exists yet, so repeated scans reuse the
+        /// first one and its event subscription; a USB adapter left from an earlier link is replaced.
         /// </summary>
         public void Attach(string strComPort)
         {
-            if (ConnectionAdapter == null)
+            if (!(ConnectionAdapter is BLEConnectionAdapter))
             {
                 ConnectionAdapter = new BLEConnectionAdapter();
                 ((BLEConnectionAdapter)ConnectionAdapter).Attach(strComPort);

@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using Fieldbus.Common.Common;
 using Fieldbus.Communication;
 using Fieldbus.CommunicationManager;
 using Fieldbus.ConfigurationManager;
 using Fieldbus.DAL;
+using Fieldbus.DAL.DTO;
 using Xunit;
 using CMDID = Fieldbus.DAL.Constants.Enums.CMDID;
 using ConfigurationObject = Fieldbus.DAL.Constants.Enums.ConfigurationObject;
@@ -50,10 +53,10 @@ namespace Fieldbus.Tests
             return adapter;
         }
 
-        public static byte[] Frame(CMDID cid, byte eoq, IEnumerable<byte> payload)
+        public static byte[] Frame(CMDID cid, byte eoq, IEnumerable<byte> payload, byte sid = Sid)
         {
             byte[] data = payload.ToArray();
-            var frame = new List<byte> { 0x02, Sid, (byte)cid, eoq, (byte)(data.Length >> 8), (byte)data.Length };
+            var frame = new List<byte> { 0x02, sid, (byte)cid, eoq, (byte)(data.Length >> 8), (byte)data.Length };
             frame.Add(HALCRC.CalculateCRC8(frame.ToArray()));
             if (data.Length > 0)
             {
@@ -131,6 +134,86 @@ namespace Fieldbus.Tests
 
             Assert.Equal(new[] { new byte[] { 0, (byte)code } }, _adapter.Nacks);
             Assert.Equal(0, _adapter.Acks);
+        }
+
+        // The reply path below ConnectionAdapter_ProcessRawDataEvent, whose WPF dispatcher is absent here.
+        private static List<DataEventArgs> Process(byte[] buffer, out object left)
+        {
+            var raised = new List<DataEventArgs>();
+            EventHandler<DataEventArgs> handler = (s, e) => raised.Add(e);
+            SerialComManager.Instance.ActionName = "Action_SystemRead";
+            SerialComManager.Instance.AssignDataEvent += handler;
+            try
+            {
+                left = typeof(SerialComManager).GetMethod("ProcessBufferData", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(SerialComManager.Instance, new object[] { new BinaryReaderWrapper(new MemoryStream(buffer)) });
+            }
+            finally
+            {
+                SerialComManager.Instance.AssignDataEvent -= handler;
+            }
+            return raised;
+        }
+
+        private static DataEventArgs Reply(byte[] frame) => Assert.Single(Process(frame, out _));
+
+        // SYSTEM instance 1 row 4 (DeviceType, 2 bytes) = 300.
+        private static readonly byte[] SystemRow4 = { 0, 1, 0, 1, 0, 4, 0, 0, 0, 2, 0x01, 0x2C };
+
+        [Fact]
+        public void SessionIdReplySetsTheSessionId()
+        {
+            var args = Reply(RecordingAdapter.Frame(CMDID.SESSION_ID_REQUEST, 0, new byte[] { 9 }, 0));
+
+            Assert.Equal(9, ParseDataStructure.SessionID);
+            Assert.Equal("Action_SystemRead", args.Topic);
+        }
+
+        [Fact]
+        public void ReadReplyIsDecodedIntoTheDtoAndMerged()
+        {
+            var args = Reply(RecordingAdapter.Frame(CMDID.ALL_PARAM_READ_REQUEST, 0, SystemRow4));
+
+            Assert.Equal("Action_SystemRead", args.Topic);
+            var frame = Assert.Single(args.LstObjPayload);
+            Assert.Equal(300, ((SystemDTO)frame.ConfigData).DeviceType);
+            Assert.Contains(frame, SerialComManager.Instance.LstObjPayload);
+        }
+
+        [Theory]
+        [InlineData(6, 0, 0)]       // another session
+        [InlineData(5, 0, 0xFF)]    // data CRC
+        [InlineData(5, 0xFF, 0)]    // header CRC
+        public void FrameFailingSessionOrCrcIsNotParsed(byte sid, byte headerXor, byte dataXor)
+        {
+            byte[] frame = RecordingAdapter.Frame(CMDID.ALL_PARAM_READ_REQUEST, 0, SystemRow4, sid);
+            frame[6] ^= headerXor;
+            frame[frame.Length - 2] ^= dataXor;
+
+            Assert.Empty(Process(frame, out object left));
+            Assert.Empty((List<object>)left);
+        }
+
+        [Theory]
+        [InlineData(new byte[] { 0, 1, 0, 1, 0, 2, 0, 0, 1, 0, 7 }, 1, 7)]    // ACK: 2 more bytes
+        [InlineData(new byte[] { 0, 1, 0, 1, 0, 2, 0, 0, 0 }, 0, 0)]          // NACK: 9-byte entry
+        public void WriteReplyEntryFillsAckPayload(byte[] entry, int ackOrNack, byte errorCode)
+        {
+            var write = Assert.Single(Reply(RecordingAdapter.Frame(CMDID.PARAM_WRITE_REQUEST, 0, entry)).LstAckPayload);
+
+            Assert.Equal(new object[] { (ushort)1, (ushort)1, (ushort)2, ackOrNack, errorCode },
+                new object[] { write.ObjCode, write.Instance, write.RowNo, write.AckOrNack, write.ErrorCode[1] });
+        }
+
+        [Theory]
+        [InlineData(CMDID.NACK, new byte[] { 0, 4 }, 4)]
+        [InlineData(CMDID.ACK, new byte[0], 0)]       // LEN 0: no data CRC
+        public void DeviceAckOrNackFillsAckNackPayload(CMDID cid, byte[] data, int errorCode)
+        {
+            var ackNack = Assert.Single(Reply(RecordingAdapter.Frame(cid, 0, data)).LstAckNACKPayload);
+
+            Assert.Equal(cid, ackNack.CmdId);
+            Assert.Equal(errorCode, ackNack.ErrorCode);
         }
     }
 }

@@ -42,7 +42,8 @@ namespace Fieldbus.Configuration.View
 
         /// <summary>
         /// A USB device or the dongle was plugged in or removed: the link is closed when its port
-        /// is gone and reopened when it is back.
+        /// is gone and reopened when it is back. The port scan (WMI) runs after the message
+        /// returns, as COM calls cannot be made while a sent message is being handled.
         /// </summary>
         private IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
         {
@@ -51,9 +52,12 @@ namespace Fieldbus.Configuration.View
                 int eventType = wParam.ToInt32();
                 if (eventType == DBT_DEVICEARRIVAL || eventType == DBT_DEVICEREMOVECOMPLETE)
                 {
-                    List<string> ports = ViewModel.ScanPorts();
-                    ViewModel.Disconnect(ref ports);
-                    ViewModel.Reconnect(ref ports);
+                    Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        List<string> ports = ViewModel.ScanPorts();
+                        ViewModel.Disconnect(ref ports);
+                        ViewModel.Reconnect(ref ports);
+                    }));
                 }
             }
             return IntPtr.Zero;

@@ -660,6 +660,7 @@ namespace Fieldbus.Configuration.ViewModel
                         UploadIsEnabled = true;
                         DeleteIODDIsEnabled = true;
                         SelectedIODD = null;
+                        loadingControl?.Close();
                         return;
                     }
 

@@ -278,7 +278,7 @@ namespace Fieldbus.Configuration.ViewModel
             set
             {
                 LstNCdata.RotarySwitch = value;
-                NotifyPropertyChanged("RotarySwitch");
+                NotifyPropertyChanged("RotarySwitch_UI");
             }
         }
 

@@ -11,8 +11,8 @@ namespace Fieldbus.Configuration.View.CommonControls
     public partial class IOLinkDeviceDescription : Window
     {
         /// <summary>
-        /// The window has no content of its own besides a border. Its behaviour on close depends on
-        /// the DataContext.
+        /// The IODD of the IO-Link device, with its parameter list. Its behaviour on close depends
+        /// on the DataContext.
         /// </summary>
         public IOLinkDeviceDescription()
         {

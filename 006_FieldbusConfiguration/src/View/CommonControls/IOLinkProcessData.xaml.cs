@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
+using System.Linq;
+using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -19,6 +23,78 @@ namespace Fieldbus.Configuration.View.CommonControls
         public IOLinkProcessData()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Fills both views from the view model. The input view then follows the IO-Link poll,
+        /// whose replies may come off the UI thread.
+        /// </summary>
+        private void IOLinkProcessData_OnLoaded(object sender, RoutedEventArgs e)
+        {
+            var viewModel = (IOLinkViewModel)DataContext;
+            PropertyChangedEventHandler follow = (s, args) =>
+            {
+                if (args.PropertyName == "ProcessInputDataUI")
+                    Dispatcher.BeginInvoke(new Action(ShowInputData));
+            };
+            viewModel.PropertyChanged += follow;
+            Closed += (s, args) => viewModel.PropertyChanged -= follow;
+            ShowInputData();
+            ShowOutputData();
+        }
+
+        private void ShowInputData()
+        {
+            var viewModel = (IOLinkViewModel)DataContext;
+            DgProcessDataInGrid.ItemsSource = ToRows(viewModel.ProcessInputDataUI, viewModel.IOLinkData.DevInputLength, false);
+        }
+
+        private void ShowOutputData()
+        {
+            var viewModel = (IOLinkViewModel)DataContext;
+            DgProcessDataOutGrid.ItemsSource = ToRows(viewModel.ProcessOutputDataUI, viewModel.IOLinkData.DevOutputLength, Hex.IsChecked.Value);
+        }
+
+        /// <summary>
+        /// The process data text holds the bytes in the default encoding, as read and as written
+        /// by the force. A row a byte, at least as many as the device reports.
+        /// </summary>
+        private static List<ProcessDataByte> ToRows(string text, int length, bool hex)
+        {
+            byte[] bytes = Encoding.Default.GetBytes(text ?? string.Empty);
+            var rows = new List<ProcessDataByte>();
+            for (int i = 0; i < Math.Max(length, bytes.Length); i++)
+            {
+                byte value = i < bytes.Length ? bytes[i] : (byte)0;
+                rows.Add(new ProcessDataByte { Number = i, Value = hex ? value.ToString("x2") : value.ToString() });
+            }
+            return rows;
+        }
+
+        /// <summary>
+        /// The output rows as process data text; trailing zero bytes are dropped as on reading,
+        /// so unedited rows give the text they came from.
+        /// </summary>
+        private void StoreOutputData()
+        {
+            byte[] bytes = ((List<ProcessDataByte>)DgProcessDataOutGrid.ItemsSource).Select(x => ParseByte(x.Value)).ToArray();
+            ((IOLinkViewModel)DataContext).ProcessOutputDataUI = Encoding.Default.GetString(bytes).TrimEnd('\0');
+        }
+
+        private byte ParseByte(string text)
+        {
+            byte value;
+            if (Hex.IsChecked.Value)
+                byte.TryParse(text.Replace("0x", string.Empty), NumberStyles.HexNumber, null, out value);
+            else
+                byte.TryParse(text, out value);
+            return value;
+        }
+
+        private void NumberFormat_Checked(object sender, RoutedEventArgs e)
+        {
+            if (IsLoaded)
+                ShowOutputData();
         }
 
         private void ButtonClose_Click(object sender, RoutedEventArgs e)
@@ -64,6 +140,14 @@ namespace Fieldbus.Configuration.View.CommonControls
                     long.TryParse(textBox.Text, out value);
                     if (value > 255)
                         textBox.Text = "255";
+                }
+                // An edit by the user goes to ProcessOutputDataUI at once, for the force and the
+                // unsaved-changes check; rows being filled are not focused.
+                var row = textBox.DataContext as ProcessDataByte;
+                if (row != null && textBox.IsFocused)
+                {
+                    row.Value = textBox.Text;
+                    StoreOutputData();
                 }
             }
         }
@@ -115,5 +199,15 @@ namespace Fieldbus.Configuration.View.CommonControls
                 Log.Instance.Log(LogLevel.Error, ex);
             }
         }
+    }
+
+    /// <summary>
+    /// One byte of the process data, a row of the process data window.
+    /// </summary>
+    public class ProcessDataByte
+    {
+        public int Number { get; set; }
+
+        public string Value { get; set; }
     }
 }
