@@ -1168,9 +1168,6 @@ namespace Fieldbus.CommunicationManager
         {
             try
             {
-                // This replaces the shared payload list, so each frame keeps only its own write
-                // result.
-                _lstPayload = new List<object>();
                 WriteDataResponseFrame rcvWriteDataResponseFrame = new WriteDataResponseFrame()
                 {
                     ObjCode = binaryData.ReadUInt16(),
@@ -1204,7 +1201,6 @@ namespace Fieldbus.CommunicationManager
         {
             try
             {
-                _lstPayload = new List<object>();
                 WriteDataResponseFrame rcvWriteDataResponseFrame = new WriteDataResponseFrame()
                 {
                     ObjCode = binaryData.ReadUInt16(),

@@ -204,15 +204,19 @@ namespace Fieldbus.Tests
             Assert.Empty((List<object>)left);
         }
 
-        [Theory]
-        [InlineData(new byte[] { 0, 1, 0, 1, 0, 2, 0, 0, 1, 0, 7 }, 1, 7)]    // ACK: 2 more bytes
-        [InlineData(new byte[] { 0, 1, 0, 1, 0, 2, 0, 0, 0 }, 0, 0)]          // NACK: 9-byte entry
-        public void WriteReplyEntryFillsAckPayload(byte[] entry, int ackOrNack, byte errorCode)
+        [Fact]
+        public void WriteReplyKeepsEveryEntry()
         {
-            var write = Assert.Single(Reply(RecordingAdapter.Frame(CMDID.PARAM_WRITE_REQUEST, 0, entry)).LstAckPayload);
+            byte[] nack = { 0, 1, 0, 1, 0, 2, 0, 3, 0 };              // NACK: 9-byte entry
+            byte[] ack = { 0, 3, 0, 3, 0, 11, 0, 3, 1, 0, 7 };        // ACK: 2 more bytes
 
-            Assert.Equal(new object[] { (ushort)1, (ushort)1, (ushort)2, ackOrNack, errorCode },
-                new object[] { write.ObjCode, write.Instance, write.RowNo, write.AckOrNack, write.ErrorCode[1] });
+            var writes = Reply(RecordingAdapter.Frame(CMDID.PARAM_WRITE_REQUEST, 0, nack.Concat(ack))).LstAckPayload;
+
+            Assert.Equal(2, writes.Count);
+            Assert.Equal(new object[] { (ushort)1, (ushort)1, (ushort)2, 0, (byte)0 },
+                new object[] { writes[0].ObjCode, writes[0].Instance, writes[0].RowNo, writes[0].AckOrNack, writes[0].ErrorCode[1] });
+            Assert.Equal(new object[] { (ushort)3, (ushort)3, (ushort)11, 1, (byte)7 },
+                new object[] { writes[1].ObjCode, writes[1].Instance, writes[1].RowNo, writes[1].AckOrNack, writes[1].ErrorCode[1] });
         }
 
         [Theory]
