@@ -150,14 +150,14 @@ namespace Fieldbus.DAL
         /// </summary>
         public ArrayList ParseBinaryData(ReadDataResponseFrame receivedData, Type dtoType)
         {
+            // Row 0 asks for all rows, so a member numbered 0 (ValveDTO.Address, derived from
+            // ChanNum) is no device row.
             var properties = dtoType.GetProperties(BindingFlags.Public | BindingFlags.Instance)
-                .Where(p => p.GetCustomAttribute<RowNumberAttribute>() != null
-                    && (receivedData.RowNo == 0
-                        // row 0 asks for all rows, so a member numbered 0 (ValveDTO.Address,
-                        // derived from ChanNum) is no device row
-                        ? p.GetCustomAttribute<RowNumberAttribute>().RowNum > 0
-                        : p.GetCustomAttribute<RowNumberAttribute>().RowNum == receivedData.RowNo))
-                .OrderBy(p => p.GetCustomAttribute<RowNumberAttribute>().RowNum);
+                .Select(p => new { Property = p, Row = p.GetCustomAttribute<RowNumberAttribute>() })
+                .Where(x => x.Row != null && x.Row.RowNum > 0
+                    && (receivedData.RowNo == 0 || x.Row.RowNum == receivedData.RowNo))
+                .OrderBy(x => x.Row.RowNum)
+                .Select(x => x.Property);
             return new ArrayList(properties.ToList());
         }
 
