@@ -8,7 +8,8 @@ namespace Fieldbus.Configuration.Converter
 {
     /// <summary>
     /// Colour of an LED in the status and force pages (LEDStatus.Status). Flashing and winking
-    /// states show their base colour.
+    /// states show their base colour; with a ConverterParameter the result is instead whether the
+    /// state blinks, which StatusLedsUserControl animates.
     /// </summary>
     public class IndicatorBrushConverter : IValueConverter
     {
@@ -24,6 +25,10 @@ namespace Fieldbus.Configuration.Converter
             foreach (string suffix in new[] { "Flashing", "BigWink", "SmallWink", "FastWink" })
             {
                 colour = colour.Replace(suffix, string.Empty);
+            }
+            if (parameter != null)
+            {
+                return colour != value.ToString();
             }
             return (Brush)new BrushConverter().ConvertFromString(colour);
         }

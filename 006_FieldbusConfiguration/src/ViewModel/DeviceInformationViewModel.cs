@@ -23,6 +23,7 @@ namespace Fieldbus.Configuration.ViewModel
 
         private SystemDTO _systemData = new SystemDTO();
         private DateTime _remainingTime;
+        private ushort _reportedRemainingTime;
         private string _blueToothCountDownTime;
         private bool _isBlueToothOn;
         private int _protocalSelectedIndex;
@@ -406,6 +407,26 @@ namespace Fieldbus.Configuration.ViewModel
                 SerialComManager.Instance.LstObjPayload.Where(x => (x.ConfigData).GetType() == typeof(CommDTO)).Select(x => x.ConfigData).ToList();
             CommData = commData.Cast<CommDTO>().LastOrDefault();
             NotifyPropertyChanged("IPAddress_4");
+        }
+
+        /// <summary>
+        /// Runs the countdown from the remaining Bluetooth time (whole minutes) of a status poll
+        /// while Bluetooth is on. Every poll reports the same minutes until the device's count
+        /// drops, so only a changed report, or a stopped countdown, restarts it; 0 leaves it
+        /// stopped. Bluetooth off stops it.
+        /// </summary>
+        public void AssignBlueToothCountDown(SystemDTO systemDTO)
+        {
+            if (systemDTO.BlueToothStatus == (ushort)ON_OFF.OFF)
+            {
+                StopBlueToothCountDownTimer();
+            }
+            else if (systemDTO.BluetoothRemainingTime > 0 && (systemDTO.BluetoothRemainingTime != _reportedRemainingTime || !_blueToothOnTimer.Enabled))
+            {
+                _reportedRemainingTime = systemDTO.BluetoothRemainingTime;
+                _remainingTime = DateTime.MinValue.AddMinutes(systemDTO.BluetoothRemainingTime);
+                _blueToothOnTimer.Start();
+            }
         }
 
         public void StopBlueToothCountDownTimer()

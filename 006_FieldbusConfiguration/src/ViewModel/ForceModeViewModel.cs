@@ -856,6 +856,13 @@ namespace Fieldbus.Configuration.ViewModel
                 MasterViewViewModel.Instance.BLERemainingTime = systemDTO.BluetoothRemainingTime.ToString();
 
                 CallBack();
+
+                // The LEDs are worked out by the status page's code from the same SYSTEM and COMM
+                // data of this reply.
+                StatusViewModel statusViewModel = MasterViewViewModel.Instance._statusControlViewModel;
+                statusViewModel.AssignLEDStatus();
+                LstSystemLEDs = statusViewModel.LstSystemLEDs;
+                LstCommLEDs = statusViewModel.LstCommLEDs;
             }
 		}
 	}

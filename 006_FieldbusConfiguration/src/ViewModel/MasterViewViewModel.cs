@@ -48,7 +48,7 @@ namespace Fieldbus.Configuration.ViewModel
         private ValveConfigViewModel _valveConfigControlViewModel;
         public PortConfigViewModel _portConfigControlViewModel;
         private SystemConfigViewModel _systemConfigControlViewModel;
-        private StatusViewModel _statusControlViewModel;
+        public StatusViewModel _statusControlViewModel;
         public ForceModeViewModel _forceControlViewModel;
         private HomeViewModel _homeControlViewModel;
         private LogsViewModel _logsControlViewModel;
@@ -2794,6 +2794,8 @@ namespace Fieldbus.Configuration.ViewModel
                     DisplayConnectionStatus = false;
                     PopWinClose();
                     Constants.IsWinClose = false;
+                    // The link has ended, so the Bluetooth countdown of the status page stops.
+                    _statusControlViewModel.DeviceInformationControlViewModel.StopBlueToothCountDownTimer();
                 }
 
             }

@@ -464,6 +464,7 @@ namespace Fieldbus.Configuration.ViewModel
             // This writes through the field, so DeviceInformationControlViewModel and its
             // SystemData must already be set. The constructor creates the view model.
             _deviceInformationControlViewModel.SystemData.BlueToothTime = systemDTO.BlueToothTime;
+            _deviceInformationControlViewModel.AssignBlueToothCountDown(systemDTO);
             MasterViewViewModel.Instance.BLERemainingTime = systemDTO.BluetoothRemainingTime.ToString();
             return auxVoltage;
         }

@@ -50,7 +50,6 @@ namespace Fieldbus.Configuration.ViewModel
 
         #region Private Members
 
-        private ICommand _valveEnableOrDisableControls;
         private ICommand _valveConfigCancelCommand;
         private ICommand _valveConfigSaveCommand;
         private ICommand _valveConfigRefreshCommand;
@@ -60,7 +59,6 @@ namespace Fieldbus.Configuration.ViewModel
 
         private bool _forceValveEnabled;
         private bool _valveConfigEnabled = true;
-        private bool _valveEnableCycleLimitControls;
         private bool _isPageActive = true;
         private bool _isConfigEnabled;
         public bool IsForced = false;
@@ -177,19 +175,6 @@ namespace Fieldbus.Configuration.ViewModel
             }
         }
 
-        public bool ValveEnableCycleLimitControls
-        {
-            get
-            {
-                return _valveEnableCycleLimitControls;
-            }
-            set
-            {
-                _valveEnableCycleLimitControls = value;
-                NotifyPropertyChanged("ValveEnableCycleLimitControls");
-            }
-        }
-
         public ICommand ValveConfigSaveCommand
         {
             get
@@ -242,17 +227,6 @@ namespace Fieldbus.Configuration.ViewModel
             }
         }
 
-        public ICommand ValveEnableOrDisableControls
-        {
-            get
-            {
-                return _valveEnableOrDisableControls ?? (_valveEnableOrDisableControls = new RelayCommand(                                                         param =>
-                                                                                               {
-                                                                                                   ValveCycleEnabledInput();
-                                                                                               }));
-            }
-        }
-
         public ICommand CycleWarningCommand
         {
             get
@@ -290,13 +264,6 @@ namespace Fieldbus.Configuration.ViewModel
         #endregion Properties
 
         #region Private Methods
-
-        private void ValveCycleEnabledInput()
-        {
-            // Only the first valve of the first grid decides whether the cycle-limit controls are
-            // enabled. An empty first grid throws here.
-            ValveEnableCycleLimitControls = ((FirstGridValveDataList[0].AlarmMode == 1) ? true : false);
-        }
 
         public void AssignData()
         {

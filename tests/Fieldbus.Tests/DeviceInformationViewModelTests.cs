@@ -1,0 +1,30 @@
+using System.Threading;
+using Fieldbus.Configuration.ViewModel;
+using Fieldbus.DAL.DTO;
+using Xunit;
+
+namespace Fieldbus.Tests
+{
+    public class DeviceInformationViewModelTests
+    {
+        [Fact]
+        public void BluetoothCountdownRunsFromTheReportedMinutesUntilBluetoothIsOff()
+        {
+            var viewModel = new DeviceInformationViewModel();
+
+            // A status poll with Bluetooth on and 2 minutes left; the first tick comes after a second.
+            viewModel.AssignBlueToothCountDown(new SystemDTO { BlueToothStatus = 1, BluetoothRemainingTime = 2 });
+            for (int wait = 0; wait < 50 && !viewModel.IsBlueToothOn; wait++)
+            {
+                Thread.Sleep(100);
+            }
+
+            Assert.True(viewModel.IsBlueToothOn);
+            Assert.StartsWith("01:5", viewModel.BlueToothCountDownTime);
+
+            viewModel.AssignBlueToothCountDown(new SystemDTO { BlueToothStatus = 0, BluetoothRemainingTime = 2 });
+
+            Assert.Equal(string.Empty, viewModel.BlueToothCountDownTime);
+        }
+    }
+}
