@@ -22,19 +22,19 @@ namespace Fieldbus.Communication
         /// </summary>
         public static bool DisplayConnectionStatus;
 
-        public SerialPort _serialPort;
+        private SerialPort _serialPort;
         private DispatcherTimer _resendCommandTimer;
         private bool _blnIsTimeOut;
         private bool _blnIsMaxRetry;
         private int _retryCount;
         private byte[] _bytCachedDataFrame;
-        public int _requestCounter;
+        private int _requestCounter;
         private AppFrameSM _AppFrameSM = new AppFrameSM();
         private readonly DataFrame _dataFrame = new DataFrame();
 
         #region Properties
 
-        public virtual bool BlnIsDataReceived { get; set; }
+        public bool BlnIsDataReceived { get; set; }
         public byte[] ErrorCodeBytes { get; set; }
         public bool IsPortConnected { get; set; }
         public bool IsWaitForNextResp { get; set; }
@@ -364,14 +364,7 @@ namespace Fieldbus.Communication
             List<byte> lstACK = new List<byte>();
             try
             {
-                lstACK.Add(_dataFrame.SOF);
-                lstACK.Add(ParseDataStructure.SessionID);
-                lstACK.Add(Convert.ToByte(Enums.CMDID.ACK));
-                lstACK.Add(_dataFrame.EOQ);
-                lstACK.Add(0x00);
-                lstACK.Add(0x00);
-
-                lstACK.Add(HALCRC.CalculateCRC8(lstACK.ToArray()));
+                lstACK.AddRange(FrameHeader(Enums.CMDID.ACK, 0));
                 lstACK.Add(_dataFrame.EOF);
                 WriteFrame(lstACK.ToArray());
             }
@@ -389,12 +382,7 @@ namespace Fieldbus.Communication
             List<byte> lstNACK = new List<byte>();
             try
             {
-                lstNACK.Add(_dataFrame.SOF);
-                lstNACK.Add(ParseDataStructure.SessionID);
-                lstNACK.Add(Convert.ToByte(Enums.CMDID.NACK));
-                lstNACK.Add(_dataFrame.EOQ);
-                lstNACK.AddRange(ObjToArray(Convert.ToUInt16(ErrorCodeBytes.Length)));
-                lstNACK.Add(HALCRC.CalculateCRC8(lstNACK.ToArray()));
+                lstNACK.AddRange(FrameHeader(Enums.CMDID.NACK, ErrorCodeBytes.Length));
                 lstNACK.AddRange(ErrorCodeBytes);
                 lstNACK.AddRange(ObjToArray(HALCRC.Calculate(ErrorCodeBytes)));
                 lstNACK.Add(_dataFrame.EOF);
@@ -404,6 +392,21 @@ namespace Fieldbus.Communication
             {
                 Log.Instance.Log(NLog.LogLevel.Error, ex, ex.Message);
             }
+        }
+
+        /// <summary>
+        /// Header of an ACK or NACK frame: SOF, session ID, CID, EOQ, 2-byte data length and its CRC8.
+        /// </summary>
+        private List<byte> FrameHeader(Enums.CMDID cmdId, int dataLength)
+        {
+            List<byte> lstHeader = new List<byte>();
+            lstHeader.Add(_dataFrame.SOF);
+            lstHeader.Add(ParseDataStructure.SessionID);
+            lstHeader.Add(Convert.ToByte(cmdId));
+            lstHeader.Add(_dataFrame.EOQ);
+            lstHeader.AddRange(ObjToArray(Convert.ToUInt16(dataLength)));
+            lstHeader.Add(HALCRC.CalculateCRC8(lstHeader.ToArray()));
+            return lstHeader;
         }
 
         private void WriteFrame(byte[] frame)
@@ -441,7 +444,7 @@ namespace Fieldbus.Communication
         /// Marshals a value type to its raw bytes, big-endian. For example, (ushort)4 becomes
         /// { 0x00, 0x04 }.
         /// </summary>
-        public byte[] ObjToArray(object obj)
+        private byte[] ObjToArray(object obj)
         {
             int intSize = System.Runtime.InteropServices.Marshal.SizeOf(obj);
             byte[] bytArr = new byte[intSize];

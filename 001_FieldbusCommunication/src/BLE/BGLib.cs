@@ -210,40 +210,81 @@ namespace Fieldbus.Communication
             SetBusy(false);
 
             if (classId == 3 && commandId == 0)
-                BLEResponseConnectionDisconnect?.Invoke(this, new DisconnectEventArgs(p.U8(), p.U16()));
+            {
+                EventHandler<DisconnectEventArgs> handler = BLEResponseConnectionDisconnect;
+                if (handler != null)
+                {
+                    handler(this, new DisconnectEventArgs(p.U8(), p.U16()));
+                }
+            }
             else if (classId == 4 && commandId == 5)
-                BLEResponseATTClientAttributeWrite?.Invoke(this, new AttributeWriteEventArgs(p.U8(), p.U16()));
+            {
+                EventHandler<AttributeWriteEventArgs> handler = BLEResponseATTClientAttributeWrite;
+                if (handler != null)
+                {
+                    handler(this, new AttributeWriteEventArgs(p.U8(), p.U16()));
+                }
+            }
             else if (classId == 6 && commandId == 1)
-                BLEResponseGAPSetMode?.Invoke(this, new SetModeEventArgs(p.U16()));
+            {
+                EventHandler<SetModeEventArgs> handler = BLEResponseGAPSetMode;
+                if (handler != null)
+                {
+                    handler(this, new SetModeEventArgs(p.U16()));
+                }
+            }
             else if (classId == 6 && commandId == 3)
-                BLEResponseGAPConnectDirect?.Invoke(this, new ConnectDirectEventArgs(p.U16(), p.U8()));
+            {
+                EventHandler<ConnectDirectEventArgs> handler = BLEResponseGAPConnectDirect;
+                if (handler != null)
+                {
+                    handler(this, new ConnectDirectEventArgs(p.U16(), p.U8()));
+                }
+            }
         }
 
         private void HandleEvent(byte classId, byte eventId, PayloadReader p)
         {
             if (classId == 3 && eventId == 0)
             {
-                BLEEventConnectionStatus?.Invoke(this, new BLE.Events.Connection.StatusEventArgs(p.U8(), p.U8(), p.Bytes(6), p.U8(),
-                    p.U16(), p.U16(), p.U16(), p.U8()));
+                EventHandler<BLE.Events.Connection.StatusEventArgs> handler = BLEEventConnectionStatus;
+                if (handler != null)
+                {
+                    handler(this, new BLE.Events.Connection.StatusEventArgs(p.U8(), p.U8(), p.Bytes(6), p.U8(),
+                        p.U16(), p.U16(), p.U16(), p.U8()));
+                }
             }
             else if (classId == 3 && eventId == 4)
             {
-                BLEEventConnectionDisconnected?.Invoke(this, new DisconnectedEventArgs(p.U8(), p.U16()));
+                EventHandler<DisconnectedEventArgs> handler = BLEEventConnectionDisconnected;
+                if (handler != null)
+                {
+                    handler(this, new DisconnectedEventArgs(p.U8(), p.U16()));
+                }
             }
             else if (classId == 4 && eventId == 1)
             {
-                BLEEventATTClientProcedureCompleted?.Invoke(this,
-                    new ProcedureCompletedEventArgs(p.U8(), p.U16(), p.U16()));
+                EventHandler<ProcedureCompletedEventArgs> handler = BLEEventATTClientProcedureCompleted;
+                if (handler != null)
+                {
+                    handler(this, new ProcedureCompletedEventArgs(p.U8(), p.U16(), p.U16()));
+                }
             }
             else if (classId == 4 && eventId == 2)
             {
-                BLEEventATTClientGroupFound?.Invoke(this,
-                    new GroupFoundEventArgs(p.U8(), p.U16(), p.U16(), p.U8Array()));
+                EventHandler<GroupFoundEventArgs> handler = BLEEventATTClientGroupFound;
+                if (handler != null)
+                {
+                    handler(this, new GroupFoundEventArgs(p.U8(), p.U16(), p.U16(), p.U8Array()));
+                }
             }
             else if (classId == 4 && eventId == 4)
             {
-                BLEEventATTClientFindInformationFound?.Invoke(this,
-                    new FindInformationFoundEventArgs(p.U8(), p.U16(), p.U8Array()));
+                EventHandler<FindInformationFoundEventArgs> handler = BLEEventATTClientFindInformationFound;
+                if (handler != null)
+                {
+                    handler(this, new FindInformationFoundEventArgs(p.U8(), p.U16(), p.U8Array()));
+                }
             }
             else if (classId == 4 && eventId == 5)
             {
@@ -256,8 +297,12 @@ namespace Fieldbus.Communication
             }
             else if (classId == 6 && eventId == 0)
             {
-                BLEEventGAPScanResponse?.Invoke(this, new ScanResponseEventArgs(p.I8(), p.U8(), p.Bytes(6), p.U8(),
-                    p.U8(), p.U8Array()));
+                EventHandler<ScanResponseEventArgs> handler = BLEEventGAPScanResponse;
+                if (handler != null)
+                {
+                    handler(this, new ScanResponseEventArgs(p.I8(), p.U8(), p.Bytes(6), p.U8(),
+                        p.U8(), p.U8Array()));
+                }
             }
         }
 

@@ -544,7 +544,7 @@ namespace Fieldbus.Configuration.ViewModel
 			{
 				if(args.LstAckPayload != null && args.LstAckPayload.Count > 0)
 				{
-					// First throws when no PASSWORD frame is present. The catch below logs it, and
+					// First throws when no SYSTEM frame is present. The catch below logs it, and
 					// polling is then not restarted.
 					WriteDataResponseFrame response = args.LstAckPayload.First(x => x.ObjCode == (short)Enums.ConfigurationObject.SYSTEM);
 					if(response.AckOrNack == (short)ACKNACK.ACK)

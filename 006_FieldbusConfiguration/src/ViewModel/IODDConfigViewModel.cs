@@ -660,7 +660,10 @@ namespace Fieldbus.Configuration.ViewModel
                         UploadIsEnabled = true;
                         DeleteIODDIsEnabled = true;
                         SelectedIODD = null;
-                        loadingControl?.Close();
+                        if (loadingControl != null)
+                        {
+                            loadingControl.Close();
+                        }
                         return;
                     }
 

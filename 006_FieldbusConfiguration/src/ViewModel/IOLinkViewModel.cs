@@ -593,8 +593,9 @@ namespace Fieldbus.Configuration.ViewModel
                     {
                         File.Delete(oldFile);
                     }
-                    catch (IOException)
+                    catch (IOException ex)
                     {
+                        Log.Instance.Log(NLog.LogLevel.Error, ex, ex.Message);
                     }
                 }
                 if (bytes.Length == 0)

@@ -667,7 +667,7 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 if (args.LstAckPayload != null && args.LstAckPayload.Count > 0)
                 {
-                    // First throws when the acknowledge list has no SaveToFlash frame. The catch
+                    // First throws when the acknowledge list has no DI frame. The catch
                     // logs it, and then neither refresh nor callback runs.
                     WriteDataResponseFrame saveToFlashFrame = args.LstAckPayload.First(x => x.ObjCode == (int)Enums.ConfigurationObject.DI);
                     if (saveToFlashFrame.AckOrNack == (int)Enums.ACKNACK.ACK)

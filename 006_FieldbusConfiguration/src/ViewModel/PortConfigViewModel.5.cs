@@ -439,7 +439,7 @@ namespace Fieldbus.Configuration.ViewModel
                     var cached = cacheData.ElementAt(i);
                     var updated = updatedData.ElementAt(i);
 
-                    // Unchanged pins and other type pairs, such as UnDefined, leave the value as
+                    // Unchanged pins and other type pairs, such as NONE, leave the value as
                     // it is.
                     if ((cached.Equals(digitalInput) && updated.Equals(digitalOutput))
                         || (cached.Equals(digitalOutput) && updated.Equals(digitalInput))
@@ -594,7 +594,7 @@ namespace Fieldbus.Configuration.ViewModel
                     return LstIOLink.Where(x => x.ChannelNum == ioLinkInstance).Select(x => x.IOLinkStatus).FirstOrDefault();
 
                 case Enums.CHANNELTYPE.NONE:
-                    // UnDefined returns -1 so it can be told apart from a real 0 value.
+                    // NONE returns -1 so it can be told apart from a real 0 value.
                     return -1;
 
                 default: return 0;

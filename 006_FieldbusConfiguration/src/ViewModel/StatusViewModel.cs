@@ -939,7 +939,7 @@ namespace Fieldbus.Configuration.ViewModel
                 lstModules.Clear();
                 lstModules = (from BaseDTO p in objModuleList select p as ModuleDTO).ToList();
 
-                // A valve module in App mode takes priority. The warning is shown and the method
+                // A valve module in BOOT mode takes priority. The warning is shown and the method
                 // returns, so the I/O check and IORebootStatus are skipped.
                 if (lstModules.Where(x => x.ModuleType == (byte)Enums.MODULETYPE.VALVE && x.ModuleMode == (byte)Enums.MODULEMODE.BOOT).Any())
                 {
@@ -1074,7 +1074,7 @@ namespace Fieldbus.Configuration.ViewModel
                         {
                             ModSpecData = args.ModSpecData.Replace("\0", string.Empty);
                         }
-                        // For the PLCUSRT port owner the progress dialog stays open until the
+                        // For the PROFINET port owner the progress dialog stays open until the
                         // station name reply arrives and closes it.
                         if (DeviceInformationControlViewModel.CommData.PortOwner == (int)Enums.PORTOWNER.PROFINET)
                         {
@@ -1211,7 +1211,7 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 if (args.LstAckPayload != null && args.LstAckPayload.Count > 0)
                 {
-                    // First throws when there is no Device entry in the ack list. The exception is
+                    // First throws when there is no SYSTEM entry in the ack list. The exception is
                     // logged and ActionName is not reset.
                     var nackResponse = args.LstAckPayload.First(x => x.ObjCode == (int)Enums.ConfigurationObject.SYSTEM);
                     if (nackResponse.AckOrNack == (int)Enums.ACKNACK.ACK)

@@ -420,7 +420,7 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 _quickConnectMode = value;
                 // The displayed text is matched against localized resource strings. The FSU text
-                // maps to the same FASTBOOT code as Fast Boot. Text that matches none of them
+                // maps to the same QUICKFASTBOOT code as Fast Boot. Text that matches none of them
                 // leaves QCMode unchanged.
                 if (value == LanguageHandlerService.GetValue("QuickConnectOff"))
                     LstSysData.QCMode = (ushort)QUICKCONNECTMODE.OFF;
@@ -1164,7 +1164,7 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 QuickConnectItemSource.Add(LanguageHandlerService.GetValue("QuickConnectOff"));
                 QuickConnectItemSource.Add(LanguageHandlerService.GetValue("QuickConnectFsu"));
-                // For owner 4 any mode other than FASTBOOT is shown as Off.
+                // For owner 4 any mode other than QUICKFASTBOOT is shown as Off.
                 if (LstSysData.QCMode == (ushort)QUICKCONNECTMODE.QUICKFASTBOOT)
                     QuickConnectMode = LanguageHandlerService.GetValue("QuickConnectFsu");
                 else
