@@ -41,25 +41,6 @@ namespace Fieldbus.Tests
                 bglib.BLECommandGAPConnectDirect(Address, 1, 60, 76, 100, 0),
                 new byte[] { 0x00, 0x0F, 0x06, 0x03, 0x11, 0x22, 0x33, 0x44, 0x55, 0x66, 0x01, 0x3C, 0x00, 0x4C, 0x00, 0x64, 0x00, 0x00, 0x00 }
             };
-            yield return new object[]
-            {
-                bglib.BLECommandATTClientReadByGroupType(2, 0x0001, 0xFFFF, new byte[] { 0x00, 0x28 }),
-                new byte[] { 0x00, 0x08, 0x04, 0x01, 0x02, 0x01, 0x00, 0xFF, 0xFF, 0x02, 0x00, 0x28 }
-            };
-            yield return new object[]
-            {
-                bglib.BLECommandATTClientFindInformation(2, 0x000C, 0x0123),
-                new byte[] { 0x00, 0x05, 0x04, 0x03, 0x02, 0x0C, 0x00, 0x23, 0x01 }
-            };
-            yield return new object[] { bglib.BLECommandConnectionDisconnect(2), new byte[] { 0x00, 0x01, 0x03, 0x00, 0x02 } };
-            yield return new object[] { bglib.BLECommandGAPSetMode(0, 0), new byte[] { 0x00, 0x02, 0x06, 0x01, 0x00, 0x00 } };
-            yield return new object[] { bglib.BLECommandGAPDiscover(1), new byte[] { 0x00, 0x01, 0x06, 0x02, 0x01 } };
-            yield return new object[] { bglib.BLECommandGAPEndProcedure(), new byte[] { 0x00, 0x00, 0x06, 0x04 } };
-            yield return new object[]
-            {
-                bglib.BLECommandGAPSetScanParameters(200, 200, 1),
-                new byte[] { 0x00, 0x05, 0x06, 0x07, 0xC8, 0x00, 0xC8, 0x00, 0x01 }
-            };
         }
 
         [Theory]

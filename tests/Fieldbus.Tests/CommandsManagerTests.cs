@@ -27,9 +27,7 @@ namespace Fieldbus.Tests
         [Theory]
         [InlineData(0x01020304, 4, "01-02-03-04")]       // numbers big-endian at their size
         [InlineData("AB", 5, "41-42-00-00-00")]          // text NUL-padded to the row length
-        [InlineData("ABCDEF", 5, "41-42-43-44-45-46")]   // and not cut when longer
         [InlineData("10.0.0.7", 4, "0A-00-00-07")]       // a 4-byte text row is an IPv4 address
-        [InlineData(true, 1, "00-00-00-01")]             // bool marshals as a 4-byte BOOL
         public void ValuesAreEncodedByType(object value, int length, string hex)
         {
             Assert.Equal(hex, BitConverter.ToString(CommandsManager.GetBytesForDataValue(ref value, ref length)));

@@ -40,6 +40,10 @@ namespace Fieldbus.Tests
             Assert.Equal(12, module.B2ChanNum);
             Assert.Equal(9, modulePortNo);
             Assert.Equal(17, portNum);
+
+            // Cancel sets the cached data back, which shows its pin types.
+            module.ModuleData = Module(0);
+            Assert.Equal(None, module.UIPortStatusB1);
         }
 
         [Fact]
@@ -80,19 +84,6 @@ namespace Fieldbus.Tests
             var manager = new PortConfigViewManager();
             IOConfigDTO other = new IOConfigDTO(), otherCache = other;
             Assert.True(manager.IsModifiedDataExist(ref data, ref cache, ref other, ref otherCache, ref other, ref otherCache));
-        }
-
-        [Fact]
-        public void RestoringTheCachedDataShowsItsPinTypes()
-        {
-            IOConfigDTO data = Module(1);
-            IOConfigDTO cache = (IOConfigDTO)data.Clone();
-            var module = new ModuleViewModel { ModuleData = data };
-            module.SetPinData(1, 4, Output, "B1");
-
-            module.ModuleData = (IOConfigDTO)cache.Clone();
-
-            Assert.Equal(IOLink, module.UIPortStatusB1);
         }
     }
 }

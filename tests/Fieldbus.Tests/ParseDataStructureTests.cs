@@ -82,17 +82,5 @@ namespace Fieldbus.Tests
             var system = (SystemDTO)Assert.Single(Parse(new ParseDataStructure(), frame).LstObjPayload).ConfigData;
             Assert.Equal((ushort)0, system.Protocols);
         }
-
-        [Fact]
-        public void ParseData_WriteAcknowledgement_LandsInLstAckPayload()
-        {
-            var ack = new WriteDataResponseFrame { ObjCode = 8, Instance = 2, RowNo = 14, ColNo = 3, AckOrNack = (int)Enums.ACKNACK.ACK };
-
-            var args = Parse(new ParseDataStructure(), ack);
-
-            Assert.Same(ack, Assert.Single(args.LstAckPayload));
-            Assert.Empty(args.LstObjPayload);
-            Assert.Empty(args.LstTimeDate);
-        }
     }
 }

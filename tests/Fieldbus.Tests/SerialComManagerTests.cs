@@ -219,6 +219,31 @@ namespace Fieldbus.Tests
                 new object[] { writes[1].ObjCode, writes[1].Instance, writes[1].RowNo, writes[1].AckOrNack, writes[1].ErrorCode[1] });
         }
 
+        [Fact]
+        public void EventLogReplyGivesOneEventPerRecord()
+        {
+            // Instance 3, 2 records of 7 bytes: time 3600.0f s since 2000, identifier, code.
+            byte[] records = { 0, 3, 2, 0x45, 0x61, 0, 0, 1, 0x12, 0x34, 0x45, 0x61, 0, 0, 2, 0x56, 0x78 };
+
+            var events = Reply(RecordingAdapter.Frame(CMDID.GET_IOLINK_EVENTS, 0, records)).LstIOLinkEvents;
+
+            Assert.Equal(2, events.Count);
+            Assert.Equal(new DateTime(2000, 1, 1, 1, 0, 0).ToString(), events[0].DateTime);
+            Assert.Equal(new object[] { 2u, 0x5678u }, new object[] { events[1].Identifier, events[1].Code });
+        }
+
+        [Fact]
+        public void IoddParameterReplyGivesEveryEntry()
+        {
+            byte[] first = { 0, 7, 0, 3, 0, 0x10, 0, 2, 0x12, 0x34 };     // index 0x10 subindex 0, 2 bytes
+            byte[] second = { 0, 7, 0, 3, 0, 0x11, 1, 1, 0x56 };          // index 0x11 subindex 1, 1 byte
+
+            var entries = Reply(RecordingAdapter.Frame(CMDID.READ_IODD_PARAM, 0, first.Concat(second))).LstIODDParamPayload;
+
+            Assert.Equal(2, entries.Count);
+            Assert.Equal(new object[] { (ushort)0x11, (byte)1, new byte[] { 0x56 } }, new object[] { entries[1].RowNo, entries[1].ColNo, entries[1].Data });
+        }
+
         [Theory]
         [InlineData(CMDID.NACK, new byte[] { 0, 4 }, 4)]
         [InlineData(CMDID.ACK, new byte[0], 0)]       // LEN 0: no data CRC

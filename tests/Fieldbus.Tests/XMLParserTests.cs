@@ -26,5 +26,17 @@ namespace Fieldbus.Tests
             Assert.Equal("Valve terminal", parser.IODDName(variant.ChildNodes[0].Attributes[0].Value, doc));
             Assert.Equal("TI_Missing", parser.IODDName("TI_Missing", doc));
         }
+
+        [Fact]
+        public void GetParamValueForIndex_TakesBitLengthFromTheSimpleDatatypeChild()
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml("<Variable index=\"64\"><Name textId=\"TI_Product\"/><Datatype><SimpleDatatype bitLength=\"16\"/></Datatype></Variable>");
+
+            // As IOLinkViewModel.LoadIODD reads each Variable of the device's IODD.
+            new XMLParser().GetParamValueForIndex(out _, out _, out _, out _, "-", doc, doc.GetElementsByTagName("Datatype"), doc.DocumentElement, out string bitLength);
+
+            Assert.Equal("16", bitLength);
+        }
     }
 }
