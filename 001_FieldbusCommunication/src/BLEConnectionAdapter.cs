@@ -769,11 +769,27 @@ namespace Fieldbus.Communication
         }
 
 
+        /// <summary>
+        /// Ends the BLE link, then stops the resend timer and closes the dongle port, as the USB
+        /// adapter does, so that an adapter created later can open the dongle.
+        /// </summary>
         public void Disconnect()
         {
             byte[] cmd = bglib.BLECommandConnectionDisconnect(connection_handle);
 
             SendCommand(cmd);
+            try
+            {
+                if (_resendCommandTimer != null) _resendCommandTimer.Stop();
+                if (_serialPort != null && _serialPort.IsOpen)
+                {
+                    _serialPort.Close();
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.Instance.Log(NLog.LogLevel.Error, ex, ex.Message);
+            }
         }
 
         public bool ReConnect(string comPortName)

@@ -84,12 +84,14 @@ namespace Fieldbus.CommunicationManager
         #region Attach
         /// <summary>
         /// Creates the BLE adapter only when no BLE adapter exists yet, so repeated scans reuse the
-        /// first one and its event subscription; a USB adapter left from an earlier link is replaced.
+        /// first one and its event subscription; a USB adapter left from an earlier link is
+        /// disconnected, so its port is free again, and replaced.
         /// </summary>
         public void Attach(string strComPort)
         {
             if (!(ConnectionAdapter is BLEConnectionAdapter))
             {
+                if (ConnectionAdapter != null) ConnectionAdapter.Disconnect();
                 ConnectionAdapter = new BLEConnectionAdapter();
                 ((BLEConnectionAdapter)ConnectionAdapter).Attach(strComPort);
                 ((BLEConnectionAdapter)ConnectionAdapter).ProcessBTRawDataEvent += SerialComManager_ProcessBTRawDataEvent;
@@ -131,9 +133,11 @@ namespace Fieldbus.CommunicationManager
                 _intTRCLength = 8;
 
                 // For a BLE connection, the adapter must already have been created by Attach or
-                // ScanBTDevices, because only the USB path creates one here.
+                // ScanBTDevices, because only the USB path creates one here. The adapter it
+                // replaces is disconnected first, so its port (or the dongle's) is released.
                 if (isUSBConnected)
                 {
+                    if (ConnectionAdapter != null) ConnectionAdapter.Disconnect();
                     ConnectionAdapter = new SerialConnectionAdapter();
                 }
                 // Handlers are added on every call, so connecting again on the same adapter

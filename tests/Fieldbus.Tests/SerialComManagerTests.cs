@@ -34,7 +34,8 @@ namespace Fieldbus.Tests
         public event EventHandler<StatusEventArgs> UpdateResponseStatusEvent;
         public bool Connect(string strPortName) => true;
         public bool ReConnect(string comPortName) => true;
-        public void Disconnect() { }
+        public int Disconnects;
+        public void Disconnect() => Disconnects++;
         public void UnSubscribeEvents() { }
         public void SendCommand(byte[] bytArrTRCs, int intCounter) => Sent.Add(Tuple.Create(bytArrTRCs, intCounter));
         public void SendACKCommand() => Acks++;

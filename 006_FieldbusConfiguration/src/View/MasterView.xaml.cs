@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Interop;
 using Fieldbus.Common.Common;
+using Fieldbus.CommunicationManager;
 using Fieldbus.Configuration.ViewModel;
 
 namespace Fieldbus.Configuration.View
@@ -57,6 +58,11 @@ namespace Fieldbus.Configuration.View
                         List<string> ports = ViewModel.ScanPorts();
                         ViewModel.Disconnect(ref ports);
                         ViewModel.Reconnect(ref ports);
+                        // A device plugged in while not connected is offered in the port list.
+                        if (eventType == DBT_DEVICEARRIVAL && !SerialComManager.Instance.IsConnected)
+                        {
+                            ViewModel.CommSettingsViewModel.AssignCOMPort();
+                        }
                     }));
                 }
             }

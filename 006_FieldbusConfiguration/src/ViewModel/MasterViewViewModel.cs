@@ -383,10 +383,16 @@ namespace Fieldbus.Configuration.ViewModel
                 // Any reported error stops page polling.
                 _statusControlViewModel.StopPeriodicUpdateTimer();
                 _forceControlViewModel.PeriodicUpDateTimer.Stop();
+                // During exit, a time-out or link error closes the app, as no closing reply will
+                // come.
+                if (Constants.IsAppClosing)
+                {
+                    CloseApp();
+                }
                 // Over Bluetooth, messages show only while connected, and a Bluetooth
                 // communication error ends the app after the warning. Over USB, every error is
                 // shown.
-                if (!CommSettingsViewModel.IsUSBChecked)
+                else if (!CommSettingsViewModel.IsUSBChecked)
                 {
                     if (SerialComManager.Instance.IsConnected)
                     {
@@ -1841,12 +1847,35 @@ namespace Fieldbus.Configuration.ViewModel
             try
             {
                 Window window = (Window)param;
+                // The flag is set before Clean, so the force page releases its access, and the
+                // replies to the release and to the BLE session close then close the app.
+                Constants.IsAppClosing = true;
                 // The app exits only when the current page's Clean allows it. A param that is not
                 // a Window throws, and the catch logs it.
-                if (UIContent.Clean())
+                if (!UIContent.Clean())
+                {
+                    Constants.IsAppClosing = false;
+                }
+                else if (!SerialComManager.Instance.IsConnected || !SerialConnectionAdapter.DisplayConnectionStatus)
                 {
                     Application.Current.Shutdown();
                     window.Close();
+                }
+                else if (UIContent is ForceModeViewModel && (_forceControlViewModel.blnIsWait || ModuleConfigChecked || (_forceControlViewModel.IsLoggedIn && !_forceControlViewModel.IsDeviceInUse)))
+                {
+                    // The force page's Clean sent the force exit or a release; its reply goes on.
+                }
+                else if (ModuleConfigChecked)
+                {
+                    ReleaseAccessControl();
+                }
+                else if (!CommSettingsViewModel.IsUSBChecked)
+                {
+                    CloseBLESession();
+                }
+                else
+                {
+                    CloseApp();
                 }
             }
             catch (Exception ex)
@@ -2064,7 +2093,7 @@ namespace Fieldbus.Configuration.ViewModel
                 {
                     StatusBarText = LanguageHandlerService.GetValue("msg_TryReconnecting"); //"Trying to reconnect";
 
-                    bool connectionStatus = CommSettingsViewModel.Reconnect(lstAvailableCOMPorts[0]);
+                    bool connectionStatus = CommSettingsViewModel.Reconnect(SerialComManager.Instance.ConnectedCOMPort);
                     StatusBarText = connectionStatus ? LanguageHandlerService.GetValue("msg_ConnectSuccess") : LanguageHandlerService.GetValue("err_Msg_Communication");
                 }
             }
@@ -2081,7 +2110,9 @@ namespace Fieldbus.Configuration.ViewModel
         {
             try
             {
-                if (SerialComManager.Instance.IsConnected)
+                // Only the loss of the connected port disconnects; while it is listed, the link
+                // and its polling go on.
+                if (SerialComManager.Instance.IsConnected && (lstAvailableCOMPorts == null || !lstAvailableCOMPorts.Contains(SerialComManager.Instance.ConnectedCOMPort)))
                 {
                     // _timer is restarted only in the branch where the port has vanished.
                     _timer.Stop();
@@ -2173,6 +2204,9 @@ namespace Fieldbus.Configuration.ViewModel
                 EnableDisableConfigControls();
                 if ((SerialComManager.Instance.ConnectionAdapter != null))
                 {
+                    // Removed first, as every new session (reconnect) on the same adapter ends here.
+                    SerialComManager.Instance.ConnectionAdapter.UpdateResponseStatusEvent -=
+                              new EventHandler<StatusEventArgs>(ConnectionAdapter_UpdateResponseStatusEvent);
                     SerialComManager.Instance.ConnectionAdapter.UpdateResponseStatusEvent +=
                               new EventHandler<StatusEventArgs>(ConnectionAdapter_UpdateResponseStatusEvent);
                 }
