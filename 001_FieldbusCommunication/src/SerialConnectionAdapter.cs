@@ -349,6 +349,15 @@ namespace Fieldbus.Communication
                         if (_resendCommandTimer != null) _resendCommandTimer.Start();
                     }
                 }
+                // A request refused (retry limit reached or port gone) while the app closes reports
+                // the lost link, so the close goes on instead of waiting for a reply that can't come.
+                else if (Constants.IsAppClosing)
+                {
+                    UpdateStatus(new StatusEventArgs()
+                    {
+                        ErrorMsg = "err_Msg_CommError"
+                    });
+                }
             }
             catch (Exception ex)
             {
