@@ -1070,6 +1070,7 @@ namespace Fieldbus.CommunicationManager
                 {
                     byte[] resultBytes = binaryData.ReadBytes(2);
                     rcvReadDataResponseFrame.Data = resultBytes;
+                    count = resultBytes.Length;
                 }
                 else
                 {
@@ -1083,7 +1084,8 @@ namespace Fieldbus.CommunicationManager
             }
             finally
             {
-                index = index + (_intTRCLength + 1 + count);
+                // The 8 entry bytes before the data, then the data bytes read.
+                index = index + (_intTRCLength + count);
             }
             return index;
         }

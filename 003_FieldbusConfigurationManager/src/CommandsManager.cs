@@ -399,12 +399,18 @@ namespace Fieldbus.ConfigurationManager
         public static byte[] GetBytesForDataValue(ref object dataValue, ref int dataTypeLength)
         {
             Type curObject = dataValue.GetType();
-            // A string is padded or split according to dataTypeLength, a DateTime is converted to
-            // seconds since the epoch used in GetEpochTime, and anything else is marshalled
-            // big-endian.
+            // A string is padded or split according to dataTypeLength, raw bytes (IO-Link process
+            // data) are NUL-padded to it, a DateTime is converted to seconds since the epoch used
+            // in GetEpochTime, and anything else is marshalled big-endian.
             if (curObject == typeof(string))
             {
                 return GetStringValue(dataValue, dataTypeLength);
+            }
+            if (curObject == typeof(byte[]))
+            {
+                byte[] rawBytes = (byte[])dataValue;
+                Array.Resize(ref rawBytes, dataTypeLength);
+                return rawBytes;
             }
             if (curObject == typeof(DateTime))
             {

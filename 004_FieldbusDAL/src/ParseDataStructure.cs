@@ -179,7 +179,10 @@ namespace Fieldbus.DAL
                 byte[] field = new byte[length];
                 Array.Copy(receivedData.Data, offset, field, 0, length);
                 offset += length;
-                property.SetValue(dto, Decode(field, property.PropertyType));
+                // IO-Link process data is raw bytes: one character a byte, zero bytes kept but for
+                // the padding at the end.
+                bool processData = property.Name == nameof(IOLinkDTO.InputData_32) || property.Name == nameof(IOLinkDTO.OutputData_32);
+                property.SetValue(dto, processData ? Encoding.GetEncoding(28591).GetString(field).TrimEnd('\0') : Decode(field, property.PropertyType));
             }
         }
 

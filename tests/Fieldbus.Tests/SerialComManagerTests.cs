@@ -255,5 +255,27 @@ namespace Fieldbus.Tests
             Assert.Equal(cid, ackNack.CmdId);
             Assert.Equal(errorCode, ackNack.ErrorCode);
         }
+
+        [Fact]
+        public void ProcessDataReplyKeepsItsZeroBytes()
+        {
+            // IOLINK instance 1 row 24 (InputData_32, 32 bytes) = 1A 00 C8, zero-padded.
+            byte[] entry = new byte[] { 0, 7, 0, 1, 0, 24, 0, 3, 0, 32, 0x1A, 0x00, 0xC8 }.Concat(new byte[29]).ToArray();
+
+            var frame = Assert.Single(Reply(RecordingAdapter.Frame(CMDID.ALL_PARAM_READ_REQUEST, 0, entry)).LstObjPayload);
+
+            Assert.Equal("\u001A\0\u00C8", ((IOLinkDTO)frame.ConfigData).InputData_32);
+        }
+
+        [Fact]
+        public void RefusedIoddParamReadReachesThePage()
+        {
+            // Read All asks one parameter a request; a refused read has Length 0 and 2 bytes.
+            byte[] refused = { 0, 7, 0, 1, 0, 16, 0, 0, 0x80, 0x11 };
+
+            var entry = Assert.Single(Reply(RecordingAdapter.Frame(CMDID.READ_IODD_PARAM, 0, refused)).LstIODDParamPayload);
+
+            Assert.Equal(new byte[] { 0x80, 0x11 }, entry.Data);
+        }
     }
 }

@@ -554,46 +554,46 @@ namespace Fieldbus.DAL.Constants
 
         public enum IOLINKEVENTSOURCE
         {
-            [Description("Device (remote)")]
+            [Description("enum_IOLINKEVENTSOURCE_Device")]
             DEVICE = 0,
-            [Description("Master (local)")]
+            [Description("enum_IOLINKEVENTSOURCE_Master")]
             MASTER = 1,
-            [Description("Unknown")]
+            [Description("enum_IOLINKEVENT_Unknown")]
             UNKNOWN = 2
         }
         public enum IOLINKEVENTTYPE
         {
-            [Description("Reserved")]
+            [Description("enum_IOLINKEVENT_Reserved")]
             RESERVED = 0,
-            [Description("Notification")]
+            [Description("enum_IOLINKEVENTTYPE_Notification")]
             NOTIFICATION = 1,
-            [Description("Warning")]
+            [Description("enum_IOLINKEVENTTYPE_Warning")]
             WARNING = 2,
-            [Description("Error")]
+            [Description("enum_IOLINKEVENTTYPE_Error")]
             ERROR = 3,
-            [Description("Unknown")]
+            [Description("enum_IOLINKEVENT_Unknown")]
             UNKNOWN = 4
         }
         public enum IOLINKEVENTMODE
         {
-            [Description("Reserved")]
+            [Description("enum_IOLINKEVENT_Reserved")]
             RESERVED = 0,
-            [Description("Event Single shot")]
+            [Description("enum_IOLINKEVENTMODE_SingleShot")]
             SINGLESHOT = 1,
-            [Description("Event disappears")]
+            [Description("enum_IOLINKEVENTMODE_Disappears")]
             DISAPPEARS = 2,
-            [Description("Event appears")]
+            [Description("enum_IOLINKEVENTMODE_Appears")]
             APPEARS = 3,
-            [Description("Unknown")]
+            [Description("enum_IOLINKEVENT_Unknown")]
             UNKNOWN = 4
         }
         public enum IOLINKEVENTINSTANCE
         {
-            [Description("Unknown")]
+            [Description("enum_IOLINKEVENT_Unknown")]
             UNKNOWN = 0,
-            [Description("Reserved")]
+            [Description("enum_IOLINKEVENT_Reserved")]
             RESERVED = 1,
-            [Description("Application")]
+            [Description("enum_IOLINKEVENTINSTANCE_Application")]
             APPLICATION = 2
         }
         public enum CYCLECOUNTTYPE

@@ -528,8 +528,8 @@ namespace Fieldbus.DAL.DTO
         }
 
         /// <summary>
-        /// InputData_32 and OutputData_32 are held as text with width 32. Unlike
-        /// OutputData_Force_32, their fields start null.
+        /// InputData_32 and OutputData_32 are process data bytes held as text with width 32, one
+        /// character a byte (ISO-8859-1). Unlike OutputData_Force_32, their fields start null.
         /// </summary>
         [RowNumber(RowNum = 24, DataTypeLength = 32)]
         public string InputData_32

@@ -833,7 +833,8 @@ namespace Fieldbus.Configuration.ViewModel
                 var trcs = new List<byte[]> { ForceTrc("UserMode", (short)mode) };
                 if (output != null)
                 {
-                    trcs.Add(ForceTrc("OutputData_Force_32", output));
+                    // The process data text holds one character a byte.
+                    trcs.Add(ForceTrc("OutputData_Force_32", Encoding.GetEncoding(28591).GetBytes(output)));
                 }
                 MasterViewViewModel.Instance.ShowProgress();
                 SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue(action);

@@ -394,6 +394,9 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 MasterViewViewModel.Instance.ShowProgress();
                 SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_Logs");
+                // The reply is parsed as this page's log type (LogsType values are the LogMode
+                // values), whatever log was read in between.
+                Constants.LogMode = (int)_logType;
                 // Stop session active timer before sending commands
                 MasterViewViewModel.Instance.StopSessionActiveTimer();
                 // The log kind to read is chosen by comparing the localized header text. Any

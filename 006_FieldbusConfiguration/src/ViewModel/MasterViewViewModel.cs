@@ -1654,8 +1654,10 @@ namespace Fieldbus.Configuration.ViewModel
         private void DebugMenuKey()
         {
             // The export flag must be set before the read so the dispatched reply is written to
-            // CSV. ActionName is left unchanged.
+            // CSV. The reply is parsed as debug records and comes back under its own topic.
             _isDebug = true;
+            Constants.LogMode = 3;
+            SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_Debug_Key");
             _masterManager.ReadLogsData((byte)1);
         }
 
@@ -1743,12 +1745,13 @@ namespace Fieldbus.Configuration.ViewModel
                         }
                         else if (args.Topic != LanguageHandlerService.GetValue("Action_DeviceModeRelease") && args.Topic != LanguageHandlerService.GetValue("Action_DeviceModeRequest"))
                         {
-                            // Keep-alive, BLE extension and status password replies arrive in the
-                            // background and must not switch away from the page the user is on.
+                            // Keep-alive, BLE extension, status password and debug key replies arrive
+                            // in the background and must not switch away from the page the user is on.
                             if (!((UIContent is MasterViewViewModel) && args.Topic == LanguageHandlerService.GetValue("Action_DeviceModeRelease")))
                                 if (args.Topic != LanguageHandlerService.GetValue("Action_PeriodicPollSessionActive") 
                                     && args.Topic != LanguageHandlerService.GetValue("Action_ExtendBLETimer")
-                                    && args.Topic != LanguageHandlerService.GetValue("Action_StatusPasswordSave"))
+                                    && args.Topic != LanguageHandlerService.GetValue("Action_StatusPasswordSave")
+                                    && args.Topic != LanguageHandlerService.GetValue("Action_Debug_Key"))
                                     UIContent = iValue.Value;
                         }
 

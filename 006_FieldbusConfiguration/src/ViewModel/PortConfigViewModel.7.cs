@@ -30,12 +30,6 @@ namespace Fieldbus.Configuration.ViewModel
             "DevVendorName_80", "DevVendorID_2", "DevSerialNumber_20", "DevInputLength", "DevOutputLength", "VendorID_DS", "DevieceID_DS"
         };
 
-        // Parts of an IO-Link event qualifier: bits 0-2 instance, bit 3 source, bits 4-5 type,
-        // bits 6-7 mode.
-        private static readonly string[] EventInstances = { "Unknown", "PL", "DL", "AL", "Application", "", "", "" };
-        private static readonly string[] EventTypes = { "", "Notification", "Warning", "Error" };
-        private static readonly string[] EventModes = { "", "Single shot", "Disappears", "Appears" };
-
         #region IViewModel
 
         /// <summary>
@@ -336,11 +330,12 @@ namespace Fieldbus.Configuration.ViewModel
         }
 
         /// <summary>
-        /// Names of the device's own events, from the EventCollection of its IODD.
+        /// Names and descriptions of the device's own events, from the EventCollection of its IODD.
         /// </summary>
         private void AssignDeviceEventNames(XmlDocument iodd)
         {
             DeviceEventName.Clear();
+            DeviceEventDescription.Clear();
             if (iodd == null)
             {
                 return;
@@ -349,10 +344,15 @@ namespace Fieldbus.Configuration.ViewModel
             foreach (XmlElement deviceEvent in iodd.GetElementsByTagName("Event"))
             {
                 XmlElement name = deviceEvent["Name"];
+                XmlElement description = deviceEvent["Description"];
                 int code;
                 if (name != null && int.TryParse(deviceEvent.GetAttribute("code"), out code))
                 {
                     DeviceEventName[code] = parser.IODDName(name.GetAttribute("textId"), iodd);
+                }
+                if (description != null && int.TryParse(deviceEvent.GetAttribute("code"), out code))
+                {
+                    DeviceEventDescription[code] = parser.IODDName(description.GetAttribute("textId"), iodd);
                 }
             }
         }
@@ -545,16 +545,23 @@ namespace Fieldbus.Configuration.ViewModel
                     IOLinkEventData known = MasterEventsLookUp.FirstOrDefault(x => x.EventCode == code);
                     name = known != null ? known.EventName : string.Empty;
                 }
+                string description;
+                DeviceEventDescription.TryGetValue((int)record.Code, out description);
+                // Qualifier: bits 0-2 instance (0 unknown, 4 application, the others reserved),
+                // bit 3 source, bits 4-5 type, bits 6-7 mode.
                 uint qualifier = record.Identifier;
+                uint instance = qualifier & 7;
                 events.Add(new IOLinkEventData
                 {
                     SlNo = events.Count + 1,
                     EventName = name,
                     EventCode = code,
-                    EventType = EventTypes[(qualifier >> 4) & 3],
-                    EventMode = EventModes[(qualifier >> 6) & 3],
-                    EventInstance = EventInstances[qualifier & 7],
-                    EventSource = (qualifier & 8) != 0 ? "Master" : "Device",
+                    EventDescription = description,
+                    EventType = LanguageHandlerService.GetValue(Enums.GetEnumDescription((Enums.IOLINKEVENTTYPE)((qualifier >> 4) & 3))),
+                    EventMode = LanguageHandlerService.GetValue(Enums.GetEnumDescription((Enums.IOLINKEVENTMODE)((qualifier >> 6) & 3))),
+                    EventInstance = LanguageHandlerService.GetValue(Enums.GetEnumDescription(instance == 0 ? Enums.IOLINKEVENTINSTANCE.UNKNOWN
+                        : instance == 4 ? Enums.IOLINKEVENTINSTANCE.APPLICATION : Enums.IOLINKEVENTINSTANCE.RESERVED)),
+                    EventSource = LanguageHandlerService.GetValue(Enums.GetEnumDescription((Enums.IOLINKEVENTSOURCE)((qualifier >> 3) & 1))),
                     Time = record.DateTime
                 });
             }

@@ -962,6 +962,7 @@ namespace Fieldbus.Configuration.ViewModel
        /// strings, so converting between the two needs a parse or format step.
        /// </summary>
        public Dictionary<int, string> DeviceEventName = new Dictionary<int, string>();
+       public Dictionary<int, string> DeviceEventDescription = new Dictionary<int, string>();
        public Timer _timer;
 
        /// <summary>

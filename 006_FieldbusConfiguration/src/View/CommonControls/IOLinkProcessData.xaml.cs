@@ -56,12 +56,12 @@ namespace Fieldbus.Configuration.View.CommonControls
         }
 
         /// <summary>
-        /// The process data text holds the bytes in the default encoding, as read and as written
+        /// The process data text holds one character a byte (ISO-8859-1), as read and as written
         /// by the force. A row a byte, at least as many as the device reports.
         /// </summary>
         private static List<ProcessDataByte> ToRows(string text, int length, bool hex)
         {
-            byte[] bytes = Encoding.Default.GetBytes(text ?? string.Empty);
+            byte[] bytes = Encoding.GetEncoding(28591).GetBytes(text ?? string.Empty);
             var rows = new List<ProcessDataByte>();
             for (int i = 0; i < Math.Max(length, bytes.Length); i++)
             {
@@ -78,7 +78,7 @@ namespace Fieldbus.Configuration.View.CommonControls
         private void StoreOutputData()
         {
             byte[] bytes = ((List<ProcessDataByte>)DgProcessDataOutGrid.ItemsSource).Select(x => ParseByte(x.Value)).ToArray();
-            ((IOLinkViewModel)DataContext).ProcessOutputDataUI = Encoding.Default.GetString(bytes).TrimEnd('\0');
+            ((IOLinkViewModel)DataContext).ProcessOutputDataUI = Encoding.GetEncoding(28591).GetString(bytes).TrimEnd('\0');
         }
 
         private byte ParseByte(string text)
