@@ -23,6 +23,15 @@ namespace Fieldbus.Tests
         }
 
         [Fact]
+        public void ChosenCultureGivesItsTextAndTheNeutralActionName()
+        {
+            LanguageHandlerService.SetCulture(new CultureInfo("de-DE"));
+
+            Assert.Equal("Stationsname", LanguageHandlerService.GetValue("lbl_StationName"));
+            Assert.Equal("Action.ForceMode", LanguageHandlerService.GetValue("Action_ForceMode"));
+        }
+
+        [Fact]
         public void ActionNamesAreDistinctAndNoResourceKey()
         {
             var entries = Resources.ResourceManager.GetResourceSet(CultureInfo.InvariantCulture, true, false)
