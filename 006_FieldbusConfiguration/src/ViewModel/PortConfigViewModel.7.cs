@@ -346,11 +346,15 @@ namespace Fieldbus.Configuration.ViewModel
                 XmlElement name = deviceEvent["Name"];
                 XmlElement description = deviceEvent["Description"];
                 int code;
-                if (name != null && int.TryParse(deviceEvent.GetAttribute("code"), out code))
+                if (!int.TryParse(deviceEvent.GetAttribute("code"), out code))
+                {
+                    continue;
+                }
+                if (name != null)
                 {
                     DeviceEventName[code] = parser.IODDName(name.GetAttribute("textId"), iodd);
                 }
-                if (description != null && int.TryParse(deviceEvent.GetAttribute("code"), out code))
+                if (description != null)
                 {
                     DeviceEventDescription[code] = parser.IODDName(description.GetAttribute("textId"), iodd);
                 }
