@@ -297,7 +297,7 @@ namespace Fieldbus.Configuration.ViewModel
 				// control.
 				if(IsForced && Constants.IsReconnected)
 				{
-					MessageBoxResult result = CustomMessageBox.Show(LanguageHandlerService.GetValue("msg_Warning"), String.Format("{0} {1}", LanguageHandlerService.GetValue("status_Instruction_Valve_Force").Replace('*', ' '), LanguageHandlerService.GetValue("wng_Msg_Force")), MessageBoxButton.YesNo, CustomMessageBox.MessageBoxImage.Warning, CustomMessageBox.MessageBoxAlignment.Center);
+					MessageBoxResult result = CustomMessageBox.Show(LanguageHandlerService.GetValue("msg_Warning"), String.Format("{0} {1}", LanguageHandlerService.GetValue("status_Instruction_Valve_Force").Replace('*', ' '), LanguageHandlerService.GetValue("wng_Msg_Force")), MessageBoxButton.YesNo, CustomMessageBox.MessageBoxImage.Warning, CustomMessageBox.MessageBoxAlignment.Center, 0, false);
 					if(result == MessageBoxResult.Yes)
 					{
 						blnIsWait = true;
@@ -314,8 +314,8 @@ namespace Fieldbus.Configuration.ViewModel
 									MasterViewViewModel.Instance.commandGate.WaitOne(new TimeSpan(0, 0, 0, 10));
 								}
 								// The last argument picks the restore source for valves and DOs: 0
-								// for the turn-off button, 1 for current, 2 for previous. No write
-								// is sent if none of the three buttons was chosen.
+								// for the turn-off button, 1 for current, 2 for previous. The prompt
+								// starts with turn-off checked, so one of the three is set.
 								if(CustomMessageBox.TurnOffButton)
 								{
 									_statusViewManager.GetForcedValveData(_valveStatusControlViewModel.FirstGridValveDataList.ToList(), _valveStatusControlViewModel.LstFirstGridValveDataCache.ToList(), 0);
@@ -857,8 +857,8 @@ namespace Fieldbus.Configuration.ViewModel
 
                 CallBack();
 
-                // The LEDs are worked out by the status page's code from the same SYSTEM and COMM
-                // data of this reply.
+                // The LEDs are worked out by the status page's code from the SYSTEM data of this
+                // reply and the last COMM data kept: the poll reads COMM, the first force read none.
                 StatusViewModel statusViewModel = MasterViewViewModel.Instance._statusControlViewModel;
                 statusViewModel.AssignLEDStatus();
                 LstSystemLEDs = statusViewModel.LstSystemLEDs;
