@@ -397,7 +397,6 @@ namespace Fieldbus.Configuration.ViewModel
                     if (SerialComManager.Instance.IsConnected)
                     {
                         DisplayConnectionStatus = SerialConnectionAdapter.DisplayConnectionStatus;
-                        MessageBox.Show(LanguageHandlerService.GetValue(args.ErrorMsg));
 
                         if (args.ErrorMsg == "err_Msg_BT_CommError")
                         {
