@@ -1520,16 +1520,9 @@ namespace Fieldbus.Configuration.ViewModel
 
                     task = null;
                     task = new Task(act);
+                    StartMenuItemTask();
 
-                    // The task starts directly, so a FORCE deviceMode is not reset and
-                    // IsConfigEnabled is not checked.
-                    if (!(UIContent is ForceModeViewModel) || (UIContent is ForceModeViewModel) && !_forceControlViewModel.blnIsWait)
-                    {
-                        task.Start();
-                    }
-
-                    // The progress state ends as soon as the task starts, not when the read
-                    // finishes.
+                    // The progress state ends here, not when the read finishes.
                     CloseProgress();
                 }
             }
