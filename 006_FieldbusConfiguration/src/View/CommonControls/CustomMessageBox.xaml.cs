@@ -101,15 +101,15 @@ namespace Fieldbus.Configuration.View.CommonControls
 
         public CustomMessageBox()
         {
+            _result = MessageBoxResult.No;
             InitializeComponent();
         }
 
         #region Functions
 
         /// <summary>
-        /// Shared by every dialog and only changed when a button is clicked. If the window closes
-        /// any other way, or ShowDialog throws, Show returns the value left by the previous dialog,
-        /// which starts as No.
+        /// Shared by every dialog. Each new window sets it to No and only a button click changes
+        /// it, so a window closed any other way, or a ShowDialog that throws, returns No.
         /// </summary>
         private static MessageBoxResult _result = MessageBoxResult.No;
 
@@ -219,8 +219,7 @@ namespace Fieldbus.Configuration.View.CommonControls
         /// <returns></returns>
         public static MessageBoxResult Show(string text, MessageBoxButton button, MessageBoxImage image)
         {
-            // Errors are logged and swallowed, so the caller gets the last stored result instead
-            // of an exception.
+            // Errors are logged and swallowed, so the caller gets No instead of an exception.
             try
             {
                 _messageBox = new CustomMessageBox { TxtMsg = { Text = text } };
@@ -537,7 +536,7 @@ namespace Fieldbus.Configuration.View.CommonControls
                     _messageBox.Close();
                 }
                 // Clearing the field lets the next Show start fresh. The result stays in _result
-                // until the next click.
+                // until the next window is created.
                 _messageBox = null;
             }
             catch (Exception ex)
