@@ -541,6 +541,7 @@ namespace Fieldbus.Communication
                 }
                 retry++;
             } while (retry < Constants._retryMaxCount && !blnAttach);
+            isAttached = blnAttach;
             return blnAttach;
         }
 
@@ -771,13 +772,15 @@ namespace Fieldbus.Communication
 
         /// <summary>
         /// Ends the BLE link, then stops the resend timer and closes the dongle port, as the USB
-        /// adapter does, so that an adapter created later can open the dongle.
+        /// adapter does, so that an adapter created later can open the dongle. The adapter is no
+        /// longer attached, so the next scan replaces it.
         /// </summary>
         public void Disconnect()
         {
             byte[] cmd = bglib.BLECommandConnectionDisconnect(connection_handle);
 
             SendCommand(cmd);
+            isAttached = false;
             try
             {
                 if (_resendCommandTimer != null) _resendCommandTimer.Stop();

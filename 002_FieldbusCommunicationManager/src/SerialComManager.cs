@@ -83,13 +83,14 @@ namespace Fieldbus.CommunicationManager
 
         #region Attach
         /// <summary>
-        /// Creates the BLE adapter only when no BLE adapter exists yet, so repeated scans reuse the
-        /// first one and its event subscription; a USB adapter left from an earlier link is
-        /// disconnected, so its port is free again, and replaced.
+        /// Creates the BLE adapter only when no attached BLE adapter exists, so repeated scans reuse
+        /// it and its event subscription; a USB adapter left from an earlier link is disconnected,
+        /// so its port is free again, and replaced, as is a BLE adapter whose dongle port a
+        /// disconnect closed (isAttached cleared).
         /// </summary>
         public void Attach(string strComPort)
         {
-            if (!(ConnectionAdapter is BLEConnectionAdapter))
+            if (!(ConnectionAdapter is BLEConnectionAdapter) || !((BLEConnectionAdapter)ConnectionAdapter).isAttached)
             {
                 if (ConnectionAdapter != null) ConnectionAdapter.Disconnect();
                 ConnectionAdapter = new BLEConnectionAdapter();

@@ -12,6 +12,19 @@ namespace Fieldbus.Tests
     public class AdapterReplacementTests
     {
         [Fact]
+        public void BleScanAfterADisconnectGetsANewAdapter()
+        {
+            SerialComManager.Instance.ConnectionAdapter = null;
+            SerialComManager.Instance.Attach("/dev/no-ble-dongle");
+            var ble = SerialComManager.Instance.ConnectionAdapter;
+
+            ble.Disconnect();
+            SerialComManager.Instance.Attach("/dev/no-ble-dongle");
+
+            Assert.NotSame(ble, SerialComManager.Instance.ConnectionAdapter);
+        }
+
+        [Fact]
         public void UsbConnectDisconnectsTheBleAdapterItReplaces()
         {
             var ble = new BLEConnectionAdapter();
