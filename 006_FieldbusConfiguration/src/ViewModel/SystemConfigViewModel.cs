@@ -923,14 +923,15 @@ namespace Fieldbus.Configuration.ViewModel
         }
         
         /// <summary>
-        /// The field "error" is shared by the IP address, gateway and date checks. Each check
-        /// overwrites it, so the last one validated decides its part of Count. error1 is the subnet
-        /// mask, error2 the Bluetooth timer and error3 the station name.
+        /// Each check keeps its own error: error is the IP address, error1 the subnet mask, error2
+        /// the Bluetooth timer, error3 the station name, error4 the gateway and error5 the date.
         /// </summary>
         private string error = string.Empty;
         private string error1 = string.Empty;
         private string error2 = string.Empty;
         private string error3 = string.Empty;
+        private string error4 = string.Empty;
+        private string error5 = string.Empty;
         /// <summary>
         /// Validates the change in user given value. This is automatically triggered when bind control's value changed
         /// </summary>
@@ -973,14 +974,14 @@ namespace Fieldbus.Configuration.ViewModel
                             return error2;
                         case "DefaultGatewayUI":
                             bool isValidGateWay = Validator.GateWayValidation(DefaultGatewayUI);
-                            error = isValidGateWay == false ? LanguageHandlerService.GetValue("wng_Msg_Validation_IPValidation") : string.Empty;
+                            error4 = isValidGateWay == false ? LanguageHandlerService.GetValue("wng_Msg_Validation_IPValidation") : string.Empty;
                             Count();
-                            return error;
+                            return error4;
                         case "SystemDateUI":
                             bool isValidDate = Validator.SystemDateValidation(SystemDateUI);
-                            error = isValidDate == false ? LanguageHandlerService.GetValue("wng_Msg_Validation_SystemDate") : string.Empty;
+                            error5 = isValidDate == false ? LanguageHandlerService.GetValue("wng_Msg_Validation_SystemDate") : string.Empty;
                             Count();
-                            return error;
+                            return error5;
                         case "StationName":                            
                             // When the station name is hidden, error3 keeps its previous value and
                             // Count is not re-run for it.
@@ -1019,12 +1020,12 @@ namespace Fieldbus.Configuration.ViewModel
         }
 
         /// <summary>
-        /// Recomputes the page-wide flag that Save checks. It is true only when all four stored
+        /// Recomputes the page-wide flag that Save checks. It is true only when all six stored
         /// error strings are empty.
         /// </summary>
         private void Count()
         {
-            if ((error == "" && error1 == "" && error2 == "" && error3 == ""))
+            if ((error == "" && error1 == "" && error2 == "" && error3 == "" && error4 == "" && error5 == ""))
                 Validator.ErrorCount = true;
             else
                 Validator.ErrorCount = false;
