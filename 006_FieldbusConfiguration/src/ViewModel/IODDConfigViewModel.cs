@@ -927,13 +927,13 @@ namespace Fieldbus.Configuration.ViewModel
                     {
                         if (elem.ChildNodes[i].Name == "ProcessDataIn")
                         {
-                            // Bit lengths become whole bytes, truncated: 20 bits gives 2, 7 gives
-                            // 0. Convert.ToByte throws above 2047 bits.
-                            pdinlength = Convert.ToByte(Convert.ToInt32(elem.ChildNodes[i].Attributes["bitLength"].Value) / 8);
+                            // Bit lengths become the whole bytes that hold them: 20 bits gives 3, 7
+                            // gives 1. Convert.ToByte throws above 2040 bits.
+                            pdinlength = Convert.ToByte((Convert.ToInt32(elem.ChildNodes[i].Attributes["bitLength"].Value) + 7) / 8);
                         }
                         if (elem.ChildNodes[i].Name == "ProcessDataOut")
                         {
-                            pdoutlength = Convert.ToByte(Convert.ToInt32(elem.ChildNodes[i].Attributes["bitLength"].Value) / 8);
+                            pdoutlength = Convert.ToByte((Convert.ToInt32(elem.ChildNodes[i].Attributes["bitLength"].Value) + 7) / 8);
                         }
                     }
                 }
