@@ -95,13 +95,10 @@ namespace Fieldbus.Configuration.View.UserControls
         {
             try
             {
-                // Rows are found by the grid's current item. If neither grid has one, the second
-                // index is -1 and the indexer throws, which the catch below logs.
-                var firstGridIndex = DgValveConfigFirstGrid.Items.IndexOf(DgValveConfigFirstGrid.CurrentItem);
-                var secondGridIndex = DgValveConfigSecondGrid.Items.IndexOf(DgValveConfigSecondGrid.CurrentItem);
+                // The row is the one whose box was clicked, found in whichever grid holds it.
+                var firstGridIndex = DgValveConfigFirstGrid.Items.IndexOf((sender as CheckBox).DataContext);
+                var secondGridIndex = DgValveConfigSecondGrid.Items.IndexOf((sender as CheckBox).DataContext);
                 _valveConfigViewModel = DataContext as ValveConfigViewModel;
-                // The first grid wins when it has a current item; the second grid is used only
-                // when it has none.
                 if (firstGridIndex >= 0)
                 {
                     // The dialog only appears when the flag is already 1. Answering No clears it
