@@ -76,8 +76,8 @@ namespace Fieldbus.Configuration.ViewModel
                 DisplayWarning();
                 NotifyPropertyChanged("DigitalInputData");
                 NotifyPropertyChanged("ChanDescription_20_UI");
-                // The debounce getter reads _deBounceTime_UI rather than the DTO, so this
-                // notification returns whatever value was last typed in.
+                // The debounce getter reads _deBounceTime_UI rather than the DTO, so whoever
+                // replaces the data also sets DeBounceTime_UI from it.
                 NotifyPropertyChanged("DeBounceTime_UI");
                 NotifyPropertyChanged("CycleLimit_UI");
                 NotifyPropertyChanged("CycleCount_UI");

@@ -1022,6 +1022,7 @@ namespace Fieldbus.Configuration.ViewModel
                             // Declining restores the DI data from a clone of the cache, which
                             // discards every pending DI edit, not only the reset-related fields.
                             DIViewModel.DigitalInputData = (DigitalInputDTO)DIViewModel.DigitalInputDataCache.Clone();
+                            DIViewModel.DeBounceTime_UI = DIViewModel.DigitalInputData.DeBounceTime;
                         }
                     }
                     else if (DOViewModel.DigitalOutputData.CycleCountType != DOViewModel.DigitalOutputDataCache.CycleCountType)
