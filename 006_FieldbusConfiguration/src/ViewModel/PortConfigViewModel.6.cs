@@ -74,6 +74,9 @@ namespace Fieldbus.Configuration.ViewModel
             _module1 = _module1Cache.Clone() as IOConfigDTO;
             _module2 = _module2Cache.Clone() as IOConfigDTO;
             _module3 = _module3Cache.Clone() as IOConfigDTO;
+            // A later save reloads the page from _lstIOdata, so it holds the restored clones too
+            // and not the objects that carry the discarded edits.
+            _lstIOdata = new[] { _module1, _module2, _module3 }.ToList();
 
             Module1VM.ModuleData = _module1;
             Module2VM.ModuleData = _module2;
