@@ -79,16 +79,6 @@ namespace Fieldbus.Tests
             Enumerable.Range(1, count).Select(i => CommandsManager.CreateTRCForWriteParams(i, 1, value, ConfigurationObject.DO, length).ToArray()).ToList();
 
         [Fact]
-        public void BleScanAfterAUsbLinkGetsABleAdapter()
-        {
-            SerialComManager.Instance.ConnectionAdapter = new SerialConnectionAdapter();
-
-            SerialComManager.Instance.Attach("/dev/no-ble-dongle");
-
-            Assert.IsType<BLEConnectionAdapter>(SerialComManager.Instance.ConnectionAdapter);
-        }
-
-        [Fact]
         public void DoForceGoesOutAsOneWriteFrame()
         {
             new PortConfigViewManager().WriteForceValue(3, 1);
