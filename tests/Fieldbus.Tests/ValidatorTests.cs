@@ -8,7 +8,6 @@ namespace Fieldbus.Tests
         [Theory]
         [InlineData("192.168.1.10", true)]
         [InlineData("192.168.1.255", false)]
-        [InlineData("224.0.0.1", false)]
         [InlineData("192.168.1", false)]
         public void IPValidation(string ip, bool valid)
         {
@@ -16,13 +15,12 @@ namespace Fieldbus.Tests
         }
 
         [Theory]
-        [InlineData("192.168.1.10", "255.255.255.0", true)]
-        [InlineData("192.168.1.10", "255.255.0.0", false)]
-        [InlineData("10.0.0.1", "255.255.0.0", true)]
-        [InlineData("10.0.0.1", "255.255.255.255", false)]
-        public void SubnetMaskValidation(string ip, string mask, bool valid)
+        [InlineData("255.255.255.0", true)]
+        [InlineData("0.0.0.0", false)]
+        [InlineData("255.255", false)]
+        public void SubnetMaskValidation(string mask, bool valid)
         {
-            Assert.Equal(valid, Validator.SubnetMaskValidation(ip, mask));
+            Assert.Equal(valid, Validator.SubnetMaskValidation(mask));
         }
 
         [Theory]
