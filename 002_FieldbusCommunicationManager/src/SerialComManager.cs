@@ -141,9 +141,11 @@ namespace Fieldbus.CommunicationManager
                     if (ConnectionAdapter != null) ConnectionAdapter.Disconnect();
                     ConnectionAdapter = new SerialConnectionAdapter();
                 }
-                // Handlers are added on every call, so connecting again on the same adapter
-                // subscribes them a second time.
+                // Handlers are removed before they are added, so connecting again on the same
+                // adapter keeps one subscription each.
+                ConnectionAdapter.ProcessRawDataEvent -= ConnectionAdapter_ProcessRawDataEvent;
                 ConnectionAdapter.ProcessRawDataEvent += ConnectionAdapter_ProcessRawDataEvent;
+                ConnectionAdapter.SendAckNackOrNextFrameEvent -= ConnectionAdapter_SendAckNackOrNextFrameEvent;
                 ConnectionAdapter.SendAckNackOrNextFrameEvent += ConnectionAdapter_SendAckNackOrNextFrameEvent;
 
                 ConnectedCOMPort = strPortName;
@@ -796,9 +798,9 @@ namespace Fieldbus.CommunicationManager
         }
         private void ParseLogsResponseData(ref BinaryReaderWrapper binaryData, ref int index, ref int dataLength)
         {
+            int originalIndex = Convert.ToInt32(binaryData.BaseStream.Position);
             try
             {
-                int originalIndex = Convert.ToInt32(binaryData.BaseStream.Position);
                 LogsDataResponseFrame readLogsData = new LogsDataResponseFrame();
                 if (dataLength > 0)
                 {
@@ -844,7 +846,9 @@ namespace Fieldbus.CommunicationManager
             }
             catch (Exception ex)
             {
-
+                // A record with too few separators still counts the characters it read, so the
+                // dispatch loop moves on to the next record.
+                index = index + ((int)binaryData.BaseStream.Position - originalIndex);
                 Log.Instance.Log(NLog.LogLevel.Error, ex);
             }
         }

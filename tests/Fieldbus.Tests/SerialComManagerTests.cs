@@ -126,6 +126,16 @@ namespace Fieldbus.Tests
             Assert.Empty(SerialComManager.Instance._lstMultipleFrames);
         }
 
+        [Fact]
+        public void ConnectingAgainOnTheSameAdapterAcksEachSegmentOnce()
+        {
+            SerialComManager.Instance.Connect("COM1", false);
+
+            _adapter.Reply(0x02, 0x05, 0x03, 0x01, 0x00, 0x00, 0x00, 0x03);
+
+            Assert.Equal(1, _adapter.Acks);
+        }
+
         [Theory]
         [InlineData(0x02, 0x00, 4)]
         [InlineData(0x7F, 0x03, 5)]
@@ -221,6 +231,18 @@ namespace Fieldbus.Tests
             Assert.Equal(2, events.Count);
             Assert.Equal(new DateTime(2000, 1, 1, 1, 0, 0).ToString(), events[0].DateTime);
             Assert.Equal(new object[] { 2u, 0x5678u }, new object[] { events[1].Identifier, events[1].Code });
+        }
+
+        [Fact]
+        public void LogReplySkipsAnUnreadableRecordAndParsesTheNext()
+        {
+            // Two 40-character records: an empty slot with no separators, then event 0101.
+            Constants.LogMode = 0;
+            byte[] records = new byte[40].Concat(System.Text.Encoding.ASCII.GetBytes("0101|01/02/2024|10:20:30|2|5\n".PadRight(40, '\0'))).ToArray();
+
+            var log = Assert.Single(Reply(RecordingAdapter.Frame(CMDID.LOG_READ_REQUEST, 0, records)).LstLogsPayload);
+
+            Assert.Equal(new[] { "0101", "10:20:30", "5" }, new[] { log.EventID, log.Time, log.ParameterValue });
         }
 
         [Fact]
