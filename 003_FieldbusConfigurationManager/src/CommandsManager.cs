@@ -62,10 +62,9 @@ namespace Fieldbus.ConfigurationManager
                     var intMaxInstCount = SerialComManager.Instance._dataStructure.GetMaxInstanceCount(allInstConfigObj.Key);
                     foreach (var configObj in allInstConfigObj.Value)
                     {
-                        // This counts the entries added for the row range Key..Value. The loop
-                        // below adds Value-Key+1 rows, but a single-row range still counts as 1.
-                        // Example: rows 2..5 add 4 entries but count 3.
-                        var intNoOfInst = (configObj.Value - configObj.Key) == 0 ? 1 : (configObj.Value - configObj.Key);
+                        // This counts the entries added for the row range Key..Value: the loop
+                        // below adds Value-Key+1 rows. Example: rows 2..5 add 4 entries.
+                        var intNoOfInst = configObj.Value - configObj.Key + 1;
                         for (int j = configObj.Key; j <= configObj.Value; j++)
                         {
                             byte[] objBytes = ObjToArray(Convert.ToUInt16(allInstConfigObj.Key));
@@ -134,11 +133,12 @@ namespace Fieldbus.ConfigurationManager
         }
         internal void SendCommandForAllInstances()
         {
-            // CreateTRCListForAllInstances clears LstBytArr after each object, so the list passed
-            // on here holds whatever that method left in it.
+            // CreateTRCListForAllInstances sends its frames and clears LstBytArr after each object,
+            // so a command is sent here only for entries that method left in it.
             CreateTRCListForAllInstances();
             //Send Command
-            SerialComManager.Instance.SendCommand(ref LstBytArr, DAL.Constants.Enums.CMDID.ALL_PARAM_READ_REQUEST);
+            if (LstBytArr.Count > 0)
+                SerialComManager.Instance.SendCommand(ref LstBytArr, DAL.Constants.Enums.CMDID.ALL_PARAM_READ_REQUEST);
         }
         internal void SendCommandForAllParams()
         {
@@ -259,11 +259,10 @@ namespace Fieldbus.ConfigurationManager
                 List<byte> lstDataValues = new List<byte>();
                 for (int j = 0; j < maxInstanceNum; j++)
                 {
-                    // dataTypeLength is passed by ref, so whatever GetBytesForDataValue leaves in
-                    // it sets the length field below.
                     lstDataValues.AddRange(GetBytesForDataValue(ref dataValue, ref dataTypeLength));
                 }
-                byte[] dataLength = ObjToArray(Convert.ToUInt16(dataTypeLength * maxInstanceNum));
+                // The length field counts the data bytes that follow.
+                byte[] dataLength = ObjToArray(Convert.ToUInt16(lstDataValues.Count));
                 result.AddRange(objBytes);
                 result.AddRange(objInstBytes);
                 result.AddRange(rowNumBytes);
@@ -281,8 +280,8 @@ namespace Fieldbus.ConfigurationManager
 
 
         /// <summary>
-        /// Entry layout: object, instance, row, 3, a 2-byte length, then the data bytes. On an
-        /// exception the partially built list is still returned.
+        /// Entry layout: object, instance, row, 3, a 2-byte length of the data, then the data
+        /// bytes. On an exception the partially built list is still returned.
         /// </summary>
         public static List<byte> CreateTRCForWriteParams(int rowNumber, int instanceNum, object dataValue, DAL.Constants.Enums.ConfigurationObject configObject, int dataTypeLength)
         {
@@ -294,7 +293,9 @@ namespace Fieldbus.ConfigurationManager
                 byte[] rowNumBytes = ObjToArray(Convert.ToUInt16(rowNumber));
                 byte[] isReadBytes = ObjToArray((ushort)3);
                 byte[] dataBytes = GetBytesForDataValue(ref dataValue, ref dataTypeLength);
-                byte[] dataLength = ObjToArray(Convert.ToUInt16(dataTypeLength));
+                // The length field counts the data bytes that follow, also for a text longer
+                // than its row.
+                byte[] dataLength = ObjToArray(Convert.ToUInt16(dataBytes.Length));
                 result.AddRange(objBytes);
                 result.AddRange(objInstBytes);
                 result.AddRange(rowNumBytes);
@@ -337,8 +338,9 @@ namespace Fieldbus.ConfigurationManager
                     dataBytes = dataValue is String ? GetStringValueIODD(dataValue, dataTypeLength): ObjToArray(dataValue);
                 }
 
-                // Convert.ToByte throws above 255, so index-form values are limited to 255 bytes.
-                byte dataLength = Convert.ToByte(dataTypeLength);
+                // The length byte counts the data bytes that follow. Convert.ToByte throws above
+                // 255, so index-form values are limited to 255 bytes.
+                byte dataLength = Convert.ToByte(dataBytes.Length);
                 
                 result.AddRange(objBytes);
                 result.AddRange(objInstBytes);

@@ -39,42 +39,51 @@ namespace Fieldbus.ConfigurationManager
                 // finishes, so the list is complete when it is returned.
                 Thread th = new Thread(() =>
                 {
-                    using (portSearcher)
+                    // A WMI failure on this thread is logged here, because the catch below only
+                    // sees exceptions from the calling thread.
+                    try
                     {
-                        foreach (ManagementObject obj in portSearcher.Get())
+                        using (portSearcher)
                         {
-                            if (obj != null)
+                            foreach (ManagementObject obj in portSearcher.Get())
                             {
-                                object CaptionObj = obj["Caption"];
-                                if (CaptionObj != null)
+                                if (obj != null)
                                 {
-                                    string caption = CaptionObj.ToString();
-                                    if (caption.Contains("(COM"))
+                                    object CaptionObj = obj["Caption"];
+                                    if (CaptionObj != null)
                                     {
-                                        int indexOfStringCOM = caption.IndexOf("(COM", StringComparison.InvariantCulture);
-                                        // Takes the text from "COM" to the end and removes the
-                                        // closing ')'. For example, "Serial (COM3)" gives "COM3".
-                                        string s = caption.Substring(indexOfStringCOM + 1).TrimEnd(')');
-                                        var data = obj["deviceid"].ToString();
-
-                                        if (!isUSBChecked)
+                                        string caption = CaptionObj.ToString();
+                                        if (caption.Contains("(COM"))
                                         {
-                                            VID = BLE_VID_STM;
-                                            PID = BLE_PID_STM_DEFAULT;
-                                        }
+                                            int indexOfStringCOM = caption.IndexOf("(COM", StringComparison.InvariantCulture);
+                                            // Takes the text from "COM" to the end and removes the
+                                            // closing ')'. For example, "Serial (COM3)" gives "COM3".
+                                            string s = caption.Substring(indexOfStringCOM + 1).TrimEnd(')');
+                                            var data = obj["deviceid"].ToString();
 
-                                        // Formats as lowercase four-digit hex, for example
-                                        // "VID_0483&PID_5750", and the match ignores case.
-                                        string pattern = string.Format("VID_{0:x4}\\&PID_{1:x4}", VID, PID);
-                                        Regex _rx = new Regex(pattern, RegexOptions.IgnoreCase);
-                                        if (_rx.Match(data).Success)
-                                        {
-                                            lstComPorts.Add(s);
+                                            if (!isUSBChecked)
+                                            {
+                                                VID = BLE_VID_STM;
+                                                PID = BLE_PID_STM_DEFAULT;
+                                            }
+
+                                            // Formats as lowercase four-digit hex, for example
+                                            // "VID_0483&PID_5750", and the match ignores case.
+                                            string pattern = string.Format("VID_{0:x4}\\&PID_{1:x4}", VID, PID);
+                                            Regex _rx = new Regex(pattern, RegexOptions.IgnoreCase);
+                                            if (_rx.Match(data).Success)
+                                            {
+                                                lstComPorts.Add(s);
+                                            }
                                         }
                                     }
                                 }
                             }
                         }
+                    }
+                    catch (ManagementException e)
+                    {
+                        Log.Instance.Log(NLog.LogLevel.Error, e, e.Message);
                     }
                 });
                 th.Start();

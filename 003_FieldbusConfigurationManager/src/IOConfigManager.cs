@@ -28,10 +28,9 @@ namespace Fieldbus.ConfigurationManager
                      List<byte> traBytes = new List<byte>();
 
 
-                    // Values are compared with Equals on the boxed property values, so a property
-                    // that is null on the new object throws and ends the whole scan. Changes found
-                    // before the throw stay in LstModifiedData and LstData.
-                    if (!pInfo.GetValue(objNewValue, null).Equals(pInfo.GetValue(objOldValue, null)))
+                    // Values are compared with the static Equals on the boxed property values, so
+                    // a property that is null (an unset text row) neither throws nor ends the scan.
+                    if (!Equals(pInfo.GetValue(objNewValue, null), pInfo.GetValue(objOldValue, null)))
                     {
                         
                         PropertyInfo result = typeof(DigitalInputDTO).GetProperty(pInfo.Name);
@@ -83,9 +82,8 @@ namespace Fieldbus.ConfigurationManager
                     List<byte> traBytes = new List<byte>();
 
 
-                    // A null property value on the new object throws here, and the empty catch
-                    // below drops the error silently. Entries already collected stay in the lists.
-                    if (!pInfo.GetValue(objNewValue, null).Equals(pInfo.GetValue(objOldValue, null)))
+                    // A null property value is compared without throwing, as for digital inputs.
+                    if (!Equals(pInfo.GetValue(objNewValue, null), pInfo.GetValue(objOldValue, null)))
                     {
 
                         PropertyInfo result = typeof(DigitalOutputDTO).GetProperty(pInfo.Name);
@@ -109,8 +107,9 @@ namespace Fieldbus.ConfigurationManager
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Log.Instance.Log(LogLevel.Error, ex, ex.Message);
             }
         }
         /// <summary>
@@ -135,7 +134,7 @@ namespace Fieldbus.ConfigurationManager
                     List<byte> traBytes = new List<byte>();
                     // Read-only properties are filtered only after the values differ, so an
                     // unchanged read-only field costs nothing beyond the comparison.
-                    if (!pInfo.GetValue(objNewValue, null).Equals(pInfo.GetValue(objOldValue, null)))
+                    if (!Equals(pInfo.GetValue(objNewValue, null), pInfo.GetValue(objOldValue, null)))
                     {
                         // These properties are read-only device or process data reported by the
                         // IO-Link port, so a change in them must not turn into a write command. A
@@ -171,8 +170,9 @@ namespace Fieldbus.ConfigurationManager
 
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Log.Instance.Log(LogLevel.Error, ex, ex.Message);
             }
         }
  

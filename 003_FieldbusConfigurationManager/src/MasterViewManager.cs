@@ -251,9 +251,9 @@ namespace Fieldbus.ConfigurationManager
 		{
 			try
 			{
-				// Unlike the other all-parameter reads, the list is not cleared first, so entries
-				// left by an earlier call stay in it, and Add throws if a key is already present;
-				// that exception is caught and logged below.
+				// As in the other all-parameter reads, the list is cleared first, so entries left
+				// by an earlier call neither stay in it nor make Add throw.
+				_commandManager.LstConfigObjects.Clear();
 				_commandManager.LstConfigObjects.Add(ConfigurationObject.IOCONFIG, 3);
 				_commandManager.LstConfigObjects.Add(ConfigurationObject.SYSTEM, 1);
 				_commandManager.LstConfigObjects.Add(ConfigurationObject.COMM, 3);

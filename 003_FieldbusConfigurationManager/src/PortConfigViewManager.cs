@@ -38,9 +38,9 @@ namespace Fieldbus.ConfigurationManager
 					PropertyInfo[] arrProperties = objNewValue.GetType().GetProperties();
 					foreach (PropertyInfo p in arrProperties)
 					{
-						// Throws NullReferenceException if a property of the new object is null;
-						// the exception is caught below and stops the rest of the comparison.
-						if (!(p.GetValue(objNewValue, null).Equals(p.GetValue(objOldValue, null))))
+						// Compared with the static Equals, so a property that is null (an unset
+						// text row) neither throws nor stops the rest of the comparison.
+						if (!Equals(p.GetValue(objNewValue, null), p.GetValue(objOldValue, null)))
 						{
 							var propInfo = typeof(IOConfigDTO).GetProperty(p.Name);
 							if (propInfo != null)

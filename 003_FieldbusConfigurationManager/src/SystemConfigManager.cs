@@ -30,9 +30,8 @@ namespace Fieldbus.ConfigurationManager
         /// <param name="objOldValue"></param>
         public void GetSystemModifiedData(SystemDTO objNewValue, SystemDTO objOldValue)
         {
-            // Every public property is compared. A null value on the new object throws
-            // NullReferenceException, which is logged and ends the comparison for the rest of the
-            // properties.
+            // Every public property is compared with the static Equals, so a null value (an
+            // unset text row) neither throws nor ends the comparison for the rest.
             PropertyInfo[] Properties = objNewValue.GetType().GetProperties();
             try
             {
@@ -40,7 +39,7 @@ namespace Fieldbus.ConfigurationManager
                 {
                     // SystemTime and BluetoothRemainingTime are never written, even when they
                     // differ.
-                    if (!prop.GetValue(objNewValue, null).Equals(prop.GetValue(objOldValue, null)) && prop.Name != "SystemTime" && prop.Name != "BluetoothRemainingTime")
+                    if (!Equals(prop.GetValue(objNewValue, null), prop.GetValue(objOldValue, null)) && prop.Name != "SystemTime" && prop.Name != "BluetoothRemainingTime")
                     {
 
                         PropertyInfo propInfo = typeof(SystemDTO).GetProperty(prop.Name);
@@ -80,7 +79,7 @@ namespace Fieldbus.ConfigurationManager
             {
                 foreach (PropertyInfo prop in Properties)
                 {
-                    if (!prop.GetValue(objNewValue, null).Equals(prop.GetValue(objOldValue, null)))
+                    if (!Equals(prop.GetValue(objNewValue, null), prop.GetValue(objOldValue, null)))
                     {
                         PropertyInfo propInfo = typeof (CommDTO).GetProperty(prop.Name);
                         if (propInfo != null)

@@ -89,7 +89,7 @@ namespace Fieldbus.ConfigurationManager
                     if (prop.CanWrite)
                     {
 
-                        if (!prop.GetValue(objNewValue, null).Equals(prop.GetValue(objOldValue, null)))
+                        if (!Equals(prop.GetValue(objNewValue, null), prop.GetValue(objOldValue, null)))
                     {
                         PropertyInfo propInfo = typeof(ValveDTO).GetProperty(prop.Name);
                         if (propInfo != null)

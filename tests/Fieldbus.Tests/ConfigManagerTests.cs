@@ -57,10 +57,19 @@ namespace Fieldbus.Tests
             _manager.ReadStatusData();
 
             var frames = SerialComManager.Instance._lstMultipleFramesCache;
-            // IOCONFIG 35 rows at 10, VALVE 7 rows at 6 (6/32 falls back), DO 2, SYSTEM 22 rows at 10.
-            Assert.Equal(new[] { 80, 80, 80, 40, 48, 8, 16, 80, 80, 16 }, frames.Select(f => f[4] << 8 | f[5]));
+            // IOCONFIG 35 rows at 10, VALVE 7 rows at 7 (7/32 falls back), DO 2, SYSTEM 22 rows at 10.
+            Assert.Equal(new[] { 80, 80, 80, 40, 56, 16, 80, 80, 16 }, frames.Select(f => f[4] << 8 | f[5]));
             Assert.All(frames.SelectMany(f => Enumerable.Range(0, (f[5]) / 8).Select(i => f[7 + 8 * i + 3])), inst => Assert.Equal(0, inst));
-            Assert.Equal(10, _adapter.Sent.Single().Item2);
+            Assert.Equal(9, _adapter.Sent.Single().Item2);
+        }
+
+        [Fact]
+        public void HomeAllParameterReadIsSentEachTime()
+        {
+            _manager.ReadAllParamsForHome();
+            _manager.ReadAllParamsForHome();
+
+            Assert.Equal(2, _adapter.Sent.Count);
         }
 
         [Fact]
@@ -158,6 +167,35 @@ namespace Fieldbus.Tests
             manager.GetModifiedData(newIoLink, ioLink);
             Assert.Equal(Write(ConfigurationObject.IOLINK, 2, 6, "Sensor".Select(c => (byte)c).Concat(new byte[15]).ToArray()), manager.LstModifiedData);
             Assert.Single(manager.LstData);
+
+            // A text longer than its 21-byte row: the length field counts every byte sent.
+            newIoLink.ChanDescription_20 = new string('S', 25);
+            manager.GetModifiedData(newIoLink, ioLink);
+            Assert.Equal(Write(ConfigurationObject.IOLINK, 2, 6, Enumerable.Repeat((byte)'S', 25).ToArray()), manager.LstModifiedData);
+        }
+
+        [Fact]
+        public void UnsetTextRowsDoNotStopTheComparison()
+        {
+            var module = new IOConfigDTO();
+            var moduleCache = (IOConfigDTO)module.Clone();
+            module.Chan1_Type = 2;
+            var port = new PortConfigViewManager();
+            port.GetModifiedData(module, moduleCache, 2);
+            Assert.Equal(Write(ConfigurationObject.IOCONFIG, 2, 14, 0, 2), port.LstModifiedData);
+
+            var io = new IOConfigManager();
+            var dout = new DigitalOutputDTO { ChannelNum = 6 };
+            var newDo = (DigitalOutputDTO)dout.Clone();
+            newDo.ResetMode = 1;
+            io.GetModifiedData(newDo, dout);
+            Assert.Equal(Write(ConfigurationObject.DO, 6, 21, 0, 1), io.LstModifiedData);
+
+            var ioLink = new IOLinkDTO { ChannelNum = 2 };
+            var newIoLink = (IOLinkDTO)ioLink.Clone();
+            newIoLink.PortType = 3;
+            io.GetModifiedData(newIoLink, ioLink);
+            Assert.Equal(Write(ConfigurationObject.IOLINK, 2, 9, 0, 3), io.LstModifiedData);
         }
 
         [Fact]
