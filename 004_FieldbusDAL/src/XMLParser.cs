@@ -221,14 +221,13 @@ namespace Fieldbus.DAL
                             {
                                 if (xNode.GetAttribute("id") == dataTypeIdValue)
                                 {
-                                    // When the referenced type has bitLength, its xsi:type is not
-                                    // read, so dataType may come from the node's own xsi:type
-                                    // below.
+                                    // The referenced type gives its bitLength and its xsi:type;
+                                    // an xsi:type on the node itself still overrides it below.
                                     if (xNode.Attributes["bitLength"] != null)
                                     {
                                         bitLength = xNode.Attributes["bitLength"].Value;
                                     }
-                                    else if (xNode.Attributes["xsi:type"] != null)
+                                    if (xNode.Attributes["xsi:type"] != null)
                                     {
                                         dataType = xNode.Attributes["xsi:type"].Value;
                                         // A BooleanT type with no bitLength is taken as 1 bit. The
@@ -487,14 +486,11 @@ namespace Fieldbus.DAL
                 XmlNodeList nodeUnitCodeCollection = newXDoc.GetElementsByTagName("Unit");
                 foreach (XmlElement xunitNode in nodeUnitCodeCollection)
                 {
-                    // The test is true once for each attribute whose value equals abbr, and at
-                    // least once for abbr itself. So a Unit with another attribute holding the
-                    // same text is added twice.
+                    // The test is true once, for the abbr attribute itself, so each Unit is
+                    // added once; a Unit with no abbr is passed over.
                     for (int k = 0; k < xunitNode.Attributes.Count; k++)
                     {
-                        // A Unit with no abbr throws here. That ends the whole load, and only the
-                        // units added so far are returned.
-                        if (xunitNode.Attributes[k].Value == xunitNode.Attributes["abbr"].Value)
+                        if (xunitNode.Attributes[k].Name == "abbr")
                         {
                             string abbr = xunitNode.Attributes["abbr"].Value;
                             int code = int.Parse(xunitNode.Attributes["code"].Value);
@@ -557,19 +553,18 @@ namespace Fieldbus.DAL
                         if (report1.ChildNodes[p].ChildNodes[q].ChildNodes[r].Attributes["datatypeId"] != null)
                         {
                             dataTypeRef = report1.ChildNodes[p].ChildNodes[q].ChildNodes[r].Attributes["datatypeId"].Value;
-                            // The loop count comes from each xNode's child count, but the
-                            // attributes are read from report1.ChildNodes[z], not from xNode.
+                            // Each entry of every data type collection is compared by its id,
+                            // and the matching entry gives bitLength and xsi:type.
                             foreach (XmlElement xNode in nodeDataTypeCollection)
                             {
                                 for (int z = 0; z < xNode.ChildNodes.Count; z++)
                                 {
-                                    // A report1 child without an id attribute throws. The
-                                    // exception is logged, and the rest of the lookup is skipped.
-                                    if (report1.ChildNodes[z].Attributes["id"].Value == dataTypeRef)
+                                    // An entry without attributes (a comment) or an id is passed over.
+                                    if (xNode.ChildNodes[z].Attributes?["id"]?.Value == dataTypeRef)
                                     {
-                                        if (report1.ChildNodes[z].Attributes["bitLength"] != null)
+                                        if (xNode.ChildNodes[z].Attributes["bitLength"] != null)
                                         {
-                                            bitLength = report1.ChildNodes[z].Attributes["bitLength"].Value;
+                                            bitLength = xNode.ChildNodes[z].Attributes["bitLength"].Value;
                                         }
                                         else
                                         {
@@ -578,10 +573,10 @@ namespace Fieldbus.DAL
                                                 bitLength = noValue;
                                             }
                                         }
-                                        if (report1.ChildNodes[z].Attributes["xsi:type"] != null)
+                                        if (xNode.ChildNodes[z].Attributes["xsi:type"] != null)
                                         {
 
-                                            dataType = report1.ChildNodes[z].Attributes["xsi:type"].Value;
+                                            dataType = xNode.ChildNodes[z].Attributes["xsi:type"].Value;
                                         }
                                         else
                                         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -72,6 +73,24 @@ namespace Fieldbus.Tests
 
             Assert.Equal(new ushort[] { 1, 2, 3 }, args.LstObjPayload.Select(f => f.Instance));
             Assert.Equal(new[] { 1, 2, 3 }, args.LstObjPayload.Select(f => ((IOConfigDTO)f.ConfigData).Status));
+        }
+
+        [Theory]
+        [InlineData(typeof(SystemDTO))]
+        [InlineData(typeof(CommDTO))]
+        [InlineData(typeof(IOConfigDTO))]
+        [InlineData(typeof(ModuleDTO))]
+        [InlineData(typeof(DigitalInputDTO))]
+        public void BoundDtoNotifiesThroughINotifyPropertyChanged(Type type)
+        {
+            // WPF bindings subscribe through the interface only.
+            object dto = Activator.CreateInstance(type);
+            var raised = new List<string>();
+            ((INotifyPropertyChanged)dto).PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+
+            type.GetProperty("Name_20").SetValue(dto, "Bank");
+
+            Assert.Equal(new[] { "Name_20" }, raised);
         }
 
         [Fact]

@@ -9,6 +9,8 @@ namespace Fieldbus.Tests
         [InlineData("192.168.1.10", true)]
         [InlineData("192.168.1.255", false)]
         [InlineData("192.168.1", false)]
+        [InlineData("192.168.-1.10", false)]
+        [InlineData("192.168.1.10.5", false)]
         public void IPValidation(string ip, bool valid)
         {
             Assert.Equal(valid, Validator.IPValidation(ip));

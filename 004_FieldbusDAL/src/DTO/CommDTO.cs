@@ -10,7 +10,7 @@ namespace Fieldbus.DAL.DTO
     /// DataTypeLength follows the field width: 2 for the short fields, 1 for the byte counts, 4 for
     /// the IPv4-style addresses and 6 for the MAC address.
     /// </summary>
-    public class CommDTO : BaseDTO, ICloneable
+    public class CommDTO : BaseDTO, ICloneable, INotifyPropertyChanged
     {
         private string _name = "COM_1";
         /// <summary>

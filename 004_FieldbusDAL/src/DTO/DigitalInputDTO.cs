@@ -8,7 +8,7 @@ namespace Fieldbus.DAL.DTO
     /// <summary>
     /// DigitalInputDTO holds the settings and status of a digital input channel parsed from a device response.
     /// </summary>
-    public class DigitalInputDTO : BaseDTO, ICloneable
+    public class DigitalInputDTO : BaseDTO, ICloneable, INotifyPropertyChanged
     {
         #region Properties
 

@@ -8,7 +8,7 @@ namespace Fieldbus.DAL.DTO
     /// <summary>
     /// IOConfigDTO holds the configuration and status of a module parsed from a device response.
     /// </summary>
-    public class IOConfigDTO : BaseDTO, System.ICloneable
+    public class IOConfigDTO : BaseDTO, System.ICloneable, INotifyPropertyChanged
     {
         #region Properties
         

@@ -12,7 +12,7 @@ namespace Fieldbus.DAL.DTO
     /// ModuleStatus are 2 and RandomKey is 4. The _20 strings are 21 wide and the _30 strings are
     /// 31.
     /// </summary>
-    public class ModuleDTO : BaseDTO, ICloneable
+    public class ModuleDTO : BaseDTO, ICloneable, INotifyPropertyChanged
     {
         #region FIELDS
         /// <summary>

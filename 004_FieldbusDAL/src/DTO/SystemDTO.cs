@@ -10,7 +10,7 @@ namespace Fieldbus.DAL.DTO
     /// ParseBinaryData, and every setter raises PropertyChanged, so a bound view refreshes after
     /// each assignment.
     /// </summary>
-    public class SystemDTO : BaseDTO,ICloneable
+    public class SystemDTO : BaseDTO,ICloneable, INotifyPropertyChanged
     {
         /// <summary>
         /// These initial values are what a binding shows until the matching rows have been assigned
@@ -499,7 +499,7 @@ namespace Fieldbus.DAL.DTO
         [RowNumber(RowNum = 45, DataTypeLength = 2)]
         public ushort QCMode { get { return _qcMode; } set { _qcMode = value; NotifyPropertyChanged("QCMode"); } }
         [RowNumber(RowNum = 46, DataTypeLength = 21)]
-        public string Password_20 { get { return _password; } set { _password = value; NotifyPropertyChanged("Password"); } }
+        public string Password_20 { get { return _password; } set { _password = value; NotifyPropertyChanged("Password_20"); } }
         
         [RowNumber(RowNum = 47, DataTypeLength = 1)]
         public byte PLCConnectionStatus { get { return _PLCConnectionStatus; } set { _PLCConnectionStatus = value; NotifyPropertyChanged("PLCConnectionStatus"); } }

@@ -130,13 +130,14 @@ namespace Fieldbus.DAL.DTO
             try
             {
                 // int.Parse throws on an empty or non-numeric part, and fewer than four parts
-                // throws on indexing. Both land in the catch and return false. Parts beyond the
-                // fourth are never inspected.
+                // throws on indexing. Both land in the catch and return false. An address with
+                // more than four parts is refused.
                 int[] _ipArray = ipAddress.Split('.').Select(int.Parse).ToArray();
 
                 // The first octet must be 1 to 223, which rejects 0 and everything from 224
-                // upward. The last octet stops at 254, so 255 is refused there.
-                if ((_ipArray[0] < 1 || _ipArray[0] > 223) || _ipArray[3] > 254 || _ipArray[1] > 255 || _ipArray[2] > 255)
+                // upward. The last octet stops at 254, so 255 is refused there, and no octet may
+                // be negative.
+                if (_ipArray.Length > 4 || (_ipArray[0] < 1 || _ipArray[0] > 223) || _ipArray[3] < 0 || _ipArray[3] > 254 || _ipArray[1] < 0 || _ipArray[1] > 255 || _ipArray[2] < 0 || _ipArray[2] > 255)
                 {
                     return false;
                 }
@@ -159,7 +160,7 @@ namespace Fieldbus.DAL.DTO
                 {
                     int[] _ipArray = gateWayAddress.Split('.').Select(int.Parse).ToArray();
 
-                    if (_ipArray[0] < 0 || _ipArray[0] > 223 || _ipArray[3] < 0 || _ipArray[3] > 254 || _ipArray[1] < 0 || _ipArray[1] > 255 || _ipArray[2] < 0 || _ipArray[2] > 255)
+                    if (_ipArray.Length > 4 || _ipArray[0] < 0 || _ipArray[0] > 223 || _ipArray[3] < 0 || _ipArray[3] > 254 || _ipArray[1] < 0 || _ipArray[1] > 255 || _ipArray[2] < 0 || _ipArray[2] > 255)
                     {
                         return false;
                     }
@@ -697,9 +698,16 @@ namespace Fieldbus.DAL.DTO
                 {
                     int[] _ipOctet = subnetMaskUI.Split('.').Select(int.Parse).ToArray();
 
-                    if (_ipOctet[0] == 0 || _ipOctet[0] > 255 || _ipOctet[1] > 255 || _ipOctet[2] > 255 || _ipOctet[3] > 255)
+                    // Four octets of 0 to 255, the first not 0, whose bits are contiguous ones
+                    // followed by zeros (the inverted mask plus one is a power of two).
+                    if (_ipOctet.Length > 4 || _ipOctet.Any(octet => octet < 0) || _ipOctet[0] == 0 || _ipOctet[0] > 255 || _ipOctet[1] > 255 || _ipOctet[2] > 255 || _ipOctet[3] > 255)
                     {
                         bRetVal = false;
+                    }
+                    else
+                    {
+                        uint inverted = ~(uint)(_ipOctet[0] << 24 | _ipOctet[1] << 16 | _ipOctet[2] << 8 | _ipOctet[3]);
+                        bRetVal = (inverted & (inverted + 1)) == 0;
                     }
                 }
             }
