@@ -1,12 +1,35 @@
+using System.Collections.Generic;
 using System.Threading;
+using Fieldbus.CommunicationManager;
+using Fieldbus.DAL;
 using Fieldbus.Configuration.ViewModel;
 using Fieldbus.DAL.DTO;
 using Xunit;
 
 namespace Fieldbus.Tests
 {
+    [Collection("SerialComManager")]
     public class DeviceInformationViewModelTests
     {
+        [Fact]
+        public void HomeDataWithoutCommDataNamesTheDeviceFromItsSystemData()
+        {
+            var viewModel = new DeviceInformationViewModel();
+            var kept = SerialComManager.Instance.LstObjPayload;
+            SerialComManager.Instance.LstObjPayload = new List<ReadDataResponseFrame> { new ReadDataResponseFrame { ConfigData = new SystemDTO { Description_40 = "Valve bank" } } };
+            try
+            {
+                viewModel.AssignData();
+            }
+            finally
+            {
+                SerialComManager.Instance.LstObjPayload = kept;
+            }
+
+            Assert.Equal("Valve bank", viewModel.DeviceName);
+            Assert.False(viewModel.IsEthernetConnectionVisible);
+        }
+
         [Fact]
         public void BluetoothCountdownRunsFromTheReportedMinutesUntilBluetoothIsOff()
         {

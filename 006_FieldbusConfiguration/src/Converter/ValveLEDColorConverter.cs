@@ -30,8 +30,8 @@ namespace Fieldbus.Configuration.Converter
         private SolidColorBrush GetLEDColor(object[] values)
         {
             // Unbound inputs arrive as a placeholder object, so skip the casts and fall back to
-            // light gray; the casts require boxed shorts.
-            if (!values[0].ToString().Contains("UnsetValue"))
+            // light gray while either value is unset; the casts require boxed shorts.
+            if (!values[0].ToString().Contains("UnsetValue") && !values[1].ToString().Contains("UnsetValue"))
             {
                 // The first value is the color flag and the second is the flash flag; at least two
                 // values are assumed.

@@ -455,12 +455,15 @@ namespace Fieldbus.Configuration.ViewModel
 
             CommunicationManager.ScanBTDevices(SelectedComPort);
 
+            // A later scan reuses an attached adapter, so each handler is removed before it is
+            // added and the stop of a scan connects once.
             if (SerialComManager.Instance.ConnectionAdapter != null)
             {
+                ((BLEConnectionAdapter)SerialComManager.Instance.ConnectionAdapter).StopScanResponseEvent -= CommunicationSettingsViewModel_StopScanResponseEvent;
                 ((BLEConnectionAdapter)SerialComManager.Instance.ConnectionAdapter).StopScanResponseEvent += CommunicationSettingsViewModel_StopScanResponseEvent;
+                ((BLEConnectionAdapter)SerialComManager.Instance.ConnectionAdapter).UpdateScanResponseEvent -= CommunicationSettingsViewModel_UpdateScanResponseEvent;
+                ((BLEConnectionAdapter)SerialComManager.Instance.ConnectionAdapter).UpdateScanResponseEvent += CommunicationSettingsViewModel_UpdateScanResponseEvent;
             }
-
-            ((BLEConnectionAdapter)SerialComManager.Instance.ConnectionAdapter).UpdateScanResponseEvent += CommunicationSettingsViewModel_UpdateScanResponseEvent;
         }
 
         public ICommand StopButtonCommand

@@ -239,7 +239,7 @@ namespace Fieldbus.Configuration.ViewModel
         
         private bool ConnectionVisibility()
         {
-            if (this.CommData.PortOwner == (ushort)PORTOWNER.ETHERNETIP)
+            if (this.CommData?.PortOwner == (ushort)PORTOWNER.ETHERNETIP)
             {
                 return true;
             }
@@ -310,7 +310,7 @@ namespace Fieldbus.Configuration.ViewModel
         /// </summary>
         public void AssignDeviceName()
         {
-            if (this.CommData.PortOwner == (ushort)PORTOWNER.PROFINET)
+            if (this.CommData?.PortOwner == (ushort)PORTOWNER.PROFINET)
             {
                 DeviceName = StationName;
             }

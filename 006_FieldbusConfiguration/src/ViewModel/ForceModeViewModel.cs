@@ -520,13 +520,15 @@ namespace Fieldbus.Configuration.ViewModel
 				else
 				{
 					MasterViewViewModel.Instance.deviceMode = DEVICEMODE.RUN;
-					if(task != null && !task.IsCompleted)
+					// Only a task that was never started is started; the exit task that sent this
+					// write may still be running, and then the master's queued task is started.
+					if(task != null && task.Status == TaskStatus.Created)
 					{
 						task.Start();
 					}
 					else
 					{
-						if(MasterViewViewModel.Instance.task != null && !MasterViewViewModel.Instance.task.IsCompleted)
+						if(MasterViewViewModel.Instance.task != null && MasterViewViewModel.Instance.task.Status == TaskStatus.Created)
 						{
 							MasterViewViewModel.Instance.task.Start();
 						}

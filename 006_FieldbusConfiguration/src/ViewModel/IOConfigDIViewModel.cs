@@ -178,10 +178,10 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 DigitalInputData.CycleCountType = value;
                 NotifyPropertyChanged("CycleCountType_UI");
-                // The limit is re-validated when the counter type changes, because
-                // IsCycleLimitValid takes the type as an argument.
+                // The limit is re-validated and the warning recomputed when the counter type
+                // changes, because IsCycleLimitValid and DisplayWarning take the type into account.
                 NotifyPropertyChanged("CycleLimit_UI");
-                NotifyPropertyChanged("WarningImageVisibility");
+                DisplayWarning();
             }
         }
 

@@ -152,9 +152,10 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 DigitalOutputData.CycleCountType = value;
                 NotifyPropertyChanged("CycleCountType_UI");
-                // The limit is re-validated on a type change, because IsCycleLimitValid takes the
-                // type as an argument.
+                // The limit is re-validated and the warning recomputed on a type change, because
+                // IsCycleLimitValid and DisplayWarning take the type into account.
                 NotifyPropertyChanged("CycleLimit_UI");
+                DisplayWarning();
             }
         }
 

@@ -265,7 +265,8 @@ namespace Fieldbus.Configuration.ViewModel
                     {
                         SelectedFile = openFileDialog.FileName;
                         XMLParserDisplayManageIODD(SelectedFile);
-                        UploadIsEnabled = true;
+                        // Upload is offered only when parsing built the file's frame.
+                        UploadIsEnabled = LstFileData.Count > 0;
                     }
                     else
                     {
@@ -334,9 +335,15 @@ namespace Fieldbus.Configuration.ViewModel
                     }
                 }
 
-                // This is the byte offset of the first "crc" anywhere in the file, not only inside
-                // Stamp. The cut below assumes that first match is the attribute name itself.
-                long pos = Seek(name, "crc");
+                // This is the byte offset of the first "crc" after the start of the Stamp element,
+                // so the letters crc earlier in the file are passed over. The cut below assumes
+                // that match is the attribute name itself.
+                long pos;
+                using (FileStream stampStream = File.OpenRead(name))
+                {
+                    Seek(stampStream, "<Stamp");
+                    pos = Seek(stampStream, "crc");
+                }
 
                 var iodd = new List<byte>(fileContents);
                 if (iodd != null)
@@ -809,6 +816,7 @@ namespace Fieldbus.Configuration.ViewModel
         /// </summary>
         private void XMLParserDisplayManageIODD(string filename)
         {
+            FileStream fileStream = null;
             try
             {
                 byte[] fileContents = null;
@@ -833,7 +841,7 @@ namespace Fieldbus.Configuration.ViewModel
 
                 loadedData.Save(System.IO.Path.Combine(Constants.IODDFilepath, "IODDfile.xml"), SaveOptions.DisableFormatting);
 
-                FileStream fileStream = new FileStream(Constants.IODDFilepath + @"/IODDfile.xml", FileMode.Open);
+                fileStream = new FileStream(Constants.IODDFilepath + @"/IODDfile.xml", FileMode.Open);
                 XmlDocument iolink = new XmlDocument();
                 iolink.XmlResolver = null;
                 // Attributes are read from the original file, not the trimmed copy.
@@ -857,6 +865,8 @@ namespace Fieldbus.Configuration.ViewModel
                     long length = new System.IO.FileInfo(filename).Length;
                     FileSize = length.ToString();
                     fileContents = ReadWholeArray(fileStream);
+                    // A file without a VendorLogo element has no logo, not the previous file's.
+                    VendorImageFileName = string.Empty;
                     for (int j = 0; j < eletv.ChildNodes.Count; j++)
                     {
                         if (eletv.ChildNodes[j].Name == "VendorLogo")
@@ -961,11 +971,17 @@ namespace Fieldbus.Configuration.ViewModel
             catch (Exception ex)
             {
                 Log.Instance.Log(NLog.LogLevel.Error, ex);
-
+                // A file that cannot be parsed leaves nothing to upload.
+                ClearItems();
             }
-
-
-
+            finally
+            {
+                // The copy is released even when parsing fails, so the next browse can save it.
+                if (fileStream != null)
+                {
+                    fileStream.Close();
+                }
+            }
         }
 
 

@@ -195,9 +195,9 @@ namespace Fieldbus.Configuration.ViewModel
                         break;
                 }
 
-                // The storage mode flags are only ever set to true here and none is cleared. An
-                // InsLevel or ParamServer value that matches no case leaves the current selection
-                // as it was.
+                // Each storage flag selects one state of a single field in IOLinkViewModel, so
+                // setting one clears the others. An InsLevel or ParamServer value that matches no
+                // case leaves the current selection as it was.
                 if (IOLinkConfigViewModel.IOLinkData.ParamServer == (int)Enums.ParameterServer.Upload)
                 {
                     IOLinkConfigViewModel.DataStorageSelectionEnable = true;

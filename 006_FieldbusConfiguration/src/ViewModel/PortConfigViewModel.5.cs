@@ -417,8 +417,8 @@ namespace Fieldbus.Configuration.ViewModel
         public bool DisplayResetPopup()
         {
             // The result starts as true, so the cycle-count reset warning is shown unless a pin
-            // moved from DI or DO to IO-Link. A DI/DO swap, or IO-Link to DI or DO, sets true and
-            // stops that pin's loop. DI or DO to IO-Link sets false and keeps scanning.
+            // moved from DI or DO to IO-Link. A DI/DO swap, or IO-Link to DI or DO, on either pin
+            // gives true at once. DI or DO to IO-Link sets false and keeps scanning.
             bool val = true;
             IEnumerable<string> updatedData = PortConfigDataGridList.Select(n => n.Pin4B.ToString());
             IEnumerable<string> cacheData = _portConfigDataGridListCache.Select(n => n.Pin4B.ToString());
@@ -447,7 +447,7 @@ namespace Fieldbus.Configuration.ViewModel
                         || (cached.Equals(ioLink) && updated.Equals(digitalOutput)))
                     {
                         val = true;
-                        break;
+                        return val;
                     }
 
                     if ((cached.Equals(digitalInput) || cached.Equals(digitalOutput)) && updated.Equals(ioLink))
@@ -456,7 +456,8 @@ namespace Fieldbus.Configuration.ViewModel
                     }
                 }
 
-                // Pin 2A is checked after pin 4B and starts from whatever value the 4B loop left.
+                // Pin 2A is checked only when no 4B pin resets counters, and starts from the value
+                // the 4B loop left.
                 for (int i = 0; i < updated2A.Count(); i++)
                 {
                     var cached = cache2A.ElementAt(i);

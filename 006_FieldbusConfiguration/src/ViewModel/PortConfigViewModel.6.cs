@@ -308,11 +308,11 @@ namespace Fieldbus.Configuration.ViewModel
         private void Module2IOLinkInstanceNum(ref MODULETYPE module1Type, ref MODULETYPE module2Type, out int instanceNum, ref int portNum)
         {
             // Module 2's instance is shifted down 2 for each of modules 1 and 2 that is a 4DM
-            // type. Because && binds tighter than ||, the middle branch also covers module 2 being
-            // 4DM while module 1 is 4DO or 4DI.
+            // type. Because && binds tighter than ||, the middle branch covers exactly one of the
+            // two being 4DM, whatever the other module is.
             if (module2Type == MODULETYPE.MODULETYPE_IOLinkMaster_1A_4DM && module1Type == MODULETYPE.MODULETYPE_IOLinkMaster_1A_4DM)
                 instanceNum = portNum + 4 - 4;
-            else if ((module1Type == MODULETYPE.MODULETYPE_IOLinkMaster_1A_4DO || module1Type == MODULETYPE.MODULETYPE_IOLinkMaster_1A_4DI)
+            else if (module1Type != MODULETYPE.MODULETYPE_IOLinkMaster_1A_4DM
                 && module2Type == MODULETYPE.MODULETYPE_IOLinkMaster_1A_4DM || module1Type == MODULETYPE.MODULETYPE_IOLinkMaster_1A_4DM
                 && module2Type != MODULETYPE.MODULETYPE_IOLinkMaster_1A_4DM)
                 instanceNum = portNum + 4 - 2;

@@ -585,6 +585,7 @@ namespace Fieldbus.Configuration.ViewModel
                     // IOLinkInstance from the module location, the pin index 1 to 4 and the types
                     // of all three modules, so that GetPinConfigData sees the instance number for
                     // this pin rather than the one left by the previous selection.
+                    StopIOLinkMonitoring();
                     IOLinkInstance = GetIOLinkInstanceNum((int)Module1VM.ModuleData.ModuleLocation, 1, Module1VM.ModType, Module2VM.ModType, Module3VM.ModType);
 
                     GetPinConfigData(Module1VM.UIPortStatusB1,
@@ -607,6 +608,7 @@ namespace Fieldbus.Configuration.ViewModel
                 NotifyPropertyChanged("IsB2Checked");
                 if (_isB2Checked)
                 {
+                    StopIOLinkMonitoring();
                     IOLinkInstance = GetIOLinkInstanceNum((int)Module1VM.ModuleData.ModuleLocation, 2, Module1VM.ModType, Module2VM.ModType, Module3VM.ModType);
 
                     GetPinConfigData(Module1VM.UIPortStatusB2,
@@ -631,8 +633,6 @@ namespace Fieldbus.Configuration.ViewModel
                 {
                     // Monitoring is stopped before IOLinkInstance is replaced, so polling for the
                     // previously selected port ends before the instance number changes.
-                    // IsB1Checked and IsB2Checked skip this step, so polling that is already
-                    // running keeps going when either of those two pins is selected.
                     StopIOLinkMonitoring();
                     IOLinkInstance = GetIOLinkInstanceNum((int)Module1VM.ModuleData.ModuleLocation, 3, Module1VM.ModType, Module2VM.ModType, Module3VM.ModType);
 

@@ -309,12 +309,12 @@ namespace Fieldbus.Configuration.ViewModel
 
         private void AssignSystemLEDStatus()
         {
-            // First throws when the payload has no SystemDTO, so the null check below never
-            // catches a missing entry. The exception goes up to the caller's handler.
+            // FirstOrDefault gives null when the payload has no SystemDTO, and the null check
+            // below skips the update, so the caller's poll goes on.
             var systemDTO =
                 (SystemDTO)
                 SerialComManager.Instance.LstObjPayload.Where(x => x.ConfigData.GetType() == typeof(SystemDTO)).
-                    Select(x => x.ConfigData).First();
+                    Select(x => x.ConfigData).FirstOrDefault();
             if (systemDTO != null)
             {
                 // PLCIsChecked and the global Constants are refreshed on every poll, so they
@@ -329,11 +329,11 @@ namespace Fieldbus.Configuration.ViewModel
         private void AssignCommLEDStatus()
         {
             // Only the Ethernet comm entry is used, and the port description is matched
-            // case-insensitively through ToLower. As above, First throws when no entry matches.
+            // case-insensitively through ToLower. As above, no matching entry gives null.
             var commDTO =
                 (CommDTO)
                 SerialComManager.Instance.LstObjPayload.Where(x => x.ConfigData.GetType() == typeof(CommDTO) && ((CommDTO)x.ConfigData).PortDescription_20.ToLower() == "ethernet").
-                    Select(x => x.ConfigData).First();
+                    Select(x => x.ConfigData).FirstOrDefault();
             if (commDTO != null)
             {
                 AssignCommLEDStatus(commDTO);

@@ -583,10 +583,8 @@ namespace Fieldbus.Configuration.ViewModel
                 {
                     MasterViewViewModel.Instance.ShowProgress();
                     SerialComManager.Instance.SendCommand(ref _systemManager.LstModifiedData, CMDID.PARAM_WRITE_REQUEST);
-                    // The caches are updated when the write is sent, not when the acknowledgement
-                    // arrives.
-                    _lstNCDataCache = (CommDTO)LstNCdata.Clone();
-                    _lstSysDatacache = (SystemDTO)LstSysData.Clone();
+                    // The caches are updated when the acknowledgement arrives (VerifyStatus), so a
+                    // rejected write rolls back to the values from before the save.
                     _systemManager.LstModifiedData.Clear();
                 }
                 else if (SystemDateUI != _cacheDate || SystemTimeUI != _cacheTime)
@@ -624,16 +622,16 @@ namespace Fieldbus.Configuration.ViewModel
 
         /// <summary>
         /// Builds the date-time payload as ASCII text. The payload is "0", then the meridiem, then
-        /// hh:mm:ss, then dd/MM/yyyy, with the separators removed. The localized AM and PM texts
-        /// are replaced by "0" and "1". With "AM"/"PM" texts, "14:05:30" gives "01140530" followed
-        /// by the eight date digits. The hour stays in 24-hour form.
+        /// hh:mm:ss, then dd/MM/yyyy, with the separators removed. The meridiem is "0" before noon
+        /// and "1" after, whatever the language's AM and PM texts, so "14:05:30" gives "01140530"
+        /// followed by the eight date digits. The hour stays in 24-hour form.
         /// </summary>
         private List<byte> SetTime()
         {
             // _time must be at least 8 characters long. The padding in SystemTimeUI supplies this
             // for single-digit hours.
             string getTime = _time.Substring(0, 8);
-            string meridiem = Convert.ToInt32(getTime.Substring(0, 2)) < 12 ? "AM" : "PM";
+            string meridiem = Convert.ToInt32(getTime.Substring(0, 2)) < 12 ? "0" : "1";
             DateTime date = DateTime.Parse(SystemDateUI);
             date = date.Date;
             string shortDate = date.ToString("dd/MM/yyyy");
@@ -752,6 +750,8 @@ namespace Fieldbus.Configuration.ViewModel
                 }
                 else
                 {
+                    _lstNCDataCache = (CommDTO)LstNCdata.Clone();
+                    _lstSysDatacache = (SystemDTO)LstSysData.Clone();
                     foreach (var responseFrame in responseFrames)
                     {
                         WriteResponseCollection.Add(new ACKNACKResponseFrame()
