@@ -457,8 +457,9 @@ namespace Fieldbus.Communication
 
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Log.Instance.Log(NLog.LogLevel.Error, ex, ex.Message);
             }
             return blnConnect;
         }
@@ -488,7 +489,9 @@ namespace Fieldbus.Communication
                     _resendCommandTimer.Tick += _resendCommandTimer_Elapsed;
                     //for setting default timeout as 3 seconds
                     _resendCommandTimer.Interval = new TimeSpan(0, 0, 0, 3, 0);
-                    blnAttach = true;
+                    // Attached only when the port opened; otherwise the loop tries again and
+                    // Attach reports false.
+                    blnAttach = _serialPort.IsOpen;
 
                     //unsubscribe to events if any
                     bglib.BLEEventGAPScanResponse -= GAPScanResponseEvent;
@@ -703,6 +706,8 @@ namespace Fieldbus.Communication
 
         public void StopScanning()
         {
+            // Without an open dongle port no response could clear the busy flag below.
+            if (!isAttached) return;
             byte[] cmd = bglib.BLECommandGAPEndProcedure();
 
             SendCommand(cmd);
@@ -721,6 +726,8 @@ namespace Fieldbus.Communication
         /// </summary>
        public void ScanBTDevices()
         {
+            // Without an open dongle port no response could clear the busy flag below.
+            if (!isAttached) return;
           
             // Blocks the calling thread for one second and then spins until each command clears
             // the busy flag.
@@ -872,6 +879,11 @@ namespace Fieldbus.Communication
                     // Drops unread serial bytes first, so leftovers from an earlier exchange are
                     // not parsed as part of this reply.
                     _serialPort.DiscardInBuffer();
+                    // Each request queues its chunks in a list of its own, so a resend or a new
+                    // request neither changes the list a running task walks nor has its chunks
+                    // cleared by that task; a link loss empties the current list.
+                    List<byte[]> packets = new List<byte[]>();
+                    lstReqPackets = packets;
                     while (j < bytArrTRCs.Length)
                     {
                         if (lensrc != 0 && lensrc < 20) splitlength = lensrc;
@@ -882,7 +894,7 @@ namespace Fieldbus.Communication
                         byte[] cmd = bglib.BLECommandATTClientAttributeWrite(connection_handle,
                                                                att_handle_measurement, dataFrame);
                         // Chunks are only queued here; the task below writes them in order.
-                        lstReqPackets.Add(cmd);
+                        packets.Add(cmd);
                         
                     }
                   
@@ -894,8 +906,9 @@ namespace Fieldbus.Communication
                             try
                             {
 
-                                foreach (byte[] bytCmd in lstReqPackets)
+                                for (int packet = 0; packet < packets.Count; packet++)
                                 {
+                                    byte[] bytCmd = packets[packet];
                                     if(_blnIsBLEDataReceived)
                                     {
                                     _waitHandle.Reset();
@@ -919,9 +932,9 @@ namespace Fieldbus.Communication
                                     
                                 }
                                 
-                                // Emptying the queue after the loop means the next request starts
-                                // with only its own chunks. A disconnect also empties it.
-                                lstReqPackets.Clear();
+                                // Emptying this request's queue after the loop; the next request
+                                // has a list of its own. A disconnect also empties it.
+                                packets.Clear();
 
                             }
                             catch (Exception ex)
@@ -1031,6 +1044,7 @@ namespace Fieldbus.Communication
                     _serialPort.DiscardOutBuffer();
                     _serialPort.DiscardInBuffer();
                     _serialPort.DataReceived -= DataReceivedEvent;
+                    _serialPort.Close();
                     _serialPort = null;
                 }
                 Log.Instance.Log(NLog.LogLevel.Info,

@@ -121,6 +121,7 @@ namespace Fieldbus.Communication
                     _serialPort.DiscardOutBuffer();
                     _serialPort.DiscardInBuffer();
                     _serialPort.DataReceived -= DataReceivedEvent;
+                    _serialPort.Close();
                     _serialPort = null;
                 }
                 Log.Instance.Log(NLog.LogLevel.Info,

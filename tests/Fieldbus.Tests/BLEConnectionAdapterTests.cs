@@ -7,8 +7,9 @@ using Xunit;
 namespace Fieldbus.Tests
 {
     /// <summary>
-    /// No dongle exists here: Attach leaves the port closed, so each write the adapter attempts
-    /// fails after SendCommand has marked the stack busy. A command sent shows as IsBusy().
+    /// No dongle exists here: Attach leaves the port closed and reports false, so each write the
+    /// adapter attempts fails after SendCommand has marked the stack busy. A command sent shows
+    /// as IsBusy().
     /// </summary>
     public class BLEConnectionAdapterTests
     {
@@ -20,7 +21,7 @@ namespace Fieldbus.Tests
 
         public BLEConnectionAdapterTests()
         {
-            Assert.True(_adapter.Attach("/dev/no-ble-dongle"));
+            Assert.False(_adapter.Attach("/dev/no-ble-dongle"));
         }
 
         private bool Sent(byte[] chunk)
