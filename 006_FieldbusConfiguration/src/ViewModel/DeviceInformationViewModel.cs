@@ -399,6 +399,7 @@ namespace Fieldbus.Configuration.ViewModel
             NotifyPropertyChanged("MaxLogicCurrent");
             NotifyPropertyChanged("AvailableAuxCurrent");
             NotifyPropertyChanged("BlueToothStatus");
+            NotifyPropertyChanged("BlueToothOnOffStatus");
         }
 
         public void AssignCommDataPeriodic()
@@ -407,6 +408,7 @@ namespace Fieldbus.Configuration.ViewModel
                 SerialComManager.Instance.LstObjPayload.Where(x => (x.ConfigData).GetType() == typeof(CommDTO)).Select(x => x.ConfigData).ToList();
             CommData = commData.Cast<CommDTO>().LastOrDefault();
             NotifyPropertyChanged("IPAddress_4");
+            NotifyPropertyChanged("IsEthernetConnectionVisible");
         }
 
         /// <summary>

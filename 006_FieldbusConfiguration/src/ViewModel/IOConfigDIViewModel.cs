@@ -147,6 +147,7 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 DigitalInputData.CycleLimit = value;
                 NotifyPropertyChanged("CycleLimit_UI");
+                DisplayWarning();
             }
         }
 

@@ -107,7 +107,7 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 DigitalOutputData.CycleLimit = value;
                 NotifyPropertyChanged("CycleLimit_UI");
-                NotifyPropertyChanged("WarningImageVisibility");
+                DisplayWarning();
             }
         }
 

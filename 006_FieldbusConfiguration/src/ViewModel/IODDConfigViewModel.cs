@@ -899,8 +899,13 @@ namespace Fieldbus.Configuration.ViewModel
                     string deviceImg = Path.Combine(Path.GetDirectoryName(filename), deviceImgdata);
                     if (File.Exists(deviceImg))
                     {
-                        Image image = Image.FromFile(deviceImg);
-                        byte[] imgBytearr = imgToByteArray(image);
+                        byte[] imgBytearr;
+                        // The image is disposed once its bytes are taken, so its file is not
+                        // left locked.
+                        using (Image image = Image.FromFile(deviceImg))
+                        {
+                            imgBytearr = imgToByteArray(image);
+                        }
 
                         // Images go up as their encoded bytes in the original format. When the
                         // device icon is missing, an empty frame is still built so the chain has
@@ -916,8 +921,11 @@ namespace Fieldbus.Configuration.ViewModel
                     if (File.Exists(vendorImagePath))
                     {
 
-                        Image image = Image.FromFile(vendorImagePath);
-                        byte[] imgBytearr = imgToByteArray(image);
+                        byte[] imgBytearr;
+                        using (Image image = Image.FromFile(vendorImagePath))
+                        {
+                            imgBytearr = imgToByteArray(image);
+                        }
                         LstVendorImageFileData = GenerateVendorImageFileHeader(VendorImageFileName, (int)new System.IO.FileInfo(vendorImagePath).Length, imgBytearr, PortConfigViewModel.IOLinkInstance);
                         // Only the first DeviceVariant is used. Both branches break after building
                         // the vendor frame.

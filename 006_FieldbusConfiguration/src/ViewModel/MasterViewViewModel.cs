@@ -2418,10 +2418,11 @@ namespace Fieldbus.Configuration.ViewModel
                 {
                     // A menu task built but held back in StartMenuItemTask starts here once the
                     // release reply arrives. Without one, the status page resumes its own polling
-                    // in place of the keep-alive.
+                    // in place of the keep-alive. A task already started is left to finish.
                     if (task != null && !task.IsCompleted)
                     {
-                        task.Start();
+                        if (task.Status == TaskStatus.Created)
+                            task.Start();
                     }
                     else if (UIContent is StatusViewModel)
                     {

@@ -617,6 +617,10 @@ namespace Fieldbus.Configuration.ViewModel
             catch (Exception ex)
             {
                 Log.Instance.Log(LogLevel.Error, ex);
+                // Nothing went out, so no reply will end the progress or restart the timer.
+                MasterViewViewModel.Instance.CloseProgress();
+                MasterViewViewModel.Instance.StartSessionActiveTimer();
+                CustomMessageBox.Show(LanguageHandlerService.GetValue("err_Msg_SaveError"), MessageBoxButton.OK, CustomMessageBox.MessageBoxImage.Error);
             }
         }
 

@@ -181,16 +181,16 @@ namespace Fieldbus.Configuration.View.CommonControls
         {
             try
             {
-                // In hex mode only alphanumeric characters are accepted. In decimal mode letters
-                // are blocked. The final range check is left to TextBox_TextChanged.
+                // In hex mode only hex digits and the x of a 0x prefix are accepted. In decimal
+                // mode only digits are. The final range check is left to TextBox_TextChanged.
                 if (Hex.IsChecked.Value)
                 {
-                    if (!Validator.IsAlphaNumericOnly(e.Text))
+                    if (!e.Text.All(c => Uri.IsHexDigit(c) || c == 'x'))
                         e.Handled = true;
                 }
                 else
                 {
-                    if (Validator.IsAlphabetic(e.Text))
+                    if (!e.Text.All(char.IsDigit))
                         e.Handled = true;
                 }
             }

@@ -170,8 +170,8 @@ namespace Fieldbus.Configuration.View.CommonControls
             }
         }
         /// <summary>
-        /// A paste goes through only when it is Unicode text that int.TryParse accepts. MaxLength
-        /// still cuts off anything past three characters.
+        /// A paste goes through only when it is Unicode text of digits alone whose value is at most
+        /// 255, an octet. MaxLength still cuts off anything past three characters.
         /// </summary>
         private void DataObject_OnPasting(object sender, DataObjectPastingEventArgs e)
         {
@@ -181,7 +181,7 @@ namespace Fieldbus.Configuration.View.CommonControls
                 return;
             }
             int i;
-            if (!int.TryParse(e.SourceDataObject.GetData(DataFormats.UnicodeText) as string, out i))
+            if (!int.TryParse(e.SourceDataObject.GetData(DataFormats.UnicodeText) as string, System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture, out i) || i > 255)
             {
                 e.CancelCommand();
             }

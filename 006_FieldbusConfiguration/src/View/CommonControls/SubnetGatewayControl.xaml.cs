@@ -146,7 +146,7 @@ namespace Fieldbus.Configuration.View.CommonControls
             }
         }
         /// <summary>
-        /// Allows a paste only when it is Unicode text that parses as an int.
+        /// Allows a paste only when it is Unicode text of digits alone whose value is at most 255.
         /// </summary>
         private void DataObject_OnPasting(object sender, DataObjectPastingEventArgs e)
         {
@@ -156,7 +156,7 @@ namespace Fieldbus.Configuration.View.CommonControls
                 return;
             }
             int i;
-            if (!int.TryParse(e.SourceDataObject.GetData(DataFormats.UnicodeText) as string, out i))
+            if (!int.TryParse(e.SourceDataObject.GetData(DataFormats.UnicodeText) as string, System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture, out i) || i > 255)
             {
                 e.CancelCommand();
             }
