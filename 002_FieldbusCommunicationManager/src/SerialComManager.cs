@@ -837,19 +837,17 @@ namespace Fieldbus.CommunicationManager
                             _lstPayload.Add(readLogsData);
                         }
                     }
-                    index = index + ((int)binaryData.BaseStream.Position - originalIndex);
-                }
-                else
-                {
-                    index = index + ((int)binaryData.BaseStream.Position - originalIndex);
                 }
             }
             catch (Exception ex)
             {
-                // A record with too few separators still counts the characters it read, so the
-                // dispatch loop moves on to the next record.
-                index = index + ((int)binaryData.BaseStream.Position - originalIndex);
                 Log.Instance.Log(NLog.LogLevel.Error, ex);
+            }
+            finally
+            {
+                // The index always advances by the characters read, also for a record with too
+                // few separators, so the dispatch loop moves on to the next record.
+                index = index + ((int)binaryData.BaseStream.Position - originalIndex);
             }
         }
         private void ParseIOLinkEventResponseData(ref BinaryReaderWrapper binaryData, ref int index)
