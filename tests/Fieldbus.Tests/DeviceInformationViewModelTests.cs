@@ -31,6 +31,27 @@ namespace Fieldbus.Tests
         }
 
         [Fact]
+        public void PeriodicPollWithoutASystemEntryKeepsTheLastSystemData()
+        {
+            var viewModel = new DeviceInformationViewModel();
+            var polled = new SystemDTO { Description_40 = "Valve bank" };
+            var kept = SerialComManager.Instance.LstObjPayload;
+            try
+            {
+                SerialComManager.Instance.LstObjPayload = new List<ReadDataResponseFrame> { new ReadDataResponseFrame { ConfigData = polled } };
+                viewModel.AssignSystemDataPeriodic();
+                SerialComManager.Instance.LstObjPayload = new List<ReadDataResponseFrame> { new ReadDataResponseFrame { ConfigData = new CommDTO() } };
+                viewModel.AssignSystemDataPeriodic();
+            }
+            finally
+            {
+                SerialComManager.Instance.LstObjPayload = kept;
+            }
+
+            Assert.Same(polled, viewModel.SystemData);
+        }
+
+        [Fact]
         public void BluetoothCountdownRunsFromTheReportedMinutesUntilBluetoothIsOff()
         {
             var viewModel = new DeviceInformationViewModel();

@@ -389,9 +389,10 @@ namespace Fieldbus.Configuration.ViewModel
         public void AssignSystemDataPeriodic()
         {
             // Unlike AssignSystemData, this keeps the selected protocol index. ConfigData,
-            // InputData and OutputData keep the values they were last assigned.
+            // InputData and OutputData keep the values they were last assigned, and SystemData
+            // too when the poll reply has no system entry.
             var systemData = SerialComManager.Instance.LstObjPayload.Where(x => (x.ConfigData).GetType() == typeof(SystemDTO)).Select(x => x.ConfigData).ToList();
-            this.SystemData = systemData.Cast<SystemDTO>().ToList().First();
+            this.SystemData = systemData.Cast<SystemDTO>().FirstOrDefault() ?? this.SystemData;
             // These properties are computed from SystemData and have no setters, so each one must
             // be raised explicitly to refresh.
             NotifyPropertyChanged("AvailableLogicCurrent");

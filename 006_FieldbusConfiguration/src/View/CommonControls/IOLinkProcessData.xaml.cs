@@ -128,17 +128,23 @@ namespace Fieldbus.Configuration.View.CommonControls
             {
                 var textBox = sender as TextBox;
                 long value;
+                // Text that is not a number (a pasted or typed symbol, an x after a digit) or a
+                // negative number becomes 0, the value stored for it; an empty cell or a bare
+                // 0x prefix stays, for the next digit.
                 if (Hex.IsChecked.Value)
                 {
                     // A 0x prefix is stripped before parsing as hex.
-                    long.TryParse(textBox.Text.Replace("0x", string.Empty), System.Globalization.NumberStyles.HexNumber, null, out value);
-                    if (value > 255)
+                    string digits = textBox.Text.Replace("0x", string.Empty);
+                    if (!long.TryParse(digits, System.Globalization.NumberStyles.HexNumber, null, out value) && digits != string.Empty)
+                        textBox.Text = "0";
+                    else if (value > 255)
                         textBox.Text = "ff";
                 }
                 else
                 {
-                    long.TryParse(textBox.Text, out value);
-                    if (value > 255)
+                    if (!long.TryParse(textBox.Text, out value) && textBox.Text != string.Empty || value < 0)
+                        textBox.Text = "0";
+                    else if (value > 255)
                         textBox.Text = "255";
                 }
                 // An edit by the user goes to ProcessOutputDataUI at once, for the force and the
