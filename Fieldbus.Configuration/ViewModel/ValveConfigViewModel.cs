@@ -414,9 +414,9 @@ namespace Fieldbus.Configuration.ViewModel
         {
             try
             {
-                // IsValveDataValid returns true when a row fails, so the negation here means "no
+                // IsValveDataInvalid returns true when a row fails, so the negation here means "no
                 // row failed".
-                if (!IsValveDataValid())
+                if (!IsValveDataInvalid())
                 {
                     if (_valveConfigManager.IsModifiedDataExist(ref _lstFirstGridValveData, ref LstFirstGridValveDataCache, ref _lstSecondGridValveData, ref LstSecondGridValveDataCache))
                     {
@@ -442,14 +442,14 @@ namespace Fieldbus.Configuration.ViewModel
         /// or above 20,000,000, or if the last duplicate-description check failed. An exception is
         /// logged and reported as false.
         /// </summary>
-        private bool IsValveDataValid()
+        private bool IsValveDataInvalid()
         {
             try
             {
                 foreach (ValveDTO item in FirstGridValveDataList)
                 {
                     if (item.ChanDescription_20 == "" ||item.CycleLimit > 20000000 ||
-                        item.CycleLimit == 0 || item.CycleLimit == 0 ||
+                        item.CycleLimit == 0 ||
                         !_isValidDescription)
                     {
                         CustomMessageBox.Show(LanguageHandlerService.GetValue("err_Msg_ValidationError"), MessageBoxButton.OK, CustomMessageBox.MessageBoxImage.Error);
@@ -460,7 +460,7 @@ namespace Fieldbus.Configuration.ViewModel
                 foreach (ValveDTO item in SecondGridValveDataList)
                 {
                     if (item.ChanDescription_20 == "" || item.CycleLimit > 20000000 ||
-                        item.CycleLimit == 0 || item.CycleLimit == 0 ||
+                        item.CycleLimit == 0 ||
                         !_isValidDescription)
                     {
                         CustomMessageBox.Show(LanguageHandlerService.GetValue("err_Msg_ValidationError"), MessageBoxButton.OK, CustomMessageBox.MessageBoxImage.Error);
@@ -485,7 +485,7 @@ namespace Fieldbus.Configuration.ViewModel
         {
             try
             {
-                bool stateOfSave = false;
+                bool isCycleCountTypeChanged = false;
                 // The same index is used in both grids and both caches. Each of the four lists
                 // must have at least as many entries as the first grid.
                 for (int i = 0; i < FirstGridValveDataList.Count; i++)
@@ -495,12 +495,12 @@ namespace Fieldbus.Configuration.ViewModel
                         _lstSecondGridValveData[i].CycleCountType !=
                         LstSecondGridValveDataCache[i].CycleCountType)
                     {
-                        stateOfSave = true;
+                        isCycleCountTypeChanged = true;
                         break;
                     }
                 }
 
-                if (stateOfSave)
+                if (isCycleCountTypeChanged)
                 {
                     if (CustomMessageBox.Show("Save", LanguageHandlerService.GetValue("wng_Msg__CycleCount_Reset"), MessageBoxButton.YesNo, CustomMessageBox.MessageBoxImage.Question, CustomMessageBox.MessageBoxAlignment.Center, LanguageHandlerService.GetValue("wng_Msg_Force")) == MessageBoxResult.Yes)
                     {
@@ -701,7 +701,7 @@ namespace Fieldbus.Configuration.ViewModel
                 if (item.AlarmMode == 1)
                 {
                     item.Warning = false;
-                    if (item.CycleCountType == 0 || item.CycleCountType == 1)
+                    if (item.CycleCountType == (uint)Enums.CYCLECOUNTTYPE.UPCOUNTER || item.CycleCountType == (uint)Enums.CYCLECOUNTTYPE.DOWNCOUNTER)
                     {
                         if (item.CycleLimit > 10000000)
                         {
@@ -710,8 +710,8 @@ namespace Fieldbus.Configuration.ViewModel
                     }
                     // && binds tighter than ||, so the cache-equality checks apply only to the
                     // type-0 branch. The type-1 branch warns whatever is in the cache.
-                    if (((item.CycleCountType == 1) && (item.CycleCount == 0))
-                        || ((item.CycleCountType == 0) && (item.CycleCount != 0) && ((item.CycleCount % item.CycleLimit) == 0))
+                    if (((item.CycleCountType == (uint)Enums.CYCLECOUNTTYPE.DOWNCOUNTER) && (item.CycleCount == 0))
+                        || ((item.CycleCountType == (uint)Enums.CYCLECOUNTTYPE.UPCOUNTER) && (item.CycleCount != 0) && ((item.CycleCount % item.CycleLimit) == 0))
                         && (item.CycleCountType == itemCache.CycleCountType) && (item.CycleLimit == itemCache.CycleLimit))
                     {
                         item.Warning = true;
@@ -731,7 +731,7 @@ namespace Fieldbus.Configuration.ViewModel
         /// <summary>
         /// Marks a description as not unique if it matches another row in its own grid or any row
         /// in the other grid. Comparison is exact and case-sensitive. The result is kept in
-        /// _isValidDescription, which IsValveDataValid reads at save time. Each grid is assumed to
+        /// _isValidDescription, which IsValveDataInvalid reads at save time. Each grid is assumed to
         /// hold at least 16 valves, and only the first 16 are checked.
         /// </summary>
         private void OnDescriptionChangeValidation()
