@@ -318,23 +318,23 @@ namespace Fieldbus.Configuration.ViewModel
 								// starts with turn-off checked, so one of the three is set.
 								if(CustomMessageBox.TurnOffButton)
 								{
-									_statusViewManager.GetForcedValveData(_valveStatusControlViewModel.FirstGridValveDataList.ToList(), _valveStatusControlViewModel.LstFirstGridValveDataCache.ToList(), 0);
-									_statusViewManager.GetForcedValveData(_valveStatusControlViewModel.SecondGridValveDataList.ToList(), _valveStatusControlViewModel.LstSecondGridValveDataCache.ToList(), 0);
-									_statusViewManager.GetForcedDOData(_deviceStatusControlViewModel.LstDOData, _deviceStatusControlViewModel.LstDODataCache, 0);
+									_statusViewManager.GetForcedValveData(_valveStatusControlViewModel.FirstGridValveDataList.ToList(), _valveStatusControlViewModel.LstFirstGridValveDataCache.ToList(), (short)FORCEOPTION.TURNOFF);
+									_statusViewManager.GetForcedValveData(_valveStatusControlViewModel.SecondGridValveDataList.ToList(), _valveStatusControlViewModel.LstSecondGridValveDataCache.ToList(), (short)FORCEOPTION.TURNOFF);
+									_statusViewManager.GetForcedDOData(_deviceStatusControlViewModel.LstDOData, _deviceStatusControlViewModel.LstDODataCache, (short)FORCEOPTION.TURNOFF);
 									SendClearForceCommand();
 								}
 								else if(CustomMessageBox.CurrentButton)
 								{
-									_statusViewManager.GetForcedValveData(_valveStatusControlViewModel.FirstGridValveDataList.ToList(), _valveStatusControlViewModel.LstFirstGridValveDataCache.ToList(), 1);
-									_statusViewManager.GetForcedValveData(_valveStatusControlViewModel.SecondGridValveDataList.ToList(), _valveStatusControlViewModel.LstSecondGridValveDataCache.ToList(), 1);
-									_statusViewManager.GetForcedDOData(_deviceStatusControlViewModel.LstDOData, _deviceStatusControlViewModel.LstDODataCache, 1);
+									_statusViewManager.GetForcedValveData(_valveStatusControlViewModel.FirstGridValveDataList.ToList(), _valveStatusControlViewModel.LstFirstGridValveDataCache.ToList(), (short)FORCEOPTION.CURRENT);
+									_statusViewManager.GetForcedValveData(_valveStatusControlViewModel.SecondGridValveDataList.ToList(), _valveStatusControlViewModel.LstSecondGridValveDataCache.ToList(), (short)FORCEOPTION.CURRENT);
+									_statusViewManager.GetForcedDOData(_deviceStatusControlViewModel.LstDOData, _deviceStatusControlViewModel.LstDODataCache, (short)FORCEOPTION.CURRENT);
 									SendClearForceCommand();
 								}
 								else if(CustomMessageBox.PreviousButton)
 								{
-									_statusViewManager.GetForcedValveData(_valveStatusControlViewModel.FirstGridValveDataList.ToList(), _valveStatusControlViewModel.LstFirstGridValveDataCache.ToList(), 2);
-									_statusViewManager.GetForcedValveData(_valveStatusControlViewModel.SecondGridValveDataList.ToList(), _valveStatusControlViewModel.LstSecondGridValveDataCache.ToList(), 2);
-									_statusViewManager.GetForcedDOData(_deviceStatusControlViewModel.LstDOData, _deviceStatusControlViewModel.LstDODataCache, 2);
+									_statusViewManager.GetForcedValveData(_valveStatusControlViewModel.FirstGridValveDataList.ToList(), _valveStatusControlViewModel.LstFirstGridValveDataCache.ToList(), (short)FORCEOPTION.PREVIOUS);
+									_statusViewManager.GetForcedValveData(_valveStatusControlViewModel.SecondGridValveDataList.ToList(), _valveStatusControlViewModel.LstSecondGridValveDataCache.ToList(), (short)FORCEOPTION.PREVIOUS);
+									_statusViewManager.GetForcedDOData(_deviceStatusControlViewModel.LstDOData, _deviceStatusControlViewModel.LstDODataCache, (short)FORCEOPTION.PREVIOUS);
 									SendClearForceCommand();
 								}
 							};
@@ -584,7 +584,7 @@ namespace Fieldbus.Configuration.ViewModel
 		{
 
 			// The error code is read from element 1 of ErrorCode and parsed by its string form
-			// into the ErrorCode enum. Enum.Parse throws if that text names no member.
+			// into the ErrorCode enum.
 			ErrorCode error = (ErrorCode)Enum.Parse(typeof(ErrorCode), response.ErrorCode[1].ToString());
 			Constants.StatusBarStatus = LanguageHandlerService.GetValue(Enums.GetEnumDescription(error));
 			CustomMessageBox.Show(LanguageHandlerService.GetValue("err_Msg_SaveError"), 
@@ -741,9 +741,9 @@ namespace Fieldbus.Configuration.ViewModel
                         Constants.IsForced = true;
                         // The channel is searched in both grids. SetForceValue updates the first
                         // grid when it matches there and ignores the second.
-                        var index = _valveStatusControlViewModel.FirstGridValveDataList.ToList().FindIndex(x => x.ChanNum == valveForceResponse.Instance);
+                        var firstGridIndex = _valveStatusControlViewModel.FirstGridValveDataList.ToList().FindIndex(x => x.ChanNum == valveForceResponse.Instance);
                         var secondGridIndex = _valveStatusControlViewModel.SecondGridValveDataList.ToList().FindIndex(x => x.ChanNum == valveForceResponse.Instance);
-                        this.SetForceValue(index, secondGridIndex);
+                        this.SetForceValue(firstGridIndex, secondGridIndex);
                     }
                     else
                     {
@@ -763,20 +763,20 @@ namespace Fieldbus.Configuration.ViewModel
         /// Indexes are FindIndex results, where -1 means not found. If neither grid matches,
         /// nothing changes, and Constants.IsForced stays true.
         /// </summary>
-        private void SetForceValue(int index, int indexSecondGridIndex)
+        private void SetForceValue(int firstGridIndex, int secondGridIndex)
         {
-            if (index >= 0)
+            if (firstGridIndex >= 0)
             {
-                _valveStatusControlViewModel.FirstGridValveDataList[index].UserMode = (short)USERMODE.FORCE;
-                _valveStatusControlViewModel.FirstGridValveDataList[index].SelectedValue = (_valveStatusControlViewModel.FirstGridValveDataList[index].SelectedValue.ToString() == "0") ? (short)1 : (short)0;
+                _valveStatusControlViewModel.FirstGridValveDataList[firstGridIndex].UserMode = (short)USERMODE.FORCE;
+                _valveStatusControlViewModel.FirstGridValveDataList[firstGridIndex].SelectedValue = (_valveStatusControlViewModel.FirstGridValveDataList[firstGridIndex].SelectedValue.ToString() == "0") ? (short)1 : (short)0;
                 NotifyPropertyChanged("ValveStatusControlViewModel");
                 Constants.IsForced = false;
                 Constants.StatusBarStatus = LanguageHandlerService.GetValue("msg_ValveSuccess");
             }
-            else if (indexSecondGridIndex >= 0)
+            else if (secondGridIndex >= 0)
             {
-                _valveStatusControlViewModel.SecondGridValveDataList[indexSecondGridIndex].UserMode = (short)USERMODE.FORCE;
-                _valveStatusControlViewModel.SecondGridValveDataList[indexSecondGridIndex].SelectedValue = (_valveStatusControlViewModel.SecondGridValveDataList[indexSecondGridIndex].SelectedValue.ToString() == "0") ? (short)1 : (short)0;
+                _valveStatusControlViewModel.SecondGridValveDataList[secondGridIndex].UserMode = (short)USERMODE.FORCE;
+                _valveStatusControlViewModel.SecondGridValveDataList[secondGridIndex].SelectedValue = (_valveStatusControlViewModel.SecondGridValveDataList[secondGridIndex].SelectedValue.ToString() == "0") ? (short)1 : (short)0;
                 NotifyPropertyChanged("ValveStatusControlViewModel");
                 Constants.IsForced = false;
                 Constants.StatusBarStatus = LanguageHandlerService.GetValue("msg_ValveSuccess");
@@ -822,7 +822,7 @@ namespace Fieldbus.Configuration.ViewModel
 		/// </summary>
 		public bool Clean()
 		{
-			bool blnIsPolling = IsDeviceInUse ? true : ClearForcedConfig();
+			bool blnCanLeave = IsDeviceInUse ? true : ClearForcedConfig();
 			// Access is released here only when closing the app with module configuration checked.
 			if(MasterViewViewModel.Instance.ModuleConfigChecked && Constants.IsAppClosing)
 			{
@@ -830,13 +830,13 @@ namespace Fieldbus.Configuration.ViewModel
 			}
 			// Polling and the session timer are stopped only when leaving proceeds. A declined
 			// prompt keeps the page polling.
-			if(blnIsPolling)
+			if(blnCanLeave)
 			{
 				isForcePageClosed = true;
 				MasterViewViewModel.Instance.StopSessionActiveTimer();
 				PeriodicUpDateTimer.Stop();
 			}
-			return blnIsPolling;
+			return blnCanLeave;
 		}
 
 		public void AssignPeriodicData()
