@@ -450,33 +450,33 @@ namespace Fieldbus.Configuration.ViewModel
 
         public LEDStatus GetBLESTATUS(SystemDTO systemDTO)
         {
-            var auxVoltage = new LEDStatus();
+            var bluetooth = new LEDStatus();
 
             // The description depends on BTConnectionStatus, but the time text below depends on
             // BlueToothStatus. These are two separate fields.
-            auxVoltage.Description = systemDTO.BTConnectionStatus == 0
+            bluetooth.Description = systemDTO.BTConnectionStatus == 0
                                          ? LanguageHandlerService.GetValue("dg_Btn_Off")
                                          : LanguageHandlerService.GetValue("msg_BluetoothLEDDescription");
-            auxVoltage.LEDName = LanguageHandlerService.GetValue("lbl_Bluetooth");
-            auxVoltage.Status = GetBTConnectionStatus(systemDTO.BTConnectionStatus);
-            auxVoltage.VoltageValue = systemDTO.BlueToothStatus == 0 ? "-" :
+            bluetooth.LEDName = LanguageHandlerService.GetValue("lbl_Bluetooth");
+            bluetooth.Status = GetBTConnectionStatus(systemDTO.BTConnectionStatus);
+            bluetooth.VoltageValue = systemDTO.BlueToothStatus == 0 ? "-" :
                                          systemDTO.BluetoothRemainingTime.ToString() + "min";
             // This writes through the field, so DeviceInformationControlViewModel and its
             // SystemData must already be set. The constructor creates the view model.
             _deviceInformationControlViewModel.SystemData.BlueToothTime = systemDTO.BlueToothTime;
             _deviceInformationControlViewModel.AssignBlueToothCountDown(systemDTO);
             MasterViewViewModel.Instance.BLERemainingTime = systemDTO.BluetoothRemainingTime.ToString();
-            return auxVoltage;
+            return bluetooth;
         }
 
         private Indicators GetBTConnectionStatus(ushort bTConnectionStatus)
         {
             // Enum.Parse on the numeric text accepts values that are not defined in the enum, and
             // those values fall through to Blue. It only throws for text that is not numeric.
-            var outtype = (Enums.BTConnectionState)Enum.Parse(typeof(Enums.BTConnectionState), bTConnectionStatus.ToString());
-            if (outtype == Enums.BTConnectionState.OFF) return Indicators.Blue;
-            if (outtype == Enums.BTConnectionState.PAIRING) return Indicators.BlueBigWink;
-            if (outtype == Enums.BTConnectionState.ON) return Indicators.BlueSmallWink;
+            var state = (Enums.BTConnectionState)Enum.Parse(typeof(Enums.BTConnectionState), bTConnectionStatus.ToString());
+            if (state == Enums.BTConnectionState.OFF) return Indicators.Blue;
+            if (state == Enums.BTConnectionState.PAIRING) return Indicators.BlueBigWink;
+            if (state == Enums.BTConnectionState.ON) return Indicators.BlueSmallWink;
             return Indicators.Blue;
         }
 
@@ -503,9 +503,9 @@ namespace Fieldbus.Configuration.ViewModel
                 return auxsupply;
             }
             var bitsAuxin_current = Convert.ToString(systemDto.EventAuxCurrent, 2);
-            var bitsAuaux_power = Convert.ToString(systemDto.EventAuxPower, 2);
+            var bitsAux_power = Convert.ToString(systemDto.EventAuxPower, 2);
             var curindexes = PositionIndexes(bitsAuxin_current, '1');
-            var Auxvoltages = PositionIndexes(bitsAuaux_power, '1');
+            var Auxvoltages = PositionIndexes(bitsAux_power, '1');
 
             // Bit 3 (high volts) and bit 0 (low volts) are checked before the current-limit bit
             // and the warning bits 2 and 1. This matches the order in GetAuxPowerStatus.
@@ -597,12 +597,12 @@ namespace Fieldbus.Configuration.ViewModel
             var bitsTemp = Convert.ToString(systemDto.EventTemperature, 2);
             var bitsnet = Convert.ToString(systemDto.EventNetwork, 2);
             var bitsiolink = Convert.ToString(systemDto.EventIOLink, 2);
-            var bitsVaplve = Convert.ToString(systemDto.EventValve, 2);
+            var bitsValve = Convert.ToString(systemDto.EventValve, 2);
             var indexeselco = PositionIndexes(bitsCo, '1');
             var indexestem = PositionIndexes(bitsTemp, '1');
             var indexesnet = PositionIndexes(bitsnet, '1');
             var indexesiolk = PositionIndexes(bitsiolink, '1');
-            var indexesval = PositionIndexes(bitsVaplve, '1');
+            var indexesval = PositionIndexes(bitsValve, '1');
 
             // The checks run in priority order and the first set bit wins, so only one message is
             // shown even when several event bits are set. This chain must stay in the same order
@@ -764,10 +764,10 @@ namespace Fieldbus.Configuration.ViewModel
 
         private Indicators GetAuxPowerStatus(SystemDTO systemDto)
         {
-            var bitsAuaux_power = Convert.ToString(systemDto.EventAuxPower, 2);
+            var bitsAux_power = Convert.ToString(systemDto.EventAuxPower, 2);
             var bitsAuxin_current = Convert.ToString(systemDto.EventAuxCurrent, 2);
 
-            var Auxvoltages = PositionIndexes(bitsAuaux_power, '1');
+            var Auxvoltages = PositionIndexes(bitsAux_power, '1');
             var curindexes = PositionIndexes(bitsAuxin_current, '1');
 
             if (Auxvoltages.Count > 0 && Auxvoltages.Contains(3))///High Volts
@@ -818,12 +818,12 @@ namespace Fieldbus.Configuration.ViewModel
             var bitsTemp = Convert.ToString(systemDto.EventTemperature, 2);
             var bitsnet = Convert.ToString(systemDto.EventNetwork, 2);
             var bitsiolink = Convert.ToString(systemDto.EventIOLink, 2);
-            var bitsVaplve = Convert.ToString(systemDto.EventValve, 2);
+            var bitsValve = Convert.ToString(systemDto.EventValve, 2);
             var indexeselco = PositionIndexes(bitsCo, '1');
             var indexestem = PositionIndexes(bitsTemp, '1');
             var indexesnet = PositionIndexes(bitsnet, '1');
             var indexesiolk = PositionIndexes(bitsiolink, '1');
-            var indexesval = PositionIndexes(bitsVaplve, '1');
+            var indexesval = PositionIndexes(bitsValve, '1');
 
             // This has the same bit-to-priority order as GetDeviceStatusDescription. Keep the two
             // in step when adding or reordering a bit.
@@ -960,7 +960,7 @@ namespace Fieldbus.Configuration.ViewModel
         }
 
         /// <summary>
-        /// Codes 1 to 3 all map to GreenWink. Any code other than 0 to 3 gives Blue.
+        /// Codes 1 to 3 all map to GreenFlashing. Any code other than 0 to 3 gives Blue.
         /// </summary>
         private Indicators ModuleIndicator(int modStatus)
         {
@@ -1213,14 +1213,14 @@ namespace Fieldbus.Configuration.ViewModel
                 {
                     // First throws when there is no SYSTEM entry in the ack list. The exception is
                     // logged and ActionName is not reset.
-                    var nackResponse = args.LstAckPayload.First(x => x.ObjCode == (int)Enums.ConfigurationObject.SYSTEM);
-                    if (nackResponse.AckOrNack == (int)Enums.ACKNACK.ACK)
+                    var response = args.LstAckPayload.First(x => x.ObjCode == (int)Enums.ConfigurationObject.SYSTEM);
+                    if (response.AckOrNack == (int)Enums.ACKNACK.ACK)
                     {
                         SaveStatusAck();
                     }
                     else
                     {
-                        SaveStatusNack(nackResponse);
+                        SaveStatusNack(response);
                     }
                 }
 
@@ -1241,7 +1241,7 @@ namespace Fieldbus.Configuration.ViewModel
 
         public static void SaveStatusNack(WriteDataResponseFrame response)
         {
-            // Only the second error code byte is mapped to the enum. Enum.Parse throws on an empty
+            // Only the second error code byte is mapped to the enum. The index throws on an empty
             // list.
             var err = (Enums.ErrorCode)Enum.Parse(typeof(Enums.ErrorCode), response.ErrorCode[1].ToString());
             Constants.StatusBarStatus = LanguageHandlerService.GetValue(Enums.GetEnumDescription(err));
