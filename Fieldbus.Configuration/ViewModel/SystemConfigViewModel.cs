@@ -487,7 +487,7 @@ namespace Fieldbus.Configuration.ViewModel
             // The IP fields are disabled when the rotary switch is 0, or when the port owner is 4
             // and the switch is not 333. Otherwise they are editable only while DHCP is not 1. The
             // indexer uses the same condition to skip IP and subnet validation.
-            if ((RotarySwitch_UI == 0 || (LstNCdata.PortOwner == 4 && RotarySwitch_UI != 333)))
+            if ((RotarySwitch_UI == 0 || (LstNCdata.PortOwner == (int)PORTOWNER.PROFINET && RotarySwitch_UI != 333)))
                 IPAddress = false;
             else
                 IPAddress = (EnableDHCPUI == 1) ? false : true;
@@ -651,9 +651,9 @@ namespace Fieldbus.Configuration.ViewModel
             // Characters outside ASCII are replaced by the encoder's fallback character, so the
             // device may receive a different name than the one shown.
             byte[] lstStationName = Encoding.ASCII.GetBytes(StationName);
-            List<byte> _lstStationName = new List<byte>();
-            _lstStationName.AddRange(lstStationName);
-            return _lstStationName;
+            List<byte> lstStationNameData = new List<byte>();
+            lstStationNameData.AddRange(lstStationName);
+            return lstStationNameData;
         }
         /// <summary>
         /// This method will execute when cancel command is triggered.
@@ -681,7 +681,7 @@ namespace Fieldbus.Configuration.ViewModel
                         // For port owner 4 only the OFF and FSU texts exist in the list. Any other
                         // mode leaves the displayed text as it was. For other owners the text
                         // comes from the enum's description resource.
-                        if (LstNCdata.PortOwner == 4)
+                        if (LstNCdata.PortOwner == (int)PORTOWNER.PROFINET)
                         {
                             if (LstSysData.QCMode == (ushort)QUICKCONNECTMODE.OFF)
                                 QuickConnectMode = LanguageHandlerService.GetValue("QuickConnectOff");
@@ -731,13 +731,13 @@ namespace Fieldbus.Configuration.ViewModel
             {                
                 // A single NACK among the frames rolls back all config fields to the cached
                 // copies. Only the first NACK is reported.
-                var nackFrames = responseFrames.Where(x => x.AckOrNack == (int)CMDID.NACK);
+                var nackFrames = responseFrames.Where(x => x.AckOrNack == (int)ACKNACK.NACK);
                 if (nackFrames.Any())
                 {
                     StatusViewModel.SaveStatusNack(nackFrames.FirstOrDefault());
                     LstNCdata = (CommDTO)_lstNCDataCache.Clone();
                     LstSysData = (SystemDTO)_lstSysDatacache.Clone();
-                    if (LstNCdata.PortOwner == 4)
+                    if (LstNCdata.PortOwner == (int)PORTOWNER.PROFINET)
                     {
                         if (LstSysData.QCMode == (ushort)QUICKCONNECTMODE.OFF)
                             QuickConnectMode = LanguageHandlerService.GetValue("QuickConnectOff");
@@ -871,7 +871,7 @@ namespace Fieldbus.Configuration.ViewModel
                         CustomMessageBox.Show((LanguageHandlerService.GetValue("err_Msg_SaveError")), LanguageHandlerService.GetValue(Enums.GetEnumDescription(errorCode)), MessageBoxButton.OK, CustomMessageBox.MessageBoxImage.Error);
                         LstNCdata = (CommDTO)_lstNCDataCache.Clone();
                         LstSysData = (SystemDTO)_lstSysDatacache.Clone();
-                        if (LstNCdata.PortOwner == 4)
+                        if (LstNCdata.PortOwner == (int)PORTOWNER.PROFINET)
                         {
                             if (LstSysData.QCMode == (ushort)QUICKCONNECTMODE.OFF)
                                 QuickConnectMode = LanguageHandlerService.GetValue("QuickConnectOff");
@@ -927,15 +927,14 @@ namespace Fieldbus.Configuration.ViewModel
         }
         
         /// <summary>
-        /// Each check keeps its own error: error is the IP address, error1 the subnet mask, error2
-        /// the Bluetooth timer, error3 the station name, error4 the gateway and error5 the date.
+        /// Each check keeps its own error string.
         /// </summary>
-        private string error = string.Empty;
-        private string error1 = string.Empty;
-        private string error2 = string.Empty;
-        private string error3 = string.Empty;
-        private string error4 = string.Empty;
-        private string error5 = string.Empty;
+        private string _ipAddressError = string.Empty;
+        private string _subnetMaskError = string.Empty;
+        private string _blueToothTimerError = string.Empty;
+        private string _stationNameError = string.Empty;
+        private string _gatewayError = string.Empty;
+        private string _dateError = string.Empty;
         /// <summary>
         /// Validates the change in user given value. This is automatically triggered when bind control's value changed
         /// </summary>
@@ -952,42 +951,42 @@ namespace Fieldbus.Configuration.ViewModel
                         case "IPAddressUI":
                             // When the IP fields are disabled, no error is returned and the stored
                             // error strings are left untouched.
-                            if ((RotarySwitch_UI == 0 || (LstNCdata.PortOwner == 4 && RotarySwitch_UI != 333)))
+                            if ((RotarySwitch_UI == 0 || (LstNCdata.PortOwner == (int)PORTOWNER.PROFINET && RotarySwitch_UI != 333)))
                                 return string.Empty;
                             else
                             {
                                 bool isValidAddress = Validator.IPValidation(IPAddressUI);
-                                error = isValidAddress == false ? LanguageHandlerService.GetValue("wng_Msg_Validation_IPValidation") : string.Empty;
+                                _ipAddressError = isValidAddress == false ? LanguageHandlerService.GetValue("wng_Msg_Validation_IPValidation") : string.Empty;
                                 Count();
-                                return error;
+                                return _ipAddressError;
                             }
                         case "SubnetMaskUI":
-                            if ((RotarySwitch_UI == 0 || (LstNCdata.PortOwner == 4 && RotarySwitch_UI != 333)))
+                            if ((RotarySwitch_UI == 0 || (LstNCdata.PortOwner == (int)PORTOWNER.PROFINET && RotarySwitch_UI != 333)))
                                 return string.Empty;
                             else
                             {
                                 bool isValidSubnetMask = Validator.SubnetMaskValidation(SubnetMaskUI);
-                                error1 = isValidSubnetMask == false ? LanguageHandlerService.GetValue("wng_Msg_Validation_SubnetValidation") : string.Empty;
+                                _subnetMaskError = isValidSubnetMask == false ? LanguageHandlerService.GetValue("wng_Msg_Validation_SubnetValidation") : string.Empty;
                                 Count();
-                                return error1;
+                                return _subnetMaskError;
                             }
                         case "BlueToothOnTimer":
-                            bool daysValid = Validator.BluetoothTimerValidation((BlueToothOnTimer));
-                            error2 = daysValid == false ? LanguageHandlerService.GetValue("wng_Msg_IPValidation_WithInLimit") : string.Empty;
+                            bool isValidTimer = Validator.BluetoothTimerValidation((BlueToothOnTimer));
+                            _blueToothTimerError = isValidTimer == false ? LanguageHandlerService.GetValue("wng_Msg_IPValidation_WithInLimit") : string.Empty;
                             Count();
-                            return error2;
+                            return _blueToothTimerError;
                         case "DefaultGatewayUI":
                             bool isValidGateWay = Validator.GateWayValidation(DefaultGatewayUI);
-                            error4 = isValidGateWay == false ? LanguageHandlerService.GetValue("wng_Msg_Validation_IPValidation") : string.Empty;
+                            _gatewayError = isValidGateWay == false ? LanguageHandlerService.GetValue("wng_Msg_Validation_IPValidation") : string.Empty;
                             Count();
-                            return error4;
+                            return _gatewayError;
                         case "SystemDateUI":
                             bool isValidDate = Validator.SystemDateValidation(SystemDateUI);
-                            error5 = isValidDate == false ? LanguageHandlerService.GetValue("wng_Msg_Validation_SystemDate") : string.Empty;
+                            _dateError = isValidDate == false ? LanguageHandlerService.GetValue("wng_Msg_Validation_SystemDate") : string.Empty;
                             Count();
-                            return error5;
+                            return _dateError;
                         case "StationName":                            
-                            // When the station name is hidden, error3 keeps its previous value and
+                            // When the station name is hidden, _stationNameError keeps its previous value and
                             // Count is not re-run for it.
                             if (StationNameVisibility)
                             {
@@ -995,24 +994,24 @@ namespace Fieldbus.Configuration.ViewModel
                                 // distinct messages, and any other value means the name is valid.
                                 int isValidStn = Validator.StationNameValidation(StationName, StationNameCache);
                                 if (isValidStn == 1)
-                                    error3 = LanguageHandlerService.GetValue("err_Msg_StationLabel_CharAllowed");
+                                    _stationNameError = LanguageHandlerService.GetValue("err_Msg_StationLabel_CharAllowed");
                                 else if (isValidStn == 2)
-                                    error3 = LanguageHandlerService.GetValue("err_Msg_StationLabel_StartChar_NotAllowed");
+                                    _stationNameError = LanguageHandlerService.GetValue("err_Msg_StationLabel_StartChar_NotAllowed");
                                 else if(isValidStn == 3)
-                                    error3 = LanguageHandlerService.GetValue("err_Msg_StationLabel_EndChar_NotAllowed");
+                                    _stationNameError = LanguageHandlerService.GetValue("err_Msg_StationLabel_EndChar_NotAllowed");
                                 else if(isValidStn == 4)
-                                    error3 = LanguageHandlerService.GetValue("err_Msg_StationLabel_CharLimit");
+                                    _stationNameError = LanguageHandlerService.GetValue("err_Msg_StationLabel_CharLimit");
                                 else if(isValidStn == 5)
-                                    error3 = LanguageHandlerService.GetValue("err_Msg_StationLabel_DigitsLimit");
+                                    _stationNameError = LanguageHandlerService.GetValue("err_Msg_StationLabel_DigitsLimit");
                                 else if(isValidStn == 6)
-                                    error3 = LanguageHandlerService.GetValue("err_Msg_StationLabel_PortCharWithNoNum");
+                                    _stationNameError = LanguageHandlerService.GetValue("err_Msg_StationLabel_PortCharWithNoNum");
                                 else if (isValidStn == 7)
-                                    error3 = LanguageHandlerService.GetValue("enum_ErrorCode_StationName_Failed");
+                                    _stationNameError = LanguageHandlerService.GetValue("enum_ErrorCode_StationName_Failed");
                                 else
-                                    error3 = string.Empty;
+                                    _stationNameError = string.Empty;
                                 Count();
                             }
-                            return error3;
+                            return _stationNameError;
                     }
                 }
                 catch (Exception e)
@@ -1029,7 +1028,7 @@ namespace Fieldbus.Configuration.ViewModel
         /// </summary>
         private void Count()
         {
-            if ((error == "" && error1 == "" && error2 == "" && error3 == "" && error4 == "" && error5 == ""))
+            if ((_ipAddressError == "" && _subnetMaskError == "" && _blueToothTimerError == "" && _stationNameError == "" && _gatewayError == "" && _dateError == ""))
                 Validator.ErrorCount = true;
             else
                 Validator.ErrorCount = false;
@@ -1157,7 +1156,7 @@ namespace Fieldbus.Configuration.ViewModel
             // The port owner decides which quick-connect choices exist. Owner 5 gets Off, Fast
             // Boot and QuickConnect 250 with no station name. Owner 4 gets Off and FSU and shows
             // the station name. All other owners get Off only.
-            if (LstNCdata.PortOwner == 5)
+            if (LstNCdata.PortOwner == (int)PORTOWNER.ETHERNETIP)
             {
                 QuickConnectItemSource.Add(LanguageHandlerService.GetValue("QuickConnectOff"));
                 QuickConnectItemSource.Add(LanguageHandlerService.GetValue("QuickConnectFastBoot"));
@@ -1165,7 +1164,7 @@ namespace Fieldbus.Configuration.ViewModel
                 QuickConnectMode = LanguageHandlerService.GetValue(Enums.GetEnumDescription((QUICKCONNECTMODE)LstSysData.QCMode));
                 StationNameVisibility = false;
             }
-            else if (LstNCdata.PortOwner == 4)
+            else if (LstNCdata.PortOwner == (int)PORTOWNER.PROFINET)
             {
                 QuickConnectItemSource.Add(LanguageHandlerService.GetValue("QuickConnectOff"));
                 QuickConnectItemSource.Add(LanguageHandlerService.GetValue("QuickConnectFsu"));
