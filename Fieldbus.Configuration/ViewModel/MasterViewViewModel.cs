@@ -1544,7 +1544,7 @@ namespace Fieldbus.Configuration.ViewModel
 
                 ShowProgress();
                 // LogMode is set after Clean here, but before Clean in the other log menus.
-                Constants.LogMode = 0;
+                Constants.LogMode = (int)LogsType.Errors;
                 Action act = () =>
                 {
                     // Unlike the other log menus, this waits even when no poll is in progress.
@@ -1564,7 +1564,7 @@ namespace Fieldbus.Configuration.ViewModel
         /// </summary>
         private void EventsMenu()
         {
-            Constants.LogMode = 1;
+            Constants.LogMode = (int)LogsType.Events;
             if (UIContent.Clean())
             {
                 ShowProgress();
@@ -1590,7 +1590,7 @@ namespace Fieldbus.Configuration.ViewModel
         /// </summary>
         private void WarningsMenu()
         {
-            Constants.LogMode = 2;
+            Constants.LogMode = (int)LogsType.Warnings;
             if (UIContent.Clean())
             {
                 ShowProgress();
@@ -1617,7 +1617,7 @@ namespace Fieldbus.Configuration.ViewModel
         /// </summary>
         private void DebugMenu()
         {
-            Constants.LogMode = 3;
+            Constants.LogMode = (int)LogsType.Debug;
             if (UIContent.Clean())
             {
                 // There is no ShowProgress here, so the page stays active while the debug log is
@@ -1648,9 +1648,9 @@ namespace Fieldbus.Configuration.ViewModel
             // The export flag must be set before the read so the dispatched reply is written to
             // CSV. The reply is parsed as debug records and comes back under its own topic.
             _isDebug = true;
-            Constants.LogMode = 3;
+            Constants.LogMode = (int)LogsType.Debug;
             SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_Debug_Key");
-            _masterManager.ReadLogsData((byte)1);
+            _masterManager.ReadLogsData(1);
         }
 
         private void ReadLogsData(LogsType logType, byte commandIdentifier, string logHeader)
@@ -1681,7 +1681,7 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 if (_dictActions.ContainsKey(args.Topic))
                 {
-                    KeyValuePair<string, IViewModel> iValue = _dictActions.First(x => x.Key == args.Topic);
+                    KeyValuePair<string, IViewModel> actionEntry = _dictActions.First(x => x.Key == args.Topic);
 
                     // In any request, if the error code is Session ID not active then return with making mode to Idle
                     ErrorCode sessionError = default(ErrorCode);
@@ -1718,11 +1718,11 @@ namespace Fieldbus.Configuration.ViewModel
                     else
                     {
                         CloseProgress();
-                        iValue.Value.Execute(ref args);
+                        actionEntry.Value.Execute(ref args);
 
                         // Port save and IO-Link password responses stop here. The page is not
                         // switched, ModuleConfigMode does not run and no debug export happens.
-                        if (args.Topic == LanguageHandlerService.GetValue("Action_PortConfigSave") || iValue.Value == _portConfigControlViewModel.IOLinkConfigViewModel)
+                        if (args.Topic == LanguageHandlerService.GetValue("Action_PortConfigSave") || actionEntry.Value == _portConfigControlViewModel.IOLinkConfigViewModel)
                         {
                             return;
                         }
@@ -1733,7 +1733,7 @@ namespace Fieldbus.Configuration.ViewModel
                             // Device-mode request and release both map to this instance. While the
                             // status page is shown, they therefore make the master view model the
                             // content, which clears IsTabEnabled.
-                            UIContent = iValue.Value;
+                            UIContent = actionEntry.Value;
                         }
                         else if (args.Topic != LanguageHandlerService.GetValue("Action_DeviceModeRelease") && args.Topic != LanguageHandlerService.GetValue("Action_DeviceModeRequest"))
                         {
@@ -1744,7 +1744,7 @@ namespace Fieldbus.Configuration.ViewModel
                                     && args.Topic != LanguageHandlerService.GetValue("Action_ExtendBLETimer")
                                     && args.Topic != LanguageHandlerService.GetValue("Action_StatusPasswordSave")
                                     && args.Topic != LanguageHandlerService.GetValue("Action_Debug_Key"))
-                                    UIContent = iValue.Value;
+                                    UIContent = actionEntry.Value;
                         }
 
                         // ModuleConfigMode re-enables the configuration pages only after this flag
@@ -1890,20 +1890,20 @@ namespace Fieldbus.Configuration.ViewModel
             // is already 0, the diff is empty and nothing is sent or stopped.
             SystemDTO OldSystemData = (SystemDTO)cSystemData.Clone();
             cSystemData.BlueToothTime = 0;
-            SystemConfigManager upCmd = new SystemConfigManager();
-            upCmd.LstModifiedData.Clear();
+            SystemConfigManager systemConfigManager = new SystemConfigManager();
+            systemConfigManager.LstModifiedData.Clear();
 
             SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_ExtendBLETimer");
-            upCmd.GetSystemModifiedData(OldSystemData, cSystemData);
+            systemConfigManager.GetSystemModifiedData(OldSystemData, cSystemData);
 
-            if (upCmd.LstModifiedData.Count > 0)
+            if (systemConfigManager.LstModifiedData.Count > 0)
             {
                 // Polling stops before the send; the ExtendBLETimer reply calls ContinueProcess.
                 StopCurrentProcess();
                 Instance.ShowProgress();
-                SerialComManager.Instance.SendCommand(ref upCmd.LstModifiedData, CMDID.PARAM_WRITE_REQUEST);
+                SerialComManager.Instance.SendCommand(ref systemConfigManager.LstModifiedData, CMDID.PARAM_WRITE_REQUEST);
                 cSystemData.BlueToothTime = OldSystemData.BlueToothTime;
-                upCmd.LstModifiedData.Clear();
+                systemConfigManager.LstModifiedData.Clear();
             }
         }
 
@@ -2529,56 +2529,56 @@ namespace Fieldbus.Configuration.ViewModel
                 {
                     string jsondata = reader.ReadToEnd();
 
-                    dynamic array = new JavaScriptSerializer().DeserializeObject(jsondata);
+                    dynamic jsonObject = new JavaScriptSerializer().DeserializeObject(jsondata);
 
                     // The list is emptied first, so a parse failure leaves it partly filled.
                     SerialComManager.Instance.languageObject.Clear();
 
-                    foreach (var item1 in array)
+                    foreach (var rootEntry in jsonObject)
                     {
-                        var content = (KeyValuePair<string, object>)item1;
+                        var content = (KeyValuePair<string, object>)rootEntry;
                         dynamic value = content.Value;
                         foreach (var item in value)//client array
                         {
-                            foreach (var item2 in item)
+                            foreach (var languageEntry in item)
                             {
-                                var rec = (KeyValuePair<string, object>)item2;
+                                var rec = (KeyValuePair<string, object>)languageEntry;
                                 // Only entries for the selected language are kept.
                                 if (rec.Key == Constants.SelectedLanguage)
                                 {
-                                    foreach (var user in (object[])rec.Value)
+                                    foreach (var eventEntry in (object[])rec.Value)
                                     {
-                                        Dictionary<string, dynamic> news = (dynamic)user;
+                                        Dictionary<string, dynamic> eventFields = (dynamic)eventEntry;
 
 
                                         EventJsonModel objLogJson = new EventJsonModel();
-                                        foreach (var item3 in news)
+                                        foreach (var field in eventFields)
                                         {
                                             // Unknown keys are ignored, and missing keys leave the
                                             // field at its default.
-                                            switch (item3.Key)
+                                            switch (field.Key)
                                             {
                                                 case "@Id":
-                                                    objLogJson.ID = item3.Value;
+                                                    objLogJson.ID = field.Value;
                                                     break;
 
                                                 case "@Module":
-                                                    objLogJson.Module = item3.Value;
+                                                    objLogJson.Module = field.Value;
                                                     break;
 
                                                 case "@Description":
-                                                    objLogJson.Description = item3.Value;
+                                                    objLogJson.Description = field.Value;
                                                     break;
 
                                                 case "@User_Action":
-                                                    objLogJson.UserAction = item3.Value;
+                                                    objLogJson.UserAction = field.Value;
                                                     break;
                                             }
                                         }
 
                                         SerialComManager.Instance.languageObject.Add(objLogJson);
                                         objLogJson = null;
-                                    }//user loop
+                                    }//eventEntry loop
                                 }//if condition            
                             }//language loop
                         }//JSON Array
@@ -2615,10 +2615,10 @@ namespace Fieldbus.Configuration.ViewModel
             try
             {
 
-                FileInfo zipDir = new FileInfo(Constants.EventsZipFileName);
+                FileInfo zipFile = new FileInfo(Constants.EventsZipFileName);
 
                 // The GZip data from the saved file is written over EventsFileName.
-                using (FileStream compressedStream = zipDir.OpenRead())
+                using (FileStream compressedStream = zipFile.OpenRead())
 
                 using (FileStream fs = File.Create(Constants.EventsFileName))
 
