@@ -15,7 +15,7 @@ namespace Fieldbus.ConfigurationManager
         public Dictionary<DAL.Constants.Enums.ConfigurationObject, Dictionary<int, int>> LstAllInstanceConfigObjects = new Dictionary<DAL.Constants.Enums.ConfigurationObject, Dictionary<int, int>>();
         public List<byte> LstBytArr = new List<byte>();
 
-        #region Write Configuration Parameters
+        #region Read Configuration Parameters
         /// <summary>
         ///Create TRC List for All Configuration parameters
         /// </summary>
@@ -149,10 +149,10 @@ namespace Fieldbus.ConfigurationManager
         #endregion
 
 
-        #region Write Block Wise Configuration Parameters
+        #region Read Block Wise Configuration Parameters
 
         /// <summary>
-        ///Create TRC List for All Configuration parameters
+        ///Create TRC List for selected Configuration parameters
         /// </summary>
         public byte[] CreateTRCListForSelectiveParams(int startRowNum, int endRowNum,int instanceMaxNum, DAL.Constants.Enums.ConfigurationObject configObject)
         {

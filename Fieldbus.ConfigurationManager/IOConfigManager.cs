@@ -177,7 +177,7 @@ namespace Fieldbus.ConfigurationManager
         }
  
         /// <summary>
-        /// Builds a single ReadConfig request for one channel. chanNum is used for digital input
+        /// Builds a single ALL_PARAM_READ_REQUEST for one channel. chanNum is used for digital input
         /// and output channels, and ioLinkInstance is used only for IO-Link.
         /// </summary>
         public void GetIOConfigData(Enums.CHANNELTYPE chanType, int chanNum, int ioLinkInstance)
@@ -349,7 +349,7 @@ namespace Fieldbus.ConfigurationManager
                         }
                     }
                 }
-                // All inputs go out together as one WriteConfig command. An exception anywhere
+                // All inputs go out together as one PARAM_WRITE_REQUEST. An exception anywhere
                 // above skips the send entirely, so none of the inputs are changed.
                 SerialComManager.Instance.SendWriteCommand(ref LstData, Enums.CMDID.PARAM_WRITE_REQUEST);
             }

@@ -76,7 +76,7 @@ namespace Fieldbus.ConfigurationManager
 			try
 			{
 				// Instance counts per object: 3 IOCONFIG, 24 digital inputs, 24 digital outputs
-				// and 12 analog inputs.
+				// and 12 IO-Link ports.
 				_commandManager.LstConfigObjects.Clear();
 				_commandManager.LstConfigObjects.Add(ConfigurationObject.IOCONFIG, 3);
 				_commandManager.LstConfigObjects.Add(ConfigurationObject.DI, 24);
@@ -166,8 +166,8 @@ namespace Fieldbus.ConfigurationManager
 		{
 			try
 			{
-				// Seven selective reads are joined into one MULTIPLE_READ_FORCE request: four
-				// COMM_CONFIG ranges over 3 instances and four SYSTEM_CONFIG ranges over 1
+				// Seven selective reads are joined into one ALL_PARAM_READ_REQUEST: three
+				// COMM ranges over 3 instances and four SYSTEM ranges over 1
 				// instance, sent in the order listed.
 				List<byte> lstCommand = _commandManager.CreateTRCListForSelectiveParams(22, 22, 3, ConfigurationObject.COMM).
 					Concat(_commandManager.CreateTRCListForSelectiveParams(11, 17, 3, ConfigurationObject.COMM)).
