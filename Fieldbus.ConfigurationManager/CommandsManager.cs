@@ -54,7 +54,7 @@ namespace Fieldbus.ConfigurationManager
             LstBytArr.Clear();
             try
             {
-                List<byte[]> matchingframeList = new List<byte[]>();
+                List<byte[]> lstAllFrames = new List<byte[]>();
                 var maxTRCCount = 0;
                 foreach (var allInstConfigObj in LstAllInstanceConfigObjects)
                 {
@@ -64,7 +64,7 @@ namespace Fieldbus.ConfigurationManager
                     {
                         // This counts the entries added for the row range Key..Value: the loop
                         // below adds Value-Key+1 rows. Example: rows 2..5 add 4 entries.
-                        var intNoOfInst = configObj.Value - configObj.Key + 1;
+                        var intNoOfRows = configObj.Value - configObj.Key + 1;
                         for (int j = configObj.Key; j <= configObj.Value; j++)
                         {
                             byte[] objBytes = ObjToArray(Convert.ToUInt16(allInstConfigObj.Key));
@@ -79,7 +79,7 @@ namespace Fieldbus.ConfigurationManager
                             LstBytArr.AddRange(rowNumBytes);
                             LstBytArr.AddRange(isReadBytes);
                         }
-                        maxTRCCount += intNoOfInst;
+                        maxTRCCount += intNoOfRows;
                     }
                     // The per-frame entry limit has to be set before AddMultipleDataFrame splits
                     // this object's entries into frames.
@@ -89,17 +89,17 @@ namespace Fieldbus.ConfigurationManager
                     SerialComManager.Instance.AddMultipleDataFrame(DAL.Constants.Enums.CMDID.ALL_PARAM_READ_REQUEST, LstBytArr.ToArray(), ref result);
                     // The frames built for each object are collected here, because the next
                     // object's call refills _lstMultipleFrames.
-                    matchingframeList.AddRange(SerialComManager.Instance._lstMultipleFrames);
+                    lstAllFrames.AddRange(SerialComManager.Instance._lstMultipleFrames);
                     LstBytArr.Clear();
                 }
                 // Both the frame list and its cache are replaced with the combined frames from
                 // every object before one send.
                 SerialComManager.Instance._lstMultipleFrames.Clear();
                 SerialComManager.Instance._lstMultipleFramesCache.Clear();
-                SerialComManager.Instance._lstMultipleFrames.AddRange(matchingframeList);
-                SerialComManager.Instance._lstMultipleFramesCache.AddRange(matchingframeList);
+                SerialComManager.Instance._lstMultipleFrames.AddRange(lstAllFrames);
+                SerialComManager.Instance._lstMultipleFramesCache.AddRange(lstAllFrames);
                 SerialComManager.Instance.SendMultipleDataFrames();
-                matchingframeList.Clear();
+                lstAllFrames.Clear();
             }
             catch (Exception ex)
             {
@@ -400,21 +400,21 @@ namespace Fieldbus.ConfigurationManager
         }
         public static byte[] GetBytesForDataValue(ref object dataValue, ref int dataTypeLength)
         {
-            Type curObject = dataValue.GetType();
+            Type curType = dataValue.GetType();
             // A string is padded or split according to dataTypeLength, raw bytes (IO-Link process
             // data) are NUL-padded to it, a DateTime is converted to seconds since the epoch used
             // in GetEpochTime, and anything else is marshalled big-endian.
-            if (curObject == typeof(string))
+            if (curType == typeof(string))
             {
                 return GetStringValue(dataValue, dataTypeLength);
             }
-            if (curObject == typeof(byte[]))
+            if (curType == typeof(byte[]))
             {
                 byte[] rawBytes = (byte[])dataValue;
                 Array.Resize(ref rawBytes, dataTypeLength);
                 return rawBytes;
             }
-            if (curObject == typeof(DateTime))
+            if (curType == typeof(DateTime))
             {
                 return GetEpochTime(dataValue);
             }
@@ -488,13 +488,13 @@ namespace Fieldbus.ConfigurationManager
         /// </summary>
         public static byte[] ObjToArray(object obj)
         {
-            int s_Int32 = System.Runtime.InteropServices.Marshal.SizeOf(obj);
+            int size = System.Runtime.InteropServices.Marshal.SizeOf(obj);
 
-            byte[] arr = new byte[s_Int32];
+            byte[] arr = new byte[size];
 
-            IntPtr ptr = System.Runtime.InteropServices.Marshal.AllocHGlobal(s_Int32);
+            IntPtr ptr = System.Runtime.InteropServices.Marshal.AllocHGlobal(size);
             System.Runtime.InteropServices.Marshal.StructureToPtr(obj, ptr, false);
-            System.Runtime.InteropServices.Marshal.Copy(ptr, arr, 0, s_Int32);
+            System.Runtime.InteropServices.Marshal.Copy(ptr, arr, 0, size);
             System.Runtime.InteropServices.Marshal.FreeHGlobal(ptr);
             if (BitConverter.IsLittleEndian)
             {

@@ -58,8 +58,8 @@ namespace Fieldbus.ConfigurationManager
                                             int indexOfStringCOM = caption.IndexOf("(COM", StringComparison.InvariantCulture);
                                             // Takes the text from "COM" to the end and removes the
                                             // closing ')'. For example, "Serial (COM3)" gives "COM3".
-                                            string s = caption.Substring(indexOfStringCOM + 1).TrimEnd(')');
-                                            var data = obj["deviceid"].ToString();
+                                            string portName = caption.Substring(indexOfStringCOM + 1).TrimEnd(')');
+                                            var deviceId = obj["deviceid"].ToString();
 
                                             if (!isUSBChecked)
                                             {
@@ -71,9 +71,9 @@ namespace Fieldbus.ConfigurationManager
                                             // "VID_0483&PID_5750", and the match ignores case.
                                             string pattern = string.Format("VID_{0:x4}\\&PID_{1:x4}", VID, PID);
                                             Regex _rx = new Regex(pattern, RegexOptions.IgnoreCase);
-                                            if (_rx.Match(data).Success)
+                                            if (_rx.Match(deviceId).Success)
                                             {
-                                                lstComPorts.Add(s);
+                                                lstComPorts.Add(portName);
                                             }
                                         }
                                     }

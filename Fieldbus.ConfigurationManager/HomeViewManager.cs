@@ -20,7 +20,7 @@ namespace Fieldbus.ConfigurationManager
         {
             // Only payload entries whose ConfigData is exactly IOConfigDTO are used, so subclasses
             // are skipped.
-            var obj =
+            var lstIOConfig =
                 SerialComManager.Instance.LstObjPayload.Where(x => x.ConfigData.GetType() == typeof(IOConfigDTO))
                 .Select(x => x.ConfigData).ToList().Cast<IOConfigDTO>().ToList();
 
@@ -28,7 +28,7 @@ namespace Fieldbus.ConfigurationManager
             if (_dictModelDetails != null)
                 _dictModelDetails.Clear();
 
-            foreach (var _modItem in obj)
+            foreach (var _modItem in lstIOConfig)
             {
                 // Only installed modules are kept. If a location appears more than once, the first
                 // entry wins.
@@ -47,31 +47,31 @@ namespace Fieldbus.ConfigurationManager
         {
             // Returns an empty string if building the path throws. Locations with no installed
             // module get the empty-slot picture.
-            string strModImage1 = string.Empty;
+            string strModImage = string.Empty;
             bool containsKey = _dictModelDetails.ContainsKey(moduleLocation);
             try
             {
                 if (containsKey)
                 {
                     KeyValuePair<int, short> dictData = _dictModelDetails.First(x => x.Key == moduleLocation);
-                    AssignModImage(ref dictData, out strModImage1);
+                    AssignModImage(ref dictData, out strModImage);
                 }
                 else
                 {
-                    strModImage1 = "/Images/Empty.png";
+                    strModImage = "/Images/Empty.png";
                 }         
             }
             catch (Exception ex)
             {
                 Log.Instance.Log(NLog.LogLevel.Error, ex, ex.Message);
             }
-            return strModImage1;
+            return strModImage;
         }
 
-        private void AssignModImage(ref KeyValuePair<int, short> partNumItem, out string strImagePath)
+        private void AssignModImage(ref KeyValuePair<int, short> moduleItem, out string strImagePath)
         {
             strImagePath = string.Empty;
-            DAL.Constants.Enums.MODULETYPE moduleType = (DAL.Constants.Enums.MODULETYPE)partNumItem.Value;
+            DAL.Constants.Enums.MODULETYPE moduleType = (DAL.Constants.Enums.MODULETYPE)moduleItem.Value;
             try
             {
                 switch (moduleType)
@@ -81,7 +81,7 @@ namespace Fieldbus.ConfigurationManager
                     case DAL.Constants.Enums.MODULETYPE.IOLINK_B_AUX:
                         // Status pictures for these types depend on the slot location. For
                         // example, slot 2 maps to "/Images/Module_Status2.png".
-                        strImagePath = "/Images/Module_Status" + partNumItem.Key + ".png";
+                        strImagePath = "/Images/Module_Status" + moduleItem.Key + ".png";
                         break;
                     case DAL.Constants.Enums.MODULETYPE.SAFETY:
                         strImagePath = "/Images/Safety.png";

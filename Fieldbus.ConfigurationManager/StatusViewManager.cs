@@ -67,9 +67,9 @@ namespace Fieldbus.ConfigurationManager
                                 int DataSize = rowNumberAttribute.DataTypeLength;
                                 // Writes the caller's ForceOption into the ForceExitMode row of
                                 // this channel.
-                                List<byte> readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objNewValue.ChanNum), ForceOption, ConfigurationObject.VALVE, DataSize);
-                                LstModifiedData.AddRange(readCmds);
-                                LstData.Add(readCmds.ToArray());
+                                List<byte> writeCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objNewValue.ChanNum), ForceOption, ConfigurationObject.VALVE, DataSize);
+                                LstModifiedData.AddRange(writeCmds);
+                                LstData.Add(writeCmds.ToArray());
                             }
                         }
                         // The user-mode frame always follows the force-exit frame for the same
@@ -84,9 +84,9 @@ namespace Fieldbus.ConfigurationManager
                                 int Rownum = rowNumberAttribute.RowNum;
                                 int DataSize = rowNumberAttribute.DataTypeLength;
                                 //write value  to DB for usermode change
-                                List<byte> readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objNewValue.ChanNum), Convert.ToInt16(0), ConfigurationObject.VALVE, DataSize);
-                                LstModifiedData.AddRange(readCmds);
-                                LstData.Add(readCmds.ToArray());
+                                List<byte> writeCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objNewValue.ChanNum), Convert.ToInt16(0), ConfigurationObject.VALVE, DataSize);
+                                LstModifiedData.AddRange(writeCmds);
+                                LstData.Add(writeCmds.ToArray());
                             }
                         }
                     }
@@ -109,20 +109,19 @@ namespace Fieldbus.ConfigurationManager
             // by index.
             try
             {
-                // The loop variable comes from lstDOData even though it is named as the old value;
-                // the matching cache entry is used for the channel number.
-                foreach (DigitalOutputDTO objOldValue in lstDOData)
+                // The matching cache entry is used for the channel number.
+                foreach (DigitalOutputDTO objNewValue in lstDOData)
                 {
                     // An empty cache produces no frames at all.
                     if (lstDODataCache.Count > 0)
                     {
                         // When several cache entries share a channel, only the first is used; a
                         // channel with no cache entry is skipped.
-                        var objNewValue = lstDODataCache.Where(x => x.ChannelNum == objOldValue.ChannelNum);
-                        if (objNewValue.ToList().Count > 0)
+                        var lstOldValues = lstDODataCache.Where(x => x.ChannelNum == objNewValue.ChannelNum);
+                        if (lstOldValues.ToList().Count > 0)
                         {
-                            DigitalOutputDTO objDigitalOutputDTO = objNewValue.First();
-                            if (objDigitalOutputDTO.UserMode == (Int16)Enums.USERMODE.FORCE || (Enums.USERMODE)objOldValue.UserMode == Enums.USERMODE.FORCE)
+                            DigitalOutputDTO objDigitalOutputDTO = lstOldValues.First();
+                            if (objDigitalOutputDTO.UserMode == (Int16)Enums.USERMODE.FORCE || (Enums.USERMODE)objNewValue.UserMode == Enums.USERMODE.FORCE)
                             {
 
                                 PropertyInfo propForceExitMode = typeof(DigitalOutputDTO).GetProperty("ForceExitMode");
@@ -134,9 +133,9 @@ namespace Fieldbus.ConfigurationManager
                                     {
                                         int Rownum = rowNumberAttribute.RowNum;
                                         int DataSize = rowNumberAttribute.DataTypeLength;
-                                        List<byte> readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objDigitalOutputDTO.ChannelNum), ForceOption, ConfigurationObject.DO, DataSize);
-                                        LstModifiedData.AddRange(readCmds);
-                                        LstData.Add(readCmds.ToArray());
+                                        List<byte> writeCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objDigitalOutputDTO.ChannelNum), ForceOption, ConfigurationObject.DO, DataSize);
+                                        LstModifiedData.AddRange(writeCmds);
+                                        LstData.Add(writeCmds.ToArray());
                                     }
                                 }
                                 //Getting property info for usermode property
@@ -150,9 +149,9 @@ namespace Fieldbus.ConfigurationManager
                                         int Rownum = rowNumberAttribute.RowNum;
                                         int DataSize = rowNumberAttribute.DataTypeLength;
                                         //write value  to DB for usermode change
-                                        List<byte> readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objDigitalOutputDTO.ChannelNum), Convert.ToInt16(0), ConfigurationObject.DO, DataSize);
-                                        LstModifiedData.AddRange(readCmds);
-                                        LstData.Add(readCmds.ToArray());
+                                        List<byte> writeCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objDigitalOutputDTO.ChannelNum), Convert.ToInt16(0), ConfigurationObject.DO, DataSize);
+                                        LstModifiedData.AddRange(writeCmds);
+                                        LstData.Add(writeCmds.ToArray());
                                     }
                                 }
                             }
@@ -191,9 +190,9 @@ namespace Fieldbus.ConfigurationManager
                             // This lookup is not used to build the frame.
                             PropertyInfo propForceValue = typeof(DigitalOutputDTO).GetProperty("ForceValue");
                             //write value  to DB for usermode change
-                            List<byte> ReadCmd = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objDigitalOutputDTO.ChannelNum), objDigitalOutputDTO.UserMode, ConfigurationObject.DO, DataSize);
-                            LstModifiedData.AddRange(ReadCmd);
-                            LstData.Add(ReadCmd.ToArray());
+                            List<byte> writeCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objDigitalOutputDTO.ChannelNum), objDigitalOutputDTO.UserMode, ConfigurationObject.DO, DataSize);
+                            LstModifiedData.AddRange(writeCmds);
+                            LstData.Add(writeCmds.ToArray());
 
                         }
                     }
@@ -236,9 +235,9 @@ namespace Fieldbus.ConfigurationManager
                             if (propForceValue != null)
                             {
                                 //write value  to DB for usermode change
-                                List<byte> readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, firstGridValveDataList[i].ChanNum, firstGridValveDataList[i].UserMode, ConfigurationObject.VALVE, DataSize);
-                                LstModifiedData.AddRange(readCmds);
-                                LstData.Add(readCmds.ToArray());
+                                List<byte> writeCmds = CommandsManager.CreateTRCForWriteParams(Rownum, firstGridValveDataList[i].ChanNum, firstGridValveDataList[i].UserMode, ConfigurationObject.VALVE, DataSize);
+                                LstModifiedData.AddRange(writeCmds);
+                                LstData.Add(writeCmds.ToArray());
                             }
 
                         }
@@ -284,10 +283,10 @@ namespace Fieldbus.ConfigurationManager
         /// </summary>
         public void RequestDeviceMode(Enums.DEVICEMODE deviceMode)
         {
-            List<byte> readCmds = new List<byte>();
+            List<byte> lstCommand = new List<byte>();
 
-                    readCmds.Add(Convert.ToByte(deviceMode));
-                    SerialComManager.Instance.SendCommand(ref readCmds, CMDID.DEVICEMODE_REQUEST);
+                    lstCommand.Add(Convert.ToByte(deviceMode));
+                    SerialComManager.Instance.SendCommand(ref lstCommand, CMDID.DEVICEMODE_REQUEST);
         }
         private readonly CommandsManager _commandManager = new CommandsManager();
     }

@@ -102,9 +102,9 @@ namespace Fieldbus.ConfigurationManager
                                 int DataSize = rowNumberAttribute.DataTypeLength;
                                 // Each changed property becomes one frame addressed by the row's
                                 // channel number.
-                                List<byte> readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, objNewValue.ChanNum, prop.GetValue(objNewValue, null), ConfigurationObject.VALVE, DataSize);
-                                LstModifiedData.AddRange(readCmds);
-                                LstData.Add(readCmds.ToArray());
+                                List<byte> writeCmds = CommandsManager.CreateTRCForWriteParams(Rownum, objNewValue.ChanNum, prop.GetValue(objNewValue, null), ConfigurationObject.VALVE, DataSize);
+                                LstModifiedData.AddRange(writeCmds);
+                                LstData.Add(writeCmds.ToArray());
                             }
                         }
                         
@@ -132,7 +132,7 @@ namespace Fieldbus.ConfigurationManager
                 int Rownum = 0;
                 int DataSize = 0;
                 PropertyInfo propUserMode = valveEntity.GetType().GetProperty("UserMode");
-                List<byte> readCmds;
+                List<byte> writeCmds;
                 if (propUserMode != null)
                 {
                     RowNumberAttribute rowNumberAttribute = propUserMode.GetCustomAttributes(typeof(RowNumberAttribute), false).Cast<RowNumberAttribute>().FirstOrDefault();
@@ -144,7 +144,7 @@ namespace Fieldbus.ConfigurationManager
                 }
                 // If UserMode lacks the attribute, row 0 with size 0 is sent. The value 1 sets the
                 // user mode ahead of the force value in the same frame.
-                readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToUInt16(valveEntity.ChanNum), Convert.ToInt16(1), ConfigurationObject.VALVE, DataSize);
+                writeCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToUInt16(valveEntity.ChanNum), Convert.ToInt16(1), ConfigurationObject.VALVE, DataSize);
                 PropertyInfo propForceValue = valveEntity.GetType().GetProperty("ForceValue");
                 if (propForceValue != null)
                 {
@@ -156,11 +156,11 @@ namespace Fieldbus.ConfigurationManager
                     }
                 }
                 // Both parameters go in one Write command, user mode first and then force value.
-                readCmds = readCmds.Concat(CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToUInt16(valveEntity.ChanNum),
+                writeCmds = writeCmds.Concat(CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToUInt16(valveEntity.ChanNum),
                     Convert.ToUInt16(ForceVal), ConfigurationObject.VALVE, DataSize)).ToList();
                 // Set before sending so the serial manager treats a transfer as in progress.
                 SerialComManager.Instance.BlnInProgress = true;
-                SerialComManager.Instance.SendCommand(ref readCmds, CMDID.PARAM_WRITE_REQUEST);
+                SerialComManager.Instance.SendCommand(ref writeCmds, CMDID.PARAM_WRITE_REQUEST);
             }
             catch (Exception ex)
             {
@@ -172,10 +172,10 @@ namespace Fieldbus.ConfigurationManager
         {
             try
             {
-                CommandsManager _commandManager = new CommandsManager();
+                CommandsManager commandManager = new CommandsManager();
                 // The arguments 4, 19 and 32 are passed to CommandsManager as they stand; their
                 // meaning is defined there.
-                List<byte> readCmds = _commandManager.CreateTRCListForSelectiveParams(4, 19, 32, ConfigurationObject.VALVE).ToList();
+                List<byte> readCmds = commandManager.CreateTRCListForSelectiveParams(4, 19, 32, ConfigurationObject.VALVE).ToList();
                 SerialComManager.Instance.SendCommand(ref readCmds, CMDID.ALL_PARAM_READ_REQUEST);
             }
             catch (Exception ex)

@@ -39,8 +39,8 @@ namespace Fieldbus.ConfigurationManager
                     }
                 }
                 // If ForceValue lacks the attribute, row 0 with size 0 is sent.
-                List<byte> readCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToUInt16(valveEntity.ChanNum), Convert.ToInt32(ForceVal), ConfigurationObject.VALVE, DataSize);
-                SerialComManager.Instance.SendCommand(ref readCmds, CMDID.PARAM_WRITE_REQUEST);
+                List<byte> writeCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToUInt16(valveEntity.ChanNum), Convert.ToInt32(ForceVal), ConfigurationObject.VALVE, DataSize);
+                SerialComManager.Instance.SendCommand(ref writeCmds, CMDID.PARAM_WRITE_REQUEST);
             }
             catch (Exception ex)
             {
