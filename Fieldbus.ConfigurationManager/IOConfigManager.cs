@@ -191,32 +191,32 @@ namespace Fieldbus.ConfigurationManager
                
                     case Enums.CHANNELTYPE.DI:
                         
-                        objTrcbytes = commandMngr.CreateTRCListForSelectiveInstanceParams(2, 17, Convert.ToInt32(chanNum), Enums.ConfigurationObject.DI).ToList<byte>();  
+                        objTrcbytes = commandMngr.CreateTRCListForSelectiveInstanceParams(2, 17, chanNum, Enums.ConfigurationObject.DI).ToList<byte>();  
                         
                         break;
                     case Enums.CHANNELTYPE.DO:
                         
-                        objTrcbytes = commandMngr.CreateTRCListForSelectiveInstanceParams(2, 21, Convert.ToInt32(chanNum), Enums.ConfigurationObject.DO).ToList<byte>();  
+                        objTrcbytes = commandMngr.CreateTRCListForSelectiveInstanceParams(2, 21, chanNum, Enums.ConfigurationObject.DO).ToList<byte>();  
  
                         break;
                     case Enums.CHANNELTYPE.IOLINK:
                         
-                        objTrcbytes = commandMngr.CreateTRCListForSelectiveInstanceParams(2, 6, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(10, 10, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK))
-                            .Concat(commandMngr.CreateTRCListForSelectiveParams(24, 27, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).Concat(commandMngr.CreateTRCListForSelectiveParams(32, 32, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(4, 4, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(74, 74, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(76, 76, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(78, 78, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(80, 80, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(82, 82, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(92, 92, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
+                        objTrcbytes = commandMngr.CreateTRCListForSelectiveInstanceParams(2, 6, ioLinkInstance, Enums.ConfigurationObject.IOLINK).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(10, 10, ioLinkInstance, Enums.ConfigurationObject.IOLINK))
+                            .Concat(commandMngr.CreateTRCListForSelectiveParams(24, 27, ioLinkInstance, Enums.ConfigurationObject.IOLINK)).Concat(commandMngr.CreateTRCListForSelectiveParams(32, 32, ioLinkInstance, Enums.ConfigurationObject.IOLINK)).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(4, 4, ioLinkInstance, Enums.ConfigurationObject.IOLINK)).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(74, 74, ioLinkInstance, Enums.ConfigurationObject.IOLINK)).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(76, 76, ioLinkInstance, Enums.ConfigurationObject.IOLINK)).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(78, 78, ioLinkInstance, Enums.ConfigurationObject.IOLINK)).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(80, 80, ioLinkInstance, Enums.ConfigurationObject.IOLINK)).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(82, 82, ioLinkInstance, Enums.ConfigurationObject.IOLINK)).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(92, 92, ioLinkInstance, Enums.ConfigurationObject.IOLINK)).
                             
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(94, 94, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(96, 96, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(98, 98, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(68, 71, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK)).
-                            Concat(commandMngr.CreateTRCListForSelectiveParams(102, 103, Convert.ToInt32(ioLinkInstance), Enums.ConfigurationObject.IOLINK))
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(94, 94, ioLinkInstance, Enums.ConfigurationObject.IOLINK)).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(96, 96, ioLinkInstance, Enums.ConfigurationObject.IOLINK)).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(98, 98, ioLinkInstance, Enums.ConfigurationObject.IOLINK)).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(68, 71, ioLinkInstance, Enums.ConfigurationObject.IOLINK)).
+                            Concat(commandMngr.CreateTRCListForSelectiveParams(102, 103, ioLinkInstance, Enums.ConfigurationObject.IOLINK))
                             .ToList<byte>();
 
                         break;
@@ -252,15 +252,15 @@ namespace Fieldbus.ConfigurationManager
                 if (PollDeviceInfo)
                 {
                     CommandsManager commandMngr = new CommandsManager();
-                    List<byte> pollDevinfoObjects = commandMngr.CreateTRCListForSelectiveParams(74, 74, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLINK).
-                Concat(commandMngr.CreateTRCListForSelectiveParams(76, 76, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLINK)).
-                Concat(commandMngr.CreateTRCListForSelectiveParams(78, 78, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLINK)).
-                Concat(commandMngr.CreateTRCListForSelectiveParams(80, 80, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLINK)).
-                Concat(commandMngr.CreateTRCListForSelectiveParams(82, 82, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLINK)).
-                Concat(commandMngr.CreateTRCListForSelectiveParams(92, 92, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLINK)).                
-                Concat(commandMngr.CreateTRCListForSelectiveParams(94, 94, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLINK)).
-                Concat(commandMngr.CreateTRCListForSelectiveParams(96, 96, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLINK)).
-                Concat(commandMngr.CreateTRCListForSelectiveParams(102, 103, Convert.ToInt32(IOLinkInstance), Enums.ConfigurationObject.IOLINK))
+                    List<byte> pollDevinfoObjects = commandMngr.CreateTRCListForSelectiveParams(74, 74, IOLinkInstance, Enums.ConfigurationObject.IOLINK).
+                Concat(commandMngr.CreateTRCListForSelectiveParams(76, 76, IOLinkInstance, Enums.ConfigurationObject.IOLINK)).
+                Concat(commandMngr.CreateTRCListForSelectiveParams(78, 78, IOLinkInstance, Enums.ConfigurationObject.IOLINK)).
+                Concat(commandMngr.CreateTRCListForSelectiveParams(80, 80, IOLinkInstance, Enums.ConfigurationObject.IOLINK)).
+                Concat(commandMngr.CreateTRCListForSelectiveParams(82, 82, IOLinkInstance, Enums.ConfigurationObject.IOLINK)).
+                Concat(commandMngr.CreateTRCListForSelectiveParams(92, 92, IOLinkInstance, Enums.ConfigurationObject.IOLINK)).                
+                Concat(commandMngr.CreateTRCListForSelectiveParams(94, 94, IOLinkInstance, Enums.ConfigurationObject.IOLINK)).
+                Concat(commandMngr.CreateTRCListForSelectiveParams(96, 96, IOLinkInstance, Enums.ConfigurationObject.IOLINK)).
+                Concat(commandMngr.CreateTRCListForSelectiveParams(102, 103, IOLinkInstance, Enums.ConfigurationObject.IOLINK))
                 .ToList<byte>();
 
                
@@ -334,11 +334,11 @@ namespace Fieldbus.ConfigurationManager
                                         // The value is passed as Int16 so its encoded size matches
                                         // what CreateTRCForWriteParams receives for the property's
                                         // DataTypeLength.
-                                        traBytes = CommandsManager.CreateTRCForWriteParams(rownumber, objNewValue[inst].ChannelNum, Convert.ToInt16(0), Enums.ConfigurationObject.DI, dataTypeLength);
+                                        traBytes = CommandsManager.CreateTRCForWriteParams(rownumber, objNewValue[inst].ChannelNum, (short)Enums.DITYPE.PNP, Enums.ConfigurationObject.DI, dataTypeLength);
                                     }
                                     else
                                     {
-                                        traBytes = CommandsManager.CreateTRCForWriteParams(rownumber, objNewValue[inst].ChannelNum, Convert.ToInt16(1), Enums.ConfigurationObject.DI, dataTypeLength);
+                                        traBytes = CommandsManager.CreateTRCForWriteParams(rownumber, objNewValue[inst].ChannelNum, (short)Enums.DITYPE.NPN, Enums.ConfigurationObject.DI, dataTypeLength);
                                     }
 
                                     LstModifiedData.AddRange(traBytes);

@@ -88,7 +88,6 @@ namespace Fieldbus.ConfigurationManager
 				// If the DTO property or its attribute is missing, the row and length keep their
 				// previous values (0 at first), and the request is built with them.
 				int rowNum = 0, dataTypeLen = 0;
-				LstModifiedData.Clear();
 
 				// The UserMode write comes before ForceValue in the same request, so the force
 				// mode is set before the value.

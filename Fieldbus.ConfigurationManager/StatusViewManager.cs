@@ -67,7 +67,7 @@ namespace Fieldbus.ConfigurationManager
                                 int DataSize = rowNumberAttribute.DataTypeLength;
                                 // Writes the caller's ForceOption into the ForceExitMode row of
                                 // this channel.
-                                List<byte> writeCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objNewValue.ChanNum), ForceOption, ConfigurationObject.VALVE, DataSize);
+                                List<byte> writeCmds = CommandsManager.CreateTRCForWriteParams(Rownum, objNewValue.ChanNum, ForceOption, ConfigurationObject.VALVE, DataSize);
                                 LstModifiedData.AddRange(writeCmds);
                                 LstData.Add(writeCmds.ToArray());
                             }
@@ -84,7 +84,7 @@ namespace Fieldbus.ConfigurationManager
                                 int Rownum = rowNumberAttribute.RowNum;
                                 int DataSize = rowNumberAttribute.DataTypeLength;
                                 //write value  to DB for usermode change
-                                List<byte> writeCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objNewValue.ChanNum), Convert.ToInt16(0), ConfigurationObject.VALVE, DataSize);
+                                List<byte> writeCmds = CommandsManager.CreateTRCForWriteParams(Rownum, objNewValue.ChanNum, (short)Enums.USERMODE.LIVE, ConfigurationObject.VALVE, DataSize);
                                 LstModifiedData.AddRange(writeCmds);
                                 LstData.Add(writeCmds.ToArray());
                             }
@@ -133,7 +133,7 @@ namespace Fieldbus.ConfigurationManager
                                     {
                                         int Rownum = rowNumberAttribute.RowNum;
                                         int DataSize = rowNumberAttribute.DataTypeLength;
-                                        List<byte> writeCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objDigitalOutputDTO.ChannelNum), ForceOption, ConfigurationObject.DO, DataSize);
+                                        List<byte> writeCmds = CommandsManager.CreateTRCForWriteParams(Rownum, objDigitalOutputDTO.ChannelNum, ForceOption, ConfigurationObject.DO, DataSize);
                                         LstModifiedData.AddRange(writeCmds);
                                         LstData.Add(writeCmds.ToArray());
                                     }
@@ -149,7 +149,7 @@ namespace Fieldbus.ConfigurationManager
                                         int Rownum = rowNumberAttribute.RowNum;
                                         int DataSize = rowNumberAttribute.DataTypeLength;
                                         //write value  to DB for usermode change
-                                        List<byte> writeCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objDigitalOutputDTO.ChannelNum), Convert.ToInt16(0), ConfigurationObject.DO, DataSize);
+                                        List<byte> writeCmds = CommandsManager.CreateTRCForWriteParams(Rownum, objDigitalOutputDTO.ChannelNum, (short)Enums.USERMODE.LIVE, ConfigurationObject.DO, DataSize);
                                         LstModifiedData.AddRange(writeCmds);
                                         LstData.Add(writeCmds.ToArray());
                                     }
@@ -187,10 +187,8 @@ namespace Fieldbus.ConfigurationManager
                         {
                             int Rownum = rowNumberAttribute.RowNum;
                             int DataSize = rowNumberAttribute.DataTypeLength;
-                            // This lookup is not used to build the frame.
-                            PropertyInfo propForceValue = typeof(DigitalOutputDTO).GetProperty("ForceValue");
                             //write value  to DB for usermode change
-                            List<byte> writeCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToInt32(objDigitalOutputDTO.ChannelNum), objDigitalOutputDTO.UserMode, ConfigurationObject.DO, DataSize);
+                            List<byte> writeCmds = CommandsManager.CreateTRCForWriteParams(Rownum, objDigitalOutputDTO.ChannelNum, objDigitalOutputDTO.UserMode, ConfigurationObject.DO, DataSize);
                             LstModifiedData.AddRange(writeCmds);
                             LstData.Add(writeCmds.ToArray());
 

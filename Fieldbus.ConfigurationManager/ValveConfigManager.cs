@@ -144,7 +144,7 @@ namespace Fieldbus.ConfigurationManager
                 }
                 // If UserMode lacks the attribute, row 0 with size 0 is sent. The value 1 sets the
                 // user mode ahead of the force value in the same frame.
-                writeCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToUInt16(valveEntity.ChanNum), Convert.ToInt16(1), ConfigurationObject.VALVE, DataSize);
+                writeCmds = CommandsManager.CreateTRCForWriteParams(Rownum, valveEntity.ChanNum, (short)USERMODE.FORCE, ConfigurationObject.VALVE, DataSize);
                 PropertyInfo propForceValue = valveEntity.GetType().GetProperty("ForceValue");
                 if (propForceValue != null)
                 {
@@ -156,7 +156,7 @@ namespace Fieldbus.ConfigurationManager
                     }
                 }
                 // Both parameters go in one Write command, user mode first and then force value.
-                writeCmds = writeCmds.Concat(CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToUInt16(valveEntity.ChanNum),
+                writeCmds = writeCmds.Concat(CommandsManager.CreateTRCForWriteParams(Rownum, valveEntity.ChanNum,
                     Convert.ToUInt16(ForceVal), ConfigurationObject.VALVE, DataSize)).ToList();
                 // Set before sending so the serial manager treats a transfer as in progress.
                 SerialComManager.Instance.BlnInProgress = true;

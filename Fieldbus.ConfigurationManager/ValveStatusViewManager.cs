@@ -39,7 +39,7 @@ namespace Fieldbus.ConfigurationManager
                     }
                 }
                 // If ForceValue lacks the attribute, row 0 with size 0 is sent.
-                List<byte> writeCmds = CommandsManager.CreateTRCForWriteParams(Rownum, Convert.ToUInt16(valveEntity.ChanNum), Convert.ToInt32(ForceVal), ConfigurationObject.VALVE, DataSize);
+                List<byte> writeCmds = CommandsManager.CreateTRCForWriteParams(Rownum, valveEntity.ChanNum, ForceVal, ConfigurationObject.VALVE, DataSize);
                 SerialComManager.Instance.SendCommand(ref writeCmds, CMDID.PARAM_WRITE_REQUEST);
             }
             catch (Exception ex)
