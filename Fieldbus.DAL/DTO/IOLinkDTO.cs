@@ -1565,9 +1565,9 @@ namespace Fieldbus.DAL.DTO
         /// </summary>
         public override void ParseBinaryData(ReadDataResponseFrame receivedData)
         {
-            ParseDataStructure obj = new ParseDataStructure();
-            ArrayList prlst = obj.ParseBinaryData(receivedData, typeof(IOLinkDTO));
-            obj.AssignValue(this, prlst, typeof(IOLinkDTO), receivedData);
+            ParseDataStructure parseObject = new ParseDataStructure();
+            ArrayList propertyList = parseObject.ParseBinaryData(receivedData, typeof(IOLinkDTO));
+            parseObject.AssignValue(this, propertyList, typeof(IOLinkDTO), receivedData);
         }
     }
 }

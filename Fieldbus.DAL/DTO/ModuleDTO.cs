@@ -373,9 +373,9 @@ namespace Fieldbus.DAL.DTO
         /// </summary>
         public override void ParseBinaryData(ReadDataResponseFrame receivedData)
         {
-            ParseDataStructure obj = new ParseDataStructure();
-            ArrayList prlst = obj.ParseBinaryData(receivedData, typeof(ModuleDTO));
-            obj.AssignValue(this, prlst, typeof(ModuleDTO), receivedData);
+            ParseDataStructure parseObject = new ParseDataStructure();
+            ArrayList propertyList = parseObject.ParseBinaryData(receivedData, typeof(ModuleDTO));
+            parseObject.AssignValue(this, propertyList, typeof(ModuleDTO), receivedData);
         }
         #endregion
 

@@ -464,10 +464,10 @@ namespace Fieldbus.DAL.DTO
             // The type is fixed to ValveDTO rather than taken from GetType(). The RowNumber
             // attributes on its properties set each field's row and byte length, so they must stay
             // in step with the response frame.
-            ArrayList Attributes = ds.ParseBinaryData(receivedData, typeof(ValveDTO));
+            ArrayList properties = ds.ParseBinaryData(receivedData, typeof(ValveDTO));
             // The values are written back into this instance, so the setters raise PropertyChanged
             // for bound views.
-            ds.AssignValue(this, Attributes, typeof(ValveDTO), receivedData);
+            ds.AssignValue(this, properties, typeof(ValveDTO), receivedData);
         }
     }
 }
