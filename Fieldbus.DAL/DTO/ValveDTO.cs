@@ -356,17 +356,17 @@ namespace Fieldbus.DAL.DTO
                     // The IsCheckNull result is tested before IsDescriptionExist, so a description
                     // that fails it reports "isDescriptionValid" even when IsDescriptionExist is
                     // also false.
-                    bool flag = Validator.IsCheckNull(ChanDescription_20);
+                    bool hasDescription = Validator.IsCheckNull(ChanDescription_20);
                     // The first entry is always the property name; the second is the key the
                     // handler turns into text.
                     List<string> stringList = new List<string>();
                     stringList.Add("ChanDescription_20");
-                    if (!flag)
+                    if (!hasDescription)
                     {
                         stringList.Add("isDescriptionValid");
                         if (handler != null)
                         {
-                            return handler((object)this, new ValveEventArgs(stringList));
+                            return handler(this, new ValveEventArgs(stringList));
                         }
                     }
                     else if (!IsDescriptionExist)
@@ -374,39 +374,39 @@ namespace Fieldbus.DAL.DTO
                         stringList.Add("IsDescriptionExist");
                         if (handler != null)
                         {
-                            return handler((object)this, new ValveEventArgs(stringList));
+                            return handler(this, new ValveEventArgs(stringList));
                         }
                     }
                 }
                 else if (propertyName == "CycleLimit")
                 {
-                    List<string> strCycle = new List<string>();
-                    strCycle.Add("CycleLimit");
+                    List<string> stringList = new List<string>();
+                    stringList.Add("CycleLimit");
                     // Codes 1, 2 and 3 are passed on as the strings "1", "2" and "3"; any other
                     // result means no error.
                     int value = Validator.IsCycleLimitValid(CycleLimit, CycleCount, CycleCountType);
                     if (value == 1)
                     {
-                        strCycle.Add("1");
+                        stringList.Add("1");
                         if (handler != null)
                         {
-                            return handler((object)this, new ValveEventArgs(strCycle));
+                            return handler(this, new ValveEventArgs(stringList));
                         }
                     }
                     else if (value == 2)
                     {
-                        strCycle.Add("2");
+                        stringList.Add("2");
                         if (handler != null)
                         {
-                            return handler((object)this, new ValveEventArgs(strCycle));
+                            return handler(this, new ValveEventArgs(stringList));
                         }
                     }
                     else if (value == 3)
                     {
-                        strCycle.Add("3");
+                        stringList.Add("3");
                         if (handler != null)
                         {
-                            return handler((object)this, new ValveEventArgs(strCycle));
+                            return handler(this, new ValveEventArgs(stringList));
                         }
                     }
                 }
