@@ -9,7 +9,7 @@ namespace Fieldbus.DAL
     public class XMLParser
     {
         //dictionary for unit code
-        public Dictionary<int, string> getUnitData = new Dictionary<int, string>();
+        public Dictionary<int, string> unitData = new Dictionary<int, string>();
 
         /// <summary>
         /// This function will parse the data in array for iodd index
@@ -210,13 +210,11 @@ namespace Fieldbus.DAL
                         nodeDataTypeCollection = xDoc.GetElementsByTagName("Datatype");
                     }
 
-                    // The Convert.ToInt32 calls do nothing to these values, because index and
-                    // subIndex are already int.
-                    if (report.ChildNodes[Convert.ToInt32(index)].ChildNodes[Convert.ToInt32(subIndex)].ChildNodes[indexName].Name == "DatatypeRef")
+                    if (report.ChildNodes[index].ChildNodes[subIndex].ChildNodes[indexName].Name == "DatatypeRef")
                     {
-                        if (report.ChildNodes[Convert.ToInt32(index)].ChildNodes[Convert.ToInt32(subIndex)].ChildNodes[indexName].Attributes["datatypeId"] != null)
+                        if (report.ChildNodes[index].ChildNodes[subIndex].ChildNodes[indexName].Attributes["datatypeId"] != null)
                         {
-                            string dataTypeIdValue = report.ChildNodes[Convert.ToInt32(index)].ChildNodes[Convert.ToInt32(subIndex)].ChildNodes[indexName].Attributes["datatypeId"].Value;
+                            string dataTypeIdValue = report.ChildNodes[index].ChildNodes[subIndex].ChildNodes[indexName].Attributes["datatypeId"].Value;
                             foreach (XmlElement xNode in nodeDataTypeCollection)
                             {
                                 if (xNode.GetAttribute("id") == dataTypeIdValue)
@@ -446,10 +444,10 @@ namespace Fieldbus.DAL
                                             // A unitCode that is not an integer throws. The
                                             // exception is logged, and the current value is
                                             // returned.
-                                            int index = System.Convert.ToInt32(xExtNode.ChildNodes[i].ChildNodes[j].ChildNodes[k].Attributes["unitCode"].Value);
-                                            if (getUnitData.ContainsKey(index))
+                                            int code = System.Convert.ToInt32(xExtNode.ChildNodes[i].ChildNodes[j].ChildNodes[k].Attributes["unitCode"].Value);
+                                            if (unitData.ContainsKey(code))
                                             {
-                                                value = getUnitData[index];
+                                                value = unitData[code];
                                             }
                                         }
                                         else
@@ -476,7 +474,7 @@ namespace Fieldbus.DAL
         /// <param name="path"></param>
         public Dictionary<int, string> GetUnitData(string path)
         {
-            Dictionary<int, string> getUnitData = new Dictionary<int, string>();
+            Dictionary<int, string> units = new Dictionary<int, string>();
             try
             {
                 XmlDocument newXDoc = new XmlDocument();
@@ -496,7 +494,7 @@ namespace Fieldbus.DAL
                             int code = int.Parse(xunitNode.Attributes["code"].Value);
                             // Dictionary.Add throws on a repeated code. The load stops there,
                             // keeping the codes already added.
-                            getUnitData.Add(code, abbr);
+                            units.Add(code, abbr);
                         }
                     }
                 }
@@ -505,7 +503,7 @@ namespace Fieldbus.DAL
             {
                 Log.Instance.Log(LogLevel.Error, ex, ex.Message);
             }
-            return getUnitData;
+            return units;
         }
 
         /// <summary>
