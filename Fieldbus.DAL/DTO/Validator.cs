@@ -233,13 +233,13 @@ namespace Fieldbus.DAL.DTO
 
                         // Each dot-separated label is checked on its own. Two adjacent dots give
                         // an empty label, which returns 4 through the length check.
-                        foreach (string str in StationName.Split('.').ToArray())
+                        foreach (string label in StationName.Split('.'))
                         {
-                            if (str.StartsWith("-") || str.StartsWith("."))
+                            if (label.StartsWith("-") || label.StartsWith("."))
                             {
                                 return 2;
                             }
-                            else if (str.EndsWith("-") || str.EndsWith("."))
+                            else if (label.EndsWith("-") || label.EndsWith("."))
                             {
                                 return 3;
                             }
@@ -247,19 +247,19 @@ namespace Fieldbus.DAL.DTO
                             Regex _digitPattern = new Regex(_onlyForNumbers);
 
                             // A label must be 1 to 63 characters, following host-name rules.
-                            if (str.Length < 1 || str.Length > 63)
+                            if (label.Length < 1 || label.Length > 63)
                             {
                                 return 4;
                             }
-                            else if (str.Length < 4 && _digitPattern.IsMatch(str))
+                            else if (label.Length < 4 && _digitPattern.IsMatch(label))
                             {
                                 return 5;
                             }
-                            else if (str.StartsWith("port-"))
+                            else if (label.StartsWith("port-"))
                             {
                                 // After the "port-" prefix, any digit anywhere in the label
                                 // returns 6. For example, "port-x1" fails and "port-abc" passes.
-                                if (str.Remove(0, 5).Any((c) => Char.IsDigit(c)))
+                                if (label.Remove(0, 5).Any((c) => Char.IsDigit(c)))
                                 {
                                     return 6;
                                 }
