@@ -12,14 +12,14 @@ namespace Fieldbus.DAL.DTO
     public static class Validator
     {
         /// <summary>
-        /// Gets the numeric pattern expression.
+        /// Gets the special character pattern expression.
         /// </summary>
-        static string _numericPattern = @"^[#$%^*}{:|!,?~&<>'"" ]";
+        static string _specialCharacterPattern = @"^[#$%^*}{:|!,?~&<>'"" ]";
 
         /// <summary>
-        /// Gets the numeric pattern expression.
+        /// Gets the alphabetic pattern expression.
         /// </summary>
-        static string _numericPatternOnly = @"^[a-zA-Z]+$";
+        static string _alphabeticPatternOnly = @"^[a-zA-Z]+$";
 
         /// <summary>
         /// Gets the alpha pattern expression.
@@ -577,21 +577,21 @@ namespace Fieldbus.DAL.DTO
         /// <summary>
         /// For Special Characters Validations
         /// </summary>
-        public static bool IsNumeric(string data)
+        public static bool IsSpecialCharacter(string data)
         {
-            Regex _alphaPattern = new Regex(_numericPattern);
+            Regex _specialPattern = new Regex(_specialCharacterPattern);
 
             // As above, only the first character decides the result.
-            return _alphaPattern.IsMatch(data);
+            return _specialPattern.IsMatch(data);
         }
 
         /// <summary>
-        /// For Only_For Numbers Validation
+        /// For Only Alphabets Validation
         /// </summary>
-        public static bool IsNumericOnly(string data)
+        public static bool IsAlphabeticOnly(string data)
         {
             // The whole string must be letters, at least one. An empty string returns false.
-            Regex _alphaPattern = new Regex(_numericPatternOnly);
+            Regex _alphaPattern = new Regex(_alphabeticPatternOnly);
 
             return _alphaPattern.IsMatch(data);
         }
@@ -610,7 +610,7 @@ namespace Fieldbus.DAL.DTO
         /// <summary>
         /// For Numeric Values Validation
         /// </summary>
-        public static bool IsNumericValue(string data)
+        public static bool ContainsNonDigit(string data)
         {
             Regex _numericValueRegex = new Regex(_numericValuePattern);
 
