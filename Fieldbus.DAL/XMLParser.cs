@@ -228,7 +228,7 @@ namespace Fieldbus.DAL
                                     if (xNode.Attributes["xsi:type"] != null)
                                     {
                                         dataType = xNode.Attributes["xsi:type"].Value;
-                                        // A BooleanT type with no bitLength is taken as 1 bit. The
+                                        // A BooleanT type is taken as 1 bit, over any bitLength. The
                                         // compare ignores case.
                                         if (dataType.ToLower() == "booleant")
                                         {
