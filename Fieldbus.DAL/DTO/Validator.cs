@@ -38,9 +38,9 @@ namespace Fieldbus.DAL.DTO
 
 
         /// <summary>
-        /// Gets the numeric value pattern expression.
+        /// Gets the non-digit pattern expression.
         /// </summary>
-        static string _numericValuePattern = @"[^0-9]+";
+        static string _nonDigitPattern = @"[^0-9]+";
 
         /// <summary>
         /// gets the AlphaNumeric pattern Expression only AlphaNumerics
@@ -612,11 +612,11 @@ namespace Fieldbus.DAL.DTO
         /// </summary>
         public static bool ContainsNonDigit(string data)
         {
-            Regex _numericValueRegex = new Regex(_numericValuePattern);
+            Regex _nonDigitRegex = new Regex(_nonDigitPattern);
 
             // This returns true when data contains any character other than a digit. True
             // therefore means "not purely numeric", and an empty string returns false.
-            return _numericValueRegex.IsMatch(data);
+            return _nonDigitRegex.IsMatch(data);
         }
 
         /// <summary>
