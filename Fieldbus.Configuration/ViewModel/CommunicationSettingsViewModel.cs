@@ -50,7 +50,7 @@ namespace Fieldbus.Configuration.ViewModel
 
         private BTDeviceInfo _selectedDevice;
 
-        private bool _isStopClicked;
+        private bool _isScanStopped;
 
         private Visibility _btWindow = Visibility.Hidden;
 
@@ -146,12 +146,12 @@ namespace Fieldbus.Configuration.ViewModel
                                     continue;
                                 }
                                 int tmpLenDevName = tmpData[1];
-                                byte[] tmp = tmpData.Skip(2).Take(tmpLenDevName).ToArray();
-                                String str = Encoding.UTF8.GetString(tmp, 0, tmp.Length);
+                                byte[] bytDeviceName = tmpData.Skip(2).Take(tmpLenDevName).ToArray();
+                                String strDeviceName = Encoding.UTF8.GetString(bytDeviceName, 0, bytDeviceName.Length);
 
 
                                 BTDeviceInfo objDeviceInfo = new BTDeviceInfo();
-                                objDeviceInfo.DeviceName = str;
+                                objDeviceInfo.DeviceName = strDeviceName;
                                 objDeviceInfo.MACAddress = e.sender;
                                 objDeviceInfo.MACAddressDisplay = GetMACAddress(e.sender);
                                 objDeviceInfo.AddressType = e.address_type;
@@ -410,11 +410,11 @@ namespace Fieldbus.Configuration.ViewModel
         {
             get
             {
-                return _isStopClicked;
+                return _isScanStopped;
             }
             set
             {
-                _isStopClicked = value;
+                _isScanStopped = value;
                 NotifyPropertyChanged("isScanStopped");
             }
         }
@@ -569,10 +569,10 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 CultureInfo.CurrentCulture.ClearCachedData();
                 CultureInfo culture = CultureInfo.CurrentCulture;
-                string cultureinfo = culture.DisplayName.Substring(0, culture.DisplayName.IndexOf(" ", StringComparison.CurrentCulture));
-                if (AvailableCultures.Contains(cultureinfo))
+                string languageName = culture.DisplayName.Substring(0, culture.DisplayName.IndexOf(" ", StringComparison.CurrentCulture));
+                if (AvailableCultures.Contains(languageName))
                 {
-                    SelectedValue = cultureinfo;
+                    SelectedValue = languageName;
                 }
                 else
                 {
