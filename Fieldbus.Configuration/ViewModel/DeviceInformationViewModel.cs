@@ -133,7 +133,7 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 // Uses invariant culture and drops trailing zeros, so 3.456 shows as "3.46 A" and
                 // 3.5 shows as "3.5 A".
-                return Math.Round((double)this.SystemData.LogicMax, 2).ToString(CultureInfo.InvariantCulture) + " A";
+                return Math.Round(this.SystemData.LogicMax, 2).ToString(CultureInfo.InvariantCulture) + " A";
             }
 
         }
@@ -143,7 +143,7 @@ namespace Fieldbus.Configuration.ViewModel
 
             get
             {
-                return Math.Round((double)this.SystemData.AuxMax, 2).ToString(CultureInfo.InvariantCulture) + " A";
+                return Math.Round(this.SystemData.AuxMax, 2).ToString(CultureInfo.InvariantCulture) + " A";
             }
         }
 
@@ -153,7 +153,7 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 // The "0.00" format uses the current culture and always keeps two decimals, so 3.5
                 // shows as "3.50 A", with a comma as the separator in some cultures.
-                return Math.Round((double)this.SystemData.LogicCurrent, 2).ToString("0.00") + " A";
+                return Math.Round(this.SystemData.LogicCurrent, 2).ToString("0.00") + " A";
             }
 
         }
@@ -306,7 +306,7 @@ namespace Fieldbus.Configuration.ViewModel
 
         /// <summary>
         /// StationName must be assigned before this is called when the port owner is
-        /// PortDeviceNet2. Otherwise the Description_40 text from SystemData is used.
+        /// PROFINET. Otherwise the Description_40 text from SystemData is used.
         /// </summary>
         public void AssignDeviceName()
         {
