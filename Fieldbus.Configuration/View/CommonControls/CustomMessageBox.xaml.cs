@@ -266,7 +266,7 @@ namespace Fieldbus.Configuration.View.CommonControls
             return _result;
         }
 
-        public static MessageBoxResult Show(string caption, string text, MessageBoxButton button, MessageBoxImage image, MessageBoxAlignment length)
+        public static MessageBoxResult Show(string caption, string text, MessageBoxButton button, MessageBoxImage image, MessageBoxAlignment alignment)
         {
             try
             {
@@ -274,7 +274,7 @@ namespace Fieldbus.Configuration.View.CommonControls
                 
                 SetVisibilityOfButtons(button);
                 SetImageOfMessageBox(image);
-                SetAlignmentOfMessageBox(length);
+                SetAlignmentOfMessageBox(alignment);
                 _messageBox.Previous.Visibility = Visibility.Collapsed;
                 _messageBox.Current.Visibility = Visibility.Collapsed;
                 _messageBox.TurnOff.Visibility = Visibility.Collapsed;
@@ -298,7 +298,7 @@ namespace Fieldbus.Configuration.View.CommonControls
         /// <summary>
         /// Shows the message box with the option buttons for a device or an IO-Link device.
         /// </summary>
-        public static MessageBoxResult Show(string caption, string text, MessageBoxButton button, MessageBoxImage image, MessageBoxAlignment length, int x, bool isIOLink)
+        public static MessageBoxResult Show(string caption, string text, MessageBoxButton button, MessageBoxImage image, MessageBoxAlignment alignment, int x, bool isIOLink)
         {
             try
             {
@@ -306,7 +306,7 @@ namespace Fieldbus.Configuration.View.CommonControls
       
                 SetVisibilityOfButtons(button);
                 SetImageOfMessageBox(image);
-                SetAlignmentOfMessageBox(length);
+                SetAlignmentOfMessageBox(alignment);
                 if (!isIOLink)
                 {
                     _messageBox.Previous.Visibility = Visibility.Visible;
@@ -345,7 +345,7 @@ namespace Fieldbus.Configuration.View.CommonControls
         /// <param name="button">Button to be used for the messagebox</param>
         /// <param name="image">Image Used to be passed using MessageBoxImage Enum ex: MessageBoxImage.Warning</param>
         /// <returns></returns>
-        public static MessageBoxResult Show(string caption, string text, MessageBoxButton button, MessageBoxImage image, MessageBoxAlignment length, string text1)
+        public static MessageBoxResult Show(string caption, string text, MessageBoxButton button, MessageBoxImage image, MessageBoxAlignment alignment, string text1)
         {
             try
             {
@@ -355,7 +355,7 @@ namespace Fieldbus.Configuration.View.CommonControls
          
                 SetVisibilityOfButtons(button);
                 SetImageOfMessageBox(image);
-                SetAlignmentOfMessageBox(length);
+                SetAlignmentOfMessageBox(alignment);
                 _messageBox.Previous.Visibility = Visibility.Collapsed;
                 _messageBox.Current.Visibility = Visibility.Collapsed;
                 _messageBox.TurnOff.Visibility = Visibility.Collapsed;
@@ -381,7 +381,7 @@ namespace Fieldbus.Configuration.View.CommonControls
         /// <param name="text">Text to be displayed for the MEssage box</param>
         /// <param name="image">Image Used to be passed using MessageBoxImage Enum ex: MessageBoxImage.Warning</param>
         /// <returns></returns>
-        public static MessageBoxResult Show(string caption, string text,string value, MessageBoxImage image, MessageBoxAlignment length, string text1)
+        public static MessageBoxResult Show(string caption, string text,string value, MessageBoxImage image, MessageBoxAlignment alignment, string text1)
         {
             try
             {
@@ -390,7 +390,7 @@ namespace Fieldbus.Configuration.View.CommonControls
                 _messageBox.BtnYes.Visibility = Visibility.Collapsed;
                 _messageBox.BtnOk.Visibility = Visibility.Collapsed;
                 SetImageOfMessageBox(image);
-                SetAlignmentOfMessageBox(length);
+                SetAlignmentOfMessageBox(alignment);
                 _messageBox.Previous.Visibility = Visibility.Collapsed;
                 _messageBox.Current.Visibility = Visibility.Collapsed;
                 _messageBox.TurnOff.Visibility = Visibility.Collapsed;
@@ -477,10 +477,10 @@ namespace Fieldbus.Configuration.View.CommonControls
         /// <summary>
         /// Sets the alignment of Message Box Window.
         /// </summary>
-        /// <param name="length">The align Length.</param>
-        private static void SetAlignmentOfMessageBox(MessageBoxAlignment length)
+        /// <param name="alignment">The alignment.</param>
+        private static void SetAlignmentOfMessageBox(MessageBoxAlignment alignment)
         {
-            if (length == MessageBoxAlignment.Manual)
+            if (alignment == MessageBoxAlignment.Manual)
             {
                 // Sets the position to centre minus 200 by 100, half of MinWidth and MinHeight.
                 // For example, a 1920x1040 work area gives Left 760 and Top 420. StartupLocation

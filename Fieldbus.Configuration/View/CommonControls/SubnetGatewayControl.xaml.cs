@@ -55,18 +55,18 @@ namespace Fieldbus.Configuration.View.CommonControls
         /// </summary>
         private static void AddressChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs e)
         {
-            var ipAddressUserControl = dependencyObject as SubnetGatewayControl;
+            var subnetGatewayControl = dependencyObject as SubnetGatewayControl;
             var val = e.NewValue as string;
             try
             {
-                if (val != null && ipAddressUserControl != null)
+                if (val != null && subnetGatewayControl != null)
                 {
                     var ipAddress = new int[4];
                     var i = 0;
                     foreach (var s in val.Split('.'))
                     {
-                        ipAddressUserControl._segments[i].Text = s;
-                        ipAddress[i] = int.Parse(ipAddressUserControl._segments[i].Text);
+                        subnetGatewayControl._segments[i].Text = s;
+                        ipAddress[i] = int.Parse(subnetGatewayControl._segments[i].Text);
                         i++;
                     }
                 }

@@ -33,22 +33,22 @@ namespace Fieldbus.Configuration.View.UserControls
         {
             try
             {
-                var obj = sender as TextBox;
+                var textBox = sender as TextBox;
                 uint result;
                 // TryParse leaves result at 0 for empty, non-numeric or too-large text (above
                 // 4294967295), so all of these become "0" below.
-                UInt32.TryParse(obj.Text, out result);
-                if (obj != null)
+                UInt32.TryParse(textBox.Text, out result);
+                if (textBox != null)
                 {
                     if (string.IsNullOrEmpty(result.ToString()) || result == 0)
                     {
-                        obj.Text = "0";
+                        textBox.Text = "0";
                         // Puts the caret after the forced "0" so the next digit is typed after it.
-                        obj.SelectionStart = 1;
+                        textBox.SelectionStart = 1;
                     }
                 }
                 // Pushes each change to the view model at once instead of waiting for focus loss.
-                obj.GetBindingExpression(TextBox.TextProperty).UpdateSource();
+                textBox.GetBindingExpression(TextBox.TextProperty).UpdateSource();
             }
             catch (Exception ex)
             {
