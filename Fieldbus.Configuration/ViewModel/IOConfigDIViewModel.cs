@@ -225,7 +225,7 @@ namespace Fieldbus.Configuration.ViewModel
 
         #region ViewModel Exceptions
 
-        private string _error = string.Empty, _error2 = string.Empty, _error3 = string.Empty;
+        private string _descriptionError = string.Empty, _cycleLimitError = string.Empty, _debounceTimeError = string.Empty;
 
         /// <summary>
         /// Exceptions
@@ -253,60 +253,60 @@ namespace Fieldbus.Configuration.ViewModel
                         
                         // A status of 1 means the description is empty, and 2 means it is already
                         // used by another channel.
-                        int status1 = Validator.IsCheckNull(DigitalInputData.ChanDescription_20, DIChannelDescriptionStatus);
+                        int descriptionStatus = Validator.IsCheckNull(DigitalInputData.ChanDescription_20, DIChannelDescriptionStatus);
                         {
-                            if (status1 == 1)
+                            if (descriptionStatus == 1)
                             {
-                                _error = LanguageHandlerService.GetValue("wng_Msg_Validation_Empty");
+                                _descriptionError = LanguageHandlerService.GetValue("wng_Msg_Validation_Empty");
                             }
-                            else if (status1 == 2)
+                            else if (descriptionStatus == 2)
                             {
-                                _error = LanguageHandlerService.GetValue("wng_Msg_AvailableDesc");
+                                _descriptionError = LanguageHandlerService.GetValue("wng_Msg_AvailableDesc");
                             }
                             else
-                                _error = string.Empty;
+                                _descriptionError = string.Empty;
                         }
                         Count();
-                        return _error;
+                        return _descriptionError;
 
                     case "CycleLimit_UI":
                         
                         // The limit is checked together with the current count and counter type.
                         // Status codes 1 to 3 each map to their own message.
-                        int Status2 = Validator.IsCycleLimitValid(DigitalInputData.CycleLimit, CycleCount_UI,
+                        int cycleLimitStatus = Validator.IsCycleLimitValid(DigitalInputData.CycleLimit, CycleCount_UI,
                             CycleCountType_UI);
                         {
-                            if (Status2 == 1)
+                            if (cycleLimitStatus == 1)
                             {
-                                _error2 = LanguageHandlerService.GetValue("wng_Msg_Validation_CycleLimit_1");
+                                _cycleLimitError = LanguageHandlerService.GetValue("wng_Msg_Validation_CycleLimit_1");
                             }
-                            else if (Status2 == 2)
+                            else if (cycleLimitStatus == 2)
                             {
-                                _error2 = LanguageHandlerService.GetValue("wng_Msg_Validation_CycleLimit_2");
+                                _cycleLimitError = LanguageHandlerService.GetValue("wng_Msg_Validation_CycleLimit_2");
                             }
-                            else if (Status2 == 3)
+                            else if (cycleLimitStatus == 3)
                             {
-                                _error2 = LanguageHandlerService.GetValue("wng_Err_Msg_Validation_CycleLimit");
+                                _cycleLimitError = LanguageHandlerService.GetValue("wng_Err_Msg_Validation_CycleLimit");
                             }
                             else
-                                _error2 = string.Empty;
+                                _cycleLimitError = string.Empty;
                         }
                         Count();
-                        return _error2;
+                        return _cycleLimitError;
 
                     case "DeBounceTime_UI":
                         
-                        bool Status3 = Validator.IsDebounceTimeValid(_deBounceTime_UI);
+                        bool isDebounceTimeValid = Validator.IsDebounceTimeValid(_deBounceTime_UI);
                         {
-                            if (Status3 == false)
+                            if (isDebounceTimeValid == false)
                             {
-                                _error3 = LanguageHandlerService.GetValue("wng_Msg_DebounceTimeAboveLimit");
+                                _debounceTimeError = LanguageHandlerService.GetValue("wng_Msg_DebounceTimeAboveLimit");
                             }
                             else
-                                _error3 = string.Empty;
+                                _debounceTimeError = string.Empty;
                         }
                         Count();
-                        return _error3;
+                        return _debounceTimeError;
                 }
                 return string.Empty;
             }
@@ -319,7 +319,7 @@ namespace Fieldbus.Configuration.ViewModel
         /// </summary>
         private void Count()
         {
-            if (_error == "" && _error2 == "" && _error3 == "")
+            if (_descriptionError == "" && _cycleLimitError == "" && _debounceTimeError == "")
             {
                 Validator.ErrorCount = true;
             }

@@ -205,7 +205,7 @@ namespace Fieldbus.Configuration.ViewModel
         /// Both messages start as null, not empty. Count therefore reports errors until both the
         /// description and the limit have each been validated once.
         /// </summary>
-        private string _error, _error1;
+        private string _descriptionError, _cycleLimitError;
 
         public string Error
         {
@@ -223,44 +223,44 @@ namespace Fieldbus.Configuration.ViewModel
                         
                         // A status of 1 means the description is empty, and 2 means another
                         // channel already uses it.
-                        int status1 = Validator.IsCheckNull(DigitalOutputData.ChanDescription_20, _DOChannelDescriptionStatus);
+                        int descriptionStatus = Validator.IsCheckNull(DigitalOutputData.ChanDescription_20, _DOChannelDescriptionStatus);
                         {
-                            if (status1 == 1)
+                            if (descriptionStatus == 1)
                             {
-                                _error = LanguageHandlerService.GetValue("wng_Msg_Validation_Empty");
+                                _descriptionError = LanguageHandlerService.GetValue("wng_Msg_Validation_Empty");
                             }
-                            else if (status1 == 2)
+                            else if (descriptionStatus == 2)
                             {
-                                _error = LanguageHandlerService.GetValue("wng_Msg_AvailableDesc");
+                                _descriptionError = LanguageHandlerService.GetValue("wng_Msg_AvailableDesc");
                             }
                             else
-                                _error = string.Empty;
+                                _descriptionError = string.Empty;
                         }
                         Count();
-                        return _error;
+                        return _descriptionError;
 
                     case "CycleLimit_UI":
                        
-                        int Status2 = Validator.IsCycleLimitValid(DigitalOutputData.CycleLimit, CycleCount_UI,
+                        int cycleLimitStatus = Validator.IsCycleLimitValid(DigitalOutputData.CycleLimit, CycleCount_UI,
                             CycleCountType_UI);
                         {
-                            if (Status2 == 1)
+                            if (cycleLimitStatus == 1)
                             {
-                                _error1 = LanguageHandlerService.GetValue("wng_Msg_Validation_CycleLimit_1");
+                                _cycleLimitError = LanguageHandlerService.GetValue("wng_Msg_Validation_CycleLimit_1");
                             }
-                            else if (Status2 == 2)
+                            else if (cycleLimitStatus == 2)
                             {
-                                _error1 = LanguageHandlerService.GetValue("wng_Msg_Validation_CycleLimit_2");
+                                _cycleLimitError = LanguageHandlerService.GetValue("wng_Msg_Validation_CycleLimit_2");
                             }
-                            else if (Status2 == 3)
+                            else if (cycleLimitStatus == 3)
                             {
-                                _error1 = LanguageHandlerService.GetValue("wng_Err_Msg_Validation_CycleLimit");
+                                _cycleLimitError = LanguageHandlerService.GetValue("wng_Err_Msg_Validation_CycleLimit");
                             }
                             else
-                                _error1 = string.Empty;
+                                _cycleLimitError = string.Empty;
                         }
                         Count();
-                        return _error1;
+                        return _cycleLimitError;
                 }
                 return string.Empty;
             }
@@ -272,7 +272,7 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 // ErrorCount is true only when both messages are empty. A message that has never
                 // been set is still null and counts as an error.
-                if (_error == "" && _error1 == "")
+                if (_descriptionError == "" && _cycleLimitError == "")
 
                 {
                     Validator.ErrorCount = true;

@@ -30,7 +30,7 @@ namespace Fieldbus.Configuration.ViewModel.CommonControlsViewModel
         /// Each validated field keeps its own last message, so validating one field never
         /// overwrites another's.
         /// </summary>
-        string _error = string.Empty, _error1 = string.Empty, _error2 = string.Empty;
+        string _passwordError = string.Empty, _newPasswordError = string.Empty, _confirmNewPasswordError = string.Empty;
 
         public event EventHandler LoginEvent;
         ICommand _loginCommand, _cancelCommand, _forgotPasswordCommand;
@@ -151,48 +151,48 @@ namespace Fieldbus.Configuration.ViewModel.CommonControlsViewModel
                         // value counts as valid.
                         if (Validator.IsCheckPassword(Password, Constants.Password) == 2)
                         {
-                            _error = LanguageHandlerService.GetValue("err_Msg_InvalidPassword");
+                            _passwordError = LanguageHandlerService.GetValue("err_Msg_InvalidPassword");
                         }
                         else
                         {
-                            _error = string.Empty;
+                            _passwordError = string.Empty;
                         }
-                        return _error;
+                        return _passwordError;
                     case "NewPassword":
                         // Status 2 shows the length rule and 3 shows the already-in-use message;
                         // other values clear the error.
                         int newpwdstatus = Validator.IsCheckNewPassword(NewPassword, Constants.Password);
                         if (newpwdstatus == 2)
                         {
-                            _error1 = LanguageHandlerService.GetValue("err_Msg_Pwdvalidation");
+                            _newPasswordError = LanguageHandlerService.GetValue("err_Msg_Pwdvalidation");
                         }
                         else if (newpwdstatus == 3)
                         {
-                            _error1 = LanguageHandlerService.GetValue("err_Msg_PwdAvailable");
+                            _newPasswordError = LanguageHandlerService.GetValue("err_Msg_PwdAvailable");
                         }
                         else
                         {
-                            _error1 = string.Empty;
+                            _newPasswordError = string.Empty;
                         }
-                        return _error1;
+                        return _newPasswordError;
                     case "ConfirmNewPassword":
                         // NewPassword is the reference here, so status 4 signals that the two
                         // entries differ.
                         int confirmpwdstatus = Validator.IsCheckNewPassword(ConfirmNewPassword, NewPassword);
                         if (confirmpwdstatus == 2)
                         {
-                            _error2 = LanguageHandlerService.GetValue("err_Msg_Pwdvalidation");
+                            _confirmNewPasswordError = LanguageHandlerService.GetValue("err_Msg_Pwdvalidation");
 
                         }
                         else if (confirmpwdstatus == 4)
                         {
-                            _error2 = LanguageHandlerService.GetValue("err_Msg_PwdMisMatch");
+                            _confirmNewPasswordError = LanguageHandlerService.GetValue("err_Msg_PwdMisMatch");
                         }
                         else
                         {
-                            _error2 = string.Empty;
+                            _confirmNewPasswordError = string.Empty;
                         }
-                        return _error2;
+                        return _confirmNewPasswordError;
                     default:
                         return string.Empty;
                 }
