@@ -11,6 +11,7 @@ namespace Fieldbus.Configuration.ViewModel
     using Fieldbus.Common.Common;
     using Fieldbus.Configuration.LanguageResource;
     using Fieldbus.Configuration.View.CommonControls;
+    using Fieldbus.DAL.Constants;
     using Fieldbus.DAL.DTO;
     using Fieldbus.LogUtility;
 
@@ -341,7 +342,7 @@ namespace Fieldbus.Configuration.ViewModel
         private void CycleEnabledInput()
         {
             // The cycle-limit controls are enabled only in alarm mode 1.
-            EnableCycleLimitControls = _digitalInputData.AlarmMode == 1;
+            EnableCycleLimitControls = _digitalInputData.AlarmMode == (short)Enums.ENABLEDISABLEMODE.ENABLE;
         }
 
         /// <summary>
@@ -351,11 +352,11 @@ namespace Fieldbus.Configuration.ViewModel
         {
             try
             {
-                if (DigitalInputData.AlarmMode == 1)
+                if (DigitalInputData.AlarmMode == (short)Enums.ENABLEDISABLEMODE.ENABLE)
                 {
                     // The warning starts hidden so that each path below only has to turn it on.
                     WarningImageVisibility = false;
-                    if ((CycleCountType_UI == 0) || (CycleCountType_UI == 1))
+                    if ((CycleCountType_UI == (uint)Enums.CYCLECOUNTTYPE.UPCOUNTER) || (CycleCountType_UI == (uint)Enums.CYCLECOUNTTYPE.DOWNCOUNTER))
                     {
                         //CycleLimit value is greater than the configured limt
                         if (DigitalInputData.CycleLimit > 10000000)
@@ -364,7 +365,7 @@ namespace Fieldbus.Configuration.ViewModel
                             return;
                         }
                         // Counter-type 1 warns only once its count has reached zero.
-                        if (CycleCountType_UI == 1 && DigitalInputData.CycleCount == 0)
+                        if (CycleCountType_UI == (uint)Enums.CYCLECOUNTTYPE.DOWNCOUNTER && DigitalInputData.CycleCount == 0)
                         {
                             WarningImageVisibility = true;
                             return;
@@ -374,7 +375,7 @@ namespace Fieldbus.Configuration.ViewModel
                     // multiple of the limit. For example, count 5000 with limit 1000 shows it, and
                     // count 5500 does not. A limit of zero makes the modulo throw, which the catch
                     // below logs, leaving the warning hidden from the reset above.
-                    if (CycleCountType_UI == 0 && DigitalInputData.CycleCount != 0 &&
+                    if (CycleCountType_UI == (uint)Enums.CYCLECOUNTTYPE.UPCOUNTER && DigitalInputData.CycleCount != 0 &&
                         DigitalInputData.CycleCount % DigitalInputData.CycleLimit == 0)
                     {
                         WarningImageVisibility = true;

@@ -11,6 +11,7 @@ namespace Fieldbus.Configuration.ViewModel
     using Fieldbus.Common.Common;
     using Fieldbus.Configuration.LanguageResource;
     using Fieldbus.Configuration.View.CommonControls;
+    using Fieldbus.DAL.Constants;
     using Fieldbus.DAL.DTO;
     using Fieldbus.LogUtility;
     #endregion NameSpaces
@@ -299,7 +300,7 @@ namespace Fieldbus.Configuration.ViewModel
             try
             {
                 // The cycle-limit controls are enabled only in alarm mode 1.
-                EnableCycleLimitControls = (_digitalOutputData.AlarmMode == 1);
+                EnableCycleLimitControls = (_digitalOutputData.AlarmMode == (short)Enums.ENABLEDISABLEMODE.ENABLE);
             }
             catch (Exception exception)
             {
@@ -314,11 +315,11 @@ namespace Fieldbus.Configuration.ViewModel
         {
             try
             {
-                if (DigitalOutputData.AlarmMode == 1)
+                if (DigitalOutputData.AlarmMode == (short)Enums.ENABLEDISABLEMODE.ENABLE)
                 {
                     // The warning starts hidden so that each branch below only has to turn it on.
                     WarningImageVisibility = false;
-                    if ((CycleCountType_UI == 0) || (CycleCountType_UI == 1))
+                    if ((CycleCountType_UI == (uint)Enums.CYCLECOUNTTYPE.UPCOUNTER) || (CycleCountType_UI == (uint)Enums.CYCLECOUNTTYPE.DOWNCOUNTER))
                     {
                         //CycleLimit value is greater than the configured limt
                         if (DigitalOutputData.CycleLimit > 10000000)
@@ -327,7 +328,7 @@ namespace Fieldbus.Configuration.ViewModel
                             return;
                         }
                         // Counter-type 1 warns only once its count is zero.
-                        if (CycleCountType_UI == 1 && DigitalOutputData.CycleCount == 0)
+                        if (CycleCountType_UI == (uint)Enums.CYCLECOUNTTYPE.DOWNCOUNTER && DigitalOutputData.CycleCount == 0)
                         {
                             WarningImageVisibility = true;
                             return;
@@ -336,7 +337,7 @@ namespace Fieldbus.Configuration.ViewModel
                     // Counter-type 0 warns at each exact multiple of the limit. For example, count
                     // 3000 with limit 1000 shows it, and count 3500 does not. A limit of zero
                     // throws in the modulo, which the catch logs, leaving the warning hidden.
-                    if (CycleCountType_UI == 0 && DigitalOutputData.CycleCount != 0 &&
+                    if (CycleCountType_UI == (uint)Enums.CYCLECOUNTTYPE.UPCOUNTER && DigitalOutputData.CycleCount != 0 &&
                         DigitalOutputData.CycleCount % DigitalOutputData.CycleLimit == 0)
                     {
                         WarningImageVisibility = true;
