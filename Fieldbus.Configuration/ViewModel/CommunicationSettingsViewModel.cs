@@ -655,9 +655,9 @@ namespace Fieldbus.Configuration.ViewModel
 
         private void CallBack()
         {
-            var temp = CommunicationStatus;
-            if (temp != null)
-                temp(this, null);
+            var handler = CommunicationStatus;
+            if (handler != null)
+                handler(this, null);
         }
 
         /// <summary>

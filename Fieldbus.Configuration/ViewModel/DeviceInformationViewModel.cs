@@ -278,9 +278,9 @@ namespace Fieldbus.Configuration.ViewModel
                     IsBlueToothOn = true;
                 }
             }
-            catch (Exception e1)
+            catch (Exception ex)
             {
-                Log.Instance.Log(LogLevel.Error, e1, e1.Message);
+                Log.Instance.Log(LogLevel.Error, ex, ex.Message);
             }
         }
 
@@ -441,9 +441,9 @@ namespace Fieldbus.Configuration.ViewModel
                 BlueToothCountDownTime = string.Empty;
                 _blueToothOnTimer.Stop();
             }
-            catch (Exception e1)
+            catch (Exception ex)
             {
-                Log.Instance.Log(LogLevel.Error, e1, e1.Message);
+                Log.Instance.Log(LogLevel.Error, ex, ex.Message);
             }
         }
     }

@@ -102,13 +102,13 @@ namespace Fieldbus.Configuration.View.CommonControls
 
         }
 
-        private void FocusChange(TextBox text)
+        private void FocusChange(TextBox segment)
         {
             // Fills an emptied segment with "0" and selects it, so the next keystroke replaces the
             // zero and the composed address never has an empty part.
-            text.Text = "0";
-            text.SelectionStart = 0;
-            text.SelectionLength = text.Text.Length;
+            segment.Text = "0";
+            segment.SelectionStart = 0;
+            segment.SelectionLength = segment.Text.Length;
         }
 
         private void TextBoxBase_OnTextChanged(object sender, TextChangedEventArgs e)

@@ -111,11 +111,11 @@ namespace Fieldbus.Configuration.View.CommonControls
         /// Puts "0" into an emptied segment and selects from its start, so typing replaces the
         /// placeholder.
         /// </summary>
-        private void FocusChange(TextBox text)
+        private void FocusChange(TextBox segment)
         {
-            text.Text = "0";
-            text.SelectionStart = 0;
-            text.SelectionLength = FirstSegment.Text.Length;
+            segment.Text = "0";
+            segment.SelectionStart = 0;
+            segment.SelectionLength = FirstSegment.Text.Length;
         }
 
         /// <summary>
