@@ -31,7 +31,7 @@ namespace Fieldbus.Communication
         private Queue<byte> _lstTempBufferData;
         //AppFrame State Initialisation 
         private Enums.AppFrameState _etFrameState;
-        private int _ulnFieldCount;
+        private int _intFieldCount;
         #endregion Variables
 
         #region Constructor & Destructor
@@ -48,7 +48,7 @@ namespace Fieldbus.Communication
             _lstTempBufferData = new Queue<byte>();
             _lstMultiSegmentBufferData = new List<byte>();
             _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_SOF;
-            _ulnFieldCount = 0;
+            _intFieldCount = 0;
         }
 
         #endregion Constructor & Destructor
@@ -91,7 +91,7 @@ namespace Fieldbus.Communication
             _bIsFrameValid = false;
             _usnDataLength = 0;
             _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_SOF;
-            _ulnFieldCount = 0;
+            _intFieldCount = 0;
         }
 
         public void ClearMultiSegmentBuffer()
@@ -173,20 +173,20 @@ namespace Fieldbus.Communication
                     case Enums.AppFrameState.APP_FRAME_STATE_LENGTH:
                         {
                             // Both bytes handled in this state form the length as a big-endian
-                            // value, using _ulnFieldCount to tell them apart. For example, 0x01
+                            // value, using _intFieldCount to tell them apart. For example, 0x01
                             // then 0x02 gives 0x0102 = 258.
-                            if (_ulnFieldCount == 0)
+                            if (_intFieldCount == 0)
                             {
                                 _usnDataLength = 0;
                                 _usnDataLength = (ushort)(bByteBuffer * 0x100);
                                 _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_LENGTH;
-                                _ulnFieldCount++;
+                                _intFieldCount++;
                             }
-                            else if (_ulnFieldCount == 1)
+                            else if (_intFieldCount == 1)
                             {
                                 _usnDataLength += bByteBuffer;
                                 _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_HEADER_CRC;
-                                _ulnFieldCount = 0;
+                                _intFieldCount = 0;
                             }
                         }
                         break;
@@ -209,14 +209,14 @@ namespace Fieldbus.Communication
                     //Data
                     case Enums.AppFrameState.APP_FRAME_STATE_DATA:
                         {
-                            _ulnFieldCount++;
+                            _intFieldCount++;
 
                             // The length counts payload bytes only. A length of 3 consumes three
                             // data bytes and then moves to the checksum.
-                            if (_ulnFieldCount >= _usnDataLength)
+                            if (_intFieldCount >= _usnDataLength)
                             {
                                 _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_DATA_CRC;
-                                _ulnFieldCount = 0;
+                                _intFieldCount = 0;
                             }
                             else
                             {
@@ -227,13 +227,13 @@ namespace Fieldbus.Communication
                     //CRC Check
                     case Enums.AppFrameState.APP_FRAME_STATE_DATA_CRC:
                         {
-                            _ulnFieldCount++;
+                            _intFieldCount++;
 
                             // The checksum field is fixed at four bytes.
-                            if (_ulnFieldCount >= 4)
+                            if (_intFieldCount >= 4)
                             {
                                 _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_EOF;
-                                _ulnFieldCount = 0;
+                                _intFieldCount = 0;
                             }
                             else
                             {
@@ -249,7 +249,7 @@ namespace Fieldbus.Communication
                             _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_SOF;
                             _bIsFrameValid = true;
                             _bIsFrameComplete = true;
-                            _ulnFieldCount = 0;
+                            _intFieldCount = 0;
 
                             // Finished frames accumulate here one after another until
                             // ClearMultiSegmentBuffer is called.
