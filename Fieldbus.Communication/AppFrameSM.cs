@@ -153,7 +153,7 @@ namespace Fieldbus.Communication
 
                         }
                         break;
-                    //Transaction ID
+                    //Session ID
                     case Enums.AppFrameState.APP_FRAME_STATE_SID:
                         {
                             _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_CMDID;
@@ -164,7 +164,7 @@ namespace Fieldbus.Communication
                             _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_EQB;
                         }
                         break;
-                    //Protocol ID
+                    //End of Query
                     case Enums.AppFrameState.APP_FRAME_STATE_EQB:
                         {
                             _etFrameState = Enums.AppFrameState.APP_FRAME_STATE_LENGTH;
@@ -190,7 +190,7 @@ namespace Fieldbus.Communication
                             }
                         }
                         break;
-                    //Function Code
+                    //Header CRC
                     case Enums.AppFrameState.APP_FRAME_STATE_HEADER_CRC:
                         {
                             // With a length of zero, the data and the four checksum bytes are
