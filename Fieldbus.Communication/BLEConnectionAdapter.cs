@@ -350,7 +350,7 @@ namespace Fieldbus.Communication
             {
                 if (blnStartFlag && blnEndFlag)
                 {
-                    if (rcvdData[3].Equals((byte)0))
+                    if (rcvdData[3].Equals((byte)Enums.EOQ.Single))
                     {
                         // _requestCounter holds the number of reply segments still expected for
                         // this request. While it stays above zero, subscribers are asked to
@@ -854,9 +854,10 @@ namespace Fieldbus.Communication
             try
             {
                 // Frames whose byte at index 2 (the CID position in the SOF, SID, CID header) is
-                // 0x0C, 0x0D or 0x18 set _blnIsTimeOut, so the resend timer is not started for
-                // them further down.
-                if (bytArrTRCs[2] == 0x0C || bytArrTRCs[2] == 0x0D || bytArrTRCs[2] == 0x18)
+                // READ_IODD_PARAM, WRITE_IODD_PARAM or GETMOREIOLINKINFO set _blnIsTimeOut, so the
+                // resend timer is not started for them further down.
+                if (bytArrTRCs[2] == (byte)Enums.CMDID.READ_IODD_PARAM || bytArrTRCs[2] == (byte)Enums.CMDID.WRITE_IODD_PARAM
+                    || bytArrTRCs[2] == (byte)Enums.CMDID.GETMOREIOLINKINFO)
                     _blnIsTimeOut = true;
 
                 BlnIsDataReceived = false;

@@ -250,7 +250,7 @@ namespace Fieldbus.Communication
             {
                 if (blnStartFlag && blnEndFlag)
                 {
-                    if (rcvdData[3].Equals((byte)0))
+                    if (rcvdData[3].Equals((byte)Enums.EOQ.Single))
                     {
                         _requestCounter--;
                         if (_requestCounter > 0)
@@ -324,13 +324,15 @@ namespace Fieldbus.Communication
 
         /// <summary>
         /// Writes one request frame; intCounter is the number of reply frames expected and counts
-        /// down in ProcessData. The resend timer is not started for CIDs 0x0C, 0x0D and 0x18.
+        /// down in ProcessData. The resend timer is not started for READ_IODD_PARAM,
+        /// WRITE_IODD_PARAM and GETMOREIOLINKINFO.
         /// </summary>
         public void SendCommand(byte[] bytArrTRCs, int intCounter)
         {
             try
             {
-                if (bytArrTRCs[2] == 0x0C || bytArrTRCs[2] == 0x0D || bytArrTRCs[2] == 0x18)
+                if (bytArrTRCs[2] == (byte)Enums.CMDID.READ_IODD_PARAM || bytArrTRCs[2] == (byte)Enums.CMDID.WRITE_IODD_PARAM
+                    || bytArrTRCs[2] == (byte)Enums.CMDID.GETMOREIOLINKINFO)
                     _blnIsTimeOut = true;
 
                 BlnIsDataReceived = false;
