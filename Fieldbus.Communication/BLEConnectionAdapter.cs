@@ -828,8 +828,7 @@ namespace Fieldbus.Communication
 
                 lstACK.Add(HALCRC.CalculateCRC8(lstACK.ToArray()));
                 lstACK.Add(_dataFrame.EOF);
-                byte[] bytArrTRCs = lstACK.ToArray();
-                byte[] cmd = bglib.BLECommandATTClientAttributeWrite(connection_handle, att_handle_measurement, bytArrTRCs);
+                byte[] cmd = bglib.BLECommandATTClientAttributeWrite(connection_handle, att_handle_measurement, lstACK.ToArray());
                 SendCommand(cmd);
             }
             catch (Exception ex)
@@ -874,9 +873,9 @@ namespace Fieldbus.Communication
                     var j = 0;
                     var splitlength = 20; // Max length to split..
                     _requestCounter = intCounter;
-                    // lensrc is 0 for frames longer than 20, which keeps splitlength at 20. Once
+                    // remainingLength is 0 for frames longer than 20, which keeps splitlength at 20. Once
                     // the remainder drops below 20, the last chunk shrinks to fit it.
-                    int lensrc = bytArrTRCs.Length > 20 ? 0 : bytArrTRCs.Length;
+                    int remainingLength = bytArrTRCs.Length > 20 ? 0 : bytArrTRCs.Length;
                     // Drops unread serial bytes first, so leftovers from an earlier exchange are
                     // not parsed as part of this reply.
                     _serialPort.DiscardInBuffer();
@@ -887,10 +886,10 @@ namespace Fieldbus.Communication
                     lstReqPackets = packets;
                     while (j < bytArrTRCs.Length)
                     {
-                        if (lensrc != 0 && lensrc < 20) splitlength = lensrc;
+                        if (remainingLength != 0 && remainingLength < 20) splitlength = remainingLength;
                         byte[] dataFrame = bytArrTRCs.Skip(j).Take(splitlength).ToArray();
                         j = j + splitlength;
-                        lensrc = bytArrTRCs.Length - j;
+                        remainingLength = bytArrTRCs.Length - j;
                         
                         byte[] cmd = bglib.BLECommandATTClientAttributeWrite(connection_handle,
                                                                att_handle_measurement, dataFrame);
@@ -1012,9 +1011,8 @@ namespace Fieldbus.Communication
                 lstNACK.AddRange(ErrorCodeBytes);
                 lstNACK.AddRange(ObjToArray(HALCRC.Calculate(ErrorCodeBytes)));
                 lstNACK.Add(_dataFrame.EOF);
-                byte[] bytArrTRCs = lstNACK.ToArray();
                 byte[] cmd = bglib.BLECommandATTClientAttributeWrite(connection_handle,
-                                                    att_handle_measurement, bytArrTRCs);
+                                                    att_handle_measurement, lstNACK.ToArray());
                 Log.Instance.Log(NLog.LogLevel.Info, "Request Data:" + System.BitConverter.ToString(cmd));
                 // The NACK goes out as a single attribute write without splitting, and it starts
                 // no resend timer.
