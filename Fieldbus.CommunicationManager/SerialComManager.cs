@@ -175,7 +175,7 @@ namespace Fieldbus.CommunicationManager
                 if (e.BytData[0] == 0x80 || (e.BytData.Length > 7 && e.BytData[7] == 0x80 && e.BytData[0] == 0x00)) //above 08 length check purpose
                 {
                     ((BLEConnectionAdapter)ConnectionAdapter)._blnIsBLEDataReceived = true;
-                    ((BLEConnectionAdapter)ConnectionAdapter)._waitHandle.Set(); //AutoResetEvent true
+                    ((BLEConnectionAdapter)ConnectionAdapter)._waitHandle.Set(); //ManualResetEvent true
                 }
 
                 // Bytes that bglib assembled from this packet are handed on as an attribute-value
