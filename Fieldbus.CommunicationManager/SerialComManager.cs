@@ -236,11 +236,11 @@ namespace Fieldbus.CommunicationManager
                 // Data[3] is the EOQ byte of the received header. A value of 1 means more response
                 // frames follow, so an ACK is sent and the adapter keeps waiting.
                 ConnectionAdapter.IsWaitForNextResp = true;
-                var isResponseSuccess = data[0].Equals(_dataFrame.SOF);
+                var blnStartFlag = data[0].Equals(_dataFrame.SOF);
 
                 if (data[0].Equals(_dataFrame.SOF) && data[data.Length - 1].Equals(_dataFrame.EOF))
                 {
-                    if (data[3].Equals(Convert.ToByte(1)))
+                    if (data[3].Equals(Convert.ToByte(EOQ.Multiple)))
                     {
                         ConnectionAdapter.SendACKCommand();
                     }
@@ -264,8 +264,8 @@ namespace Fieldbus.CommunicationManager
 
                     // NACK error code 4 means the SOF was valid but the EOF was not; 5 means the
                     // SOF itself was invalid. The code is sent as a big-endian ushort.
-                    var roleId = isResponseSuccess ? 4 : 5;
-                    ConnectionAdapter.ErrorCodeBytes = ObjToArray(Convert.ToUInt16(roleId));
+                    var intErrorCode = blnStartFlag ? 4 : 5;
+                    ConnectionAdapter.ErrorCodeBytes = ObjToArray(Convert.ToUInt16(intErrorCode));
                     ConnectionAdapter.SendNACKCommand();
                 }
             }
