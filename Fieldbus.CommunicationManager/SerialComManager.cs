@@ -334,7 +334,7 @@ namespace Fieldbus.CommunicationManager
                     int responseDataLength;
 
                     byte sessionID = binaryData.ReadByte();
-                    var cmdID = (CMDID)Convert.ToInt32(binaryData.ReadByte());
+                    var cmdID = (CMDID)binaryData.ReadByte();
                     byte EOQ = binaryData.ReadByte();
                     if (cmdID != CMDID.ReadIODDFileInfo)
                     {
@@ -357,13 +357,13 @@ namespace Fieldbus.CommunicationManager
                     // The reader rewinds to the frame start so that the header CRC is computed
                     // over exactly the 6 bytes just read (SOF through length). Afterwards the
                     // stream sits on the received CRC byte.
-                    byte[] successHeaderBytes = binaryData.ReadBytes(Convert.ToInt32(endPosition - startPosition));
+                    byte[] headerBytes = binaryData.ReadBytes(Convert.ToInt32(endPosition - startPosition));
                     //// To Calculate header CRC.
-                    byte headerCRC = CalculateHeaderCRC(successHeaderBytes.ToList());
-                    //// To read Header CRC from XML.
-                    byte headerCRCFromXML = binaryData.ReadByte();
+                    byte headerCRC = CalculateHeaderCRC(headerBytes.ToList());
+                    //// To read the received Header CRC.
+                    byte receivedHeaderCRC = binaryData.ReadByte();
 
-                    if (headerCRC == headerCRCFromXML)
+                    if (headerCRC == receivedHeaderCRC)
                     {
                         // These replies return at once, before the session check and before any
                         // later frames in the same buffer are read.
@@ -399,13 +399,13 @@ namespace Fieldbus.CommunicationManager
                         }
                         else if (sessionID.Equals(ParseDataStructure.SessionID))
                         {
-                            ////// Payload CRC in XML.
+                            ////// Payload CRC.
                             uint dataCRC = HALCRC.Calculate(binaryData.ReadBytes(responseDataLength));
 
-                            //// Fetch Data Length bytes from XML.
-                            uint dataCRCBytesFromXML = responseDataLength > 0 ? binaryData.ReadUInt32() : dataCRC;
+                            //// Fetch the received Data CRC bytes.
+                            uint receivedDataCRC = responseDataLength > 0 ? binaryData.ReadUInt32() : dataCRC;
 
-                            if (dataCRC == dataCRCBytesFromXML)
+                            if (dataCRC == receivedDataCRC)
                             {
                                 // Once the CRC matches, the reader rewinds to the payload start
                                 // (length plus 4 CRC bytes back) so the payload can be parsed
