@@ -16,6 +16,7 @@ using EOQ = Fieldbus.DAL.Constants.Enums.EOQ;
 using ACKNACK = Fieldbus.DAL.Constants.Enums.ACKNACK;
 using SOURCETYPE = Fieldbus.DAL.Constants.Enums.SOURCETYPE;
 using DEVICEMODE = Fieldbus.DAL.Constants.Enums.DEVICEMODE;
+using LogsType = Fieldbus.DAL.Constants.Enums.LogsType;
 
 namespace Fieldbus.CommunicationManager
 {
@@ -612,7 +613,7 @@ namespace Fieldbus.CommunicationManager
 
                 // Command ID 0 carries a big-endian 16-bit error code. It is reversed on
                 // little-endian hosts before conversion, so 0x00 0x05 reads as 5.
-                if ((int)ackOrNack.CmdId == 0)
+                if (ackOrNack.CmdId == CMDID.NACK)
                 {
                     var bytsErrorCode = binaryData.ReadBytes(dataLength);
                     if (BitConverter.IsLittleEndian)
@@ -807,7 +808,7 @@ namespace Fieldbus.CommunicationManager
                     // In log mode 3, each record is 100 characters split on '|' into date, time,
                     // module, port and description. Any other mode uses 40 characters: event ID,
                     // date, time, port and parameter value.
-                    if (Common.Common.Constants.LogMode == 3)
+                    if (Common.Common.Constants.LogMode == (int)LogsType.Debug)
                     {
                         string str = new string(binaryData.ReadChars(100));
                         string[] strsplit = str.Split('|');
@@ -859,8 +860,8 @@ namespace Fieldbus.CommunicationManager
             {
                 // Each event record is an epoch timestamp, a 1-byte identifier and a 2-byte code.
                 readIOLinkEventsData.DateTime = binaryData.ReadEpochtoString();
-                readIOLinkEventsData.Identifier = (uint)binaryData.ReadByte();
-                readIOLinkEventsData.Code = (uint)binaryData.ReadUInt16();
+                readIOLinkEventsData.Identifier = binaryData.ReadByte();
+                readIOLinkEventsData.Code = binaryData.ReadUInt16();
                 _lstPayload.Add(readIOLinkEventsData);
                 index = index + ((int)binaryData.BaseStream.Position - originalIndex);
             }
