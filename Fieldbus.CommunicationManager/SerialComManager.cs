@@ -482,14 +482,14 @@ namespace Fieldbus.CommunicationManager
                 fileHeaderInfo.FileAvailable = response == 0 ? false : true;
                 fileHeaderInfo.DeviceID = binaryData.ReadUInt32();
                 fileHeaderInfo.VendorID = binaryData.ReadUInt32();
-                var ss = new string(binaryData.ReadChars(256));
+                var fileName = new string(binaryData.ReadChars(256));
 
-                if (!string.IsNullOrEmpty(ss))
+                if (!string.IsNullOrEmpty(fileName))
                 {
-                    int spacePosition = ss.IndexOf(expectedExtension);
+                    int extensionPosition = fileName.IndexOf(expectedExtension);
                     // Anything after the first ".xml" is cut off. Padding NULs become spaces and
                     // are trimmed, so "a.xml\0\0" becomes "a.xml".
-                    string clipped = spacePosition < 0 ? ss : ss.Substring(0, spacePosition) + (expectedExtension);
+                    string clipped = extensionPosition < 0 ? fileName : fileName.Substring(0, extensionPosition) + (expectedExtension);
                     fileHeaderInfo.FileName = clipped.Replace('\0', ' ').Trim();
                 }
 
@@ -874,12 +874,12 @@ namespace Fieldbus.CommunicationManager
         private void ParseIOLinkEventClearResponseData(ref BinaryReaderWrapper binaryData, ref int index)
         {
             int originalIndex = Convert.ToInt32(binaryData.BaseStream.Position);
-            IOLinkEventClearResponseFrame IOLinkEventCount = new IOLinkEventClearResponseFrame();
+            IOLinkEventClearResponseFrame readIOLinkEventClearData = new IOLinkEventClearResponseFrame();
             if (binaryData.BaseStream.Length != 7)
             {
-                IOLinkEventCount.Instance = binaryData.ReadUInt16();
-                IOLinkEventCount.AckOrNack = Convert.ToInt32(binaryData.ReadByte());
-                _lstPayload.Add(IOLinkEventCount);
+                readIOLinkEventClearData.Instance = binaryData.ReadUInt16();
+                readIOLinkEventClearData.AckOrNack = Convert.ToInt32(binaryData.ReadByte());
+                _lstPayload.Add(readIOLinkEventClearData);
                 index = index + ((int)binaryData.BaseStream.Position - originalIndex);
             }
             else
@@ -894,8 +894,8 @@ namespace Fieldbus.CommunicationManager
             // Setting index to 75 ends the dispatch loop for any payload of up to 75 bytes. The
             // frame object built here stays empty and is never added.
             index = 75;
-            ReadManageIODDParamDataResponseFrame VendorIddData = new ReadManageIODDParamDataResponseFrame();
-            if (VendorIddData.DataLengthOfParam != 0)
+            ReadManageIODDParamDataResponseFrame restoreData = new ReadManageIODDParamDataResponseFrame();
+            if (restoreData.DataLengthOfParam != 0)
             {
                 index = index + ((int)binaryData.BaseStream.Position - offset);
             }
@@ -2227,10 +2227,10 @@ namespace Fieldbus.CommunicationManager
         #region TO UPDATE UI
         protected virtual void UpdateConfigData(DataEventArgs args)
         {
-            EventHandler<DataEventArgs> ackHandler = AssignDataEvent;
-            if (ackHandler != null)
+            EventHandler<DataEventArgs> handler = AssignDataEvent;
+            if (handler != null)
             {
-                ackHandler(this, args);
+                handler(this, args);
             }
         }
         #endregion
@@ -2251,19 +2251,19 @@ namespace Fieldbus.CommunicationManager
         /// <returns></returns>
         public byte[] ObjToArray(object obj)
         {
-            var structCommTableSize = System.Runtime.InteropServices.Marshal.SizeOf(obj);
+            var intSize = System.Runtime.InteropServices.Marshal.SizeOf(obj);
 
-            var arrbyteFrameHeader = new byte[structCommTableSize];
-            var structHandle = System.Runtime.InteropServices.Marshal.AllocHGlobal(structCommTableSize);
-            System.Runtime.InteropServices.Marshal.StructureToPtr(obj, structHandle, false);
-            System.Runtime.InteropServices.Marshal.Copy(structHandle, arrbyteFrameHeader, 0, structCommTableSize);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal(structHandle);
+            var bytArr = new byte[intSize];
+            var intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(intSize);
+            System.Runtime.InteropServices.Marshal.StructureToPtr(obj, intPtr, false);
+            System.Runtime.InteropServices.Marshal.Copy(intPtr, bytArr, 0, intSize);
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(intPtr);
 
             if (BitConverter.IsLittleEndian)
             {
-                Array.Reverse(arrbyteFrameHeader);
+                Array.Reverse(bytArr);
             }
-            return arrbyteFrameHeader;
+            return bytArr;
         }
 
         public void SendAbortCommand()
