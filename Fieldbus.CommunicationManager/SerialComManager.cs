@@ -21,7 +21,7 @@ using LogsType = Fieldbus.DAL.Constants.Enums.LogsType;
 namespace Fieldbus.CommunicationManager
 {
     /// <summary>
-    /// Class SerialCommManager - To manage and process the data between the host/machine and serial device.
+    /// Class SerialComManager - To manage and process the data between the host/machine and serial device.
     /// Serial comm connection done using .Net comm port.
     /// </summary>
     public class SerialComManager
@@ -1869,7 +1869,7 @@ namespace Fieldbus.CommunicationManager
             // frames.
             var dataSize = lstBytes.Count / paramCount;
             lstResponseBytes = new List<byte>();
-            //send multiple frames depend on color  
+            //send multiple frames
             AddMultipleDataFrameForReadIODD(cmdId, lstCommunicationBytes, ref lstResponseBytes, dataSize);
 
             SendMultipleDataFrames();
@@ -1965,7 +1965,7 @@ namespace Fieldbus.CommunicationManager
                         {
                             lstResponseBytes = new List<byte>();
 
-                            //send multiple frames depend on color  
+                            //send multiple frames
                             AddMultipleDataFrame(cmdId, lstCommunicationBytes, ref lstResponseBytes);
 
                             SendMultipleDataFrames();
