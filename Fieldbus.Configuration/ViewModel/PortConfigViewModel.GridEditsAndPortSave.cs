@@ -270,18 +270,18 @@ namespace Fieldbus.Configuration.ViewModel
                     var strParam = (List<string>)obj;
                     var instance = Convert.ToUInt16(strParam[0]);
 
-                    int val;
+                    int forceValue;
                     // The force toggles the output. Any nonzero selected value forces 0, and 0
                     // forces 1. First throws if no DO row has this channel number.
                     var dataActual = LstDOData.First(x => x.ChannelNum == Convert.ToByte(instance)).SelectedValue;
 
                     if (dataActual != 0)
                     {
-                        val = 0;
+                        forceValue = 0;
                     }
                     else
                     {
-                        val = 1;
+                        forceValue = 1;
                     }
 
                     #region Actuation Warning Message
@@ -306,7 +306,7 @@ namespace Fieldbus.Configuration.ViewModel
                             PortSaveCallMethod();
                             _strForcedField = strParam[1];
                             SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_DOForceNew");
-                            _portManager.WriteForceValue(instance, Convert.ToUInt16(val));
+                            _portManager.WriteForceValue(instance, Convert.ToUInt16(forceValue));
                         }
 
                         #endregion
@@ -419,7 +419,7 @@ namespace Fieldbus.Configuration.ViewModel
             // The result starts as true, so the cycle-count reset warning is shown unless a pin
             // moved from DI or DO to IO-Link. A DI/DO swap, or IO-Link to DI or DO, on either pin
             // gives true at once. DI or DO to IO-Link sets false and keeps scanning.
-            bool val = true;
+            bool showPopup = true;
             IEnumerable<string> updatedData = PortConfigDataGridList.Select(n => n.Pin4B.ToString());
             IEnumerable<string> cacheData = _portConfigDataGridListCache.Select(n => n.Pin4B.ToString());
 
@@ -446,13 +446,13 @@ namespace Fieldbus.Configuration.ViewModel
                         || (cached.Equals(ioLink) && updated.Equals(digitalInput))
                         || (cached.Equals(ioLink) && updated.Equals(digitalOutput)))
                     {
-                        val = true;
-                        return val;
+                        showPopup = true;
+                        return showPopup;
                     }
 
                     if ((cached.Equals(digitalInput) || cached.Equals(digitalOutput)) && updated.Equals(ioLink))
                     {
-                        val = false;
+                        showPopup = false;
                     }
                 }
 
@@ -468,13 +468,13 @@ namespace Fieldbus.Configuration.ViewModel
                         || (cached.Equals(ioLink) && updated.Equals(digitalInput))
                         || (cached.Equals(ioLink) && updated.Equals(digitalOutput)))
                     {
-                        val = true;
+                        showPopup = true;
                         break;
                     }
 
                     if ((cached.Equals(digitalInput) || cached.Equals(digitalOutput)) && updated.Equals(ioLink))
                     {
-                        val = false;
+                        showPopup = false;
                     }
                 }
             }
@@ -482,7 +482,7 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 Log.Instance.Log(LogLevel.Error, ex, ex.Message);
             }
-            return val;
+            return showPopup;
         }
         /// <summary>
         /// To write Port data

@@ -512,11 +512,11 @@ namespace Fieldbus.Configuration.ViewModel
                 var list = SerialComManager.Instance.LstObjPayload.Where(x => x.ConfigData.GetType() == typeof(IOLinkDTO)).Select(x => x.ConfigData).ToList();
                 var lstIOLink = list.Cast<IOLinkDTO>().ToList();
 
-                IOLinkDTO outDI = lstIOLink.First(x => x.ChannelNum.ToString().Equals(chanNum));
-                if (outDI != null)
+                IOLinkDTO outIOLink = lstIOLink.First(x => x.ChannelNum.ToString().Equals(chanNum));
+                if (outIOLink != null)
                 {
                     IOLinkConfigViewModel = IOLinkConfigViewModel ?? new IOLinkViewModel();
-                    IOLinkConfigViewModel.IOLinkData = outDI;
+                    IOLinkConfigViewModel.IOLinkData = outIOLink;
                 }                
                 // The data size list is rebuilt on every load, and four bytes is selected by
                 // default.

@@ -507,12 +507,12 @@ namespace Fieldbus.Configuration.ViewModel
         }
 
         /// <summary>
-        /// Closes the events view (the parameter); flag true also empties the list. The IO-Link
+        /// Closes the events view (the parameter); clearEvents true also empties the list. The IO-Link
         /// poll, paused while the view is open, starts again.
         /// </summary>
-        private void CancelIOLinkEvents(object param, bool flag)
+        private void CancelIOLinkEvents(object param, bool clearEvents)
         {
-            if (flag)
+            if (clearEvents)
             {
                 IOLinkEventDataCollection.Clear();
                 ClearIsEnabled = false;
