@@ -175,8 +175,8 @@ namespace Fieldbus.Configuration.ViewModel
                 {
                     // First throws when no payload has ObjCode 8. That is caught below, and then
                     // PortCallBack and PortSaveCompletedMethod are skipped.
-                    var res = args.LstAckPayload.First(x => x.ObjCode == 8);
-                    if (res.AckOrNack == 1)
+                    var res = args.LstAckPayload.First(x => x.ObjCode == (int)Enums.ConfigurationObject.IOCONFIG);
+                    if (res.AckOrNack == (int)Enums.ACKNACK.ACK)
                     {
                         StatusViewModel.SaveStatusAck();
                     }

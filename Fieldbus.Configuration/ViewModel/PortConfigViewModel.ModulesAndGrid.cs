@@ -217,15 +217,15 @@ namespace Fieldbus.Configuration.ViewModel
                 // matching none of these leaves the value at 0, the same as Input.
                 if (e.PortValue == LanguageHandlerService.GetValue("mnuItem_Input"))
                 {
-                    pinValue = 0;
+                    pinValue = (short)Enums.CHANNELTYPE.DI;
                 }
                 else if (e.PortValue == LanguageHandlerService.GetValue("mnuItem_Output"))
                 {
-                    pinValue = 1;
+                    pinValue = (short)Enums.CHANNELTYPE.DO;
                 }
                 else if (e.PortValue == LanguageHandlerService.GetValue("mnuItem_IOLink"))
                 {
-                    pinValue = 2;
+                    pinValue = (short)Enums.CHANNELTYPE.IOLINK;
                 }
                 // Only A1 to A4 and B1 to B4 are routed to the value-change methods, because each
                 // module has four ports with one A pin and one B pin.

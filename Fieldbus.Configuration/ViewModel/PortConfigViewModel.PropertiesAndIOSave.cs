@@ -887,7 +887,7 @@ namespace Fieldbus.Configuration.ViewModel
             // every other case shows the validation error box and nothing is written.
             try
             {
-                if (Validator.ErrorCount || IOViewContent == (object)IOLinkConfigViewModel)
+                if (Validator.ErrorCount || IOViewContent == IOLinkConfigViewModel)
                 {
                     // The modified list must be built before WriteModifiedData runs, because that
                     // method decides everything from _ioConfigManager.LstModifiedData.Count.

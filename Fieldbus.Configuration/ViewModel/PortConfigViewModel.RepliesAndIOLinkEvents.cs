@@ -472,7 +472,7 @@ namespace Fieldbus.Configuration.ViewModel
 
         private void ResetIOLinkConnectionStatus()
         {
-            IOLinkConfigViewModel.DeviceConnectionStatus = 0;
+            IOLinkConfigViewModel.DeviceConnectionStatus = (short)Enums.Connection.No_Device;
         }
 
         #endregion Private Methods
