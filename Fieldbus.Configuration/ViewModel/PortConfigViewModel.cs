@@ -205,7 +205,7 @@ namespace Fieldbus.Configuration.ViewModel
             DOViewModel = new IOConfigDOViewModel();
             IOLinkConfigViewModel = new IOLinkViewModel();
 
-            // These three handlers are attached here and never detached in the code shown, so the
+            // These three handlers are attached here and never detached, so the
             // IOLinkViewModel keeps a reference back to this view model for as long as it lives.
             IOLinkConfigViewModel.CloseDeviceDescription += IOLinkDeviceDescription_CloseEvent;
             IOLinkConfigViewModel.StopMonitoring += IOLinkDeviceDescription_StopMonitoring;
@@ -950,8 +950,8 @@ namespace Fieldbus.Configuration.ViewModel
         private readonly BackgroundWorker _worker;
         public bool IsPollInProgressIOLink = false;
         /// <summary>
-        /// This counts the periodic IO-Link polls. It is an instance field and is not reset
-        /// anywhere in the code shown.
+        /// This counts the periodic IO-Link polls. It is an instance field, reset to 0 on every
+        /// third poll and by StopIOLinkMonitoring.
         /// </summary>
         int IOLinkPeriodicPollCounter = 0;
 
