@@ -185,20 +185,20 @@ namespace Fieldbus.Configuration.ViewModel
         // give IOLinkData.ParamServer.
         public bool DataStorageSelectionEnable
         {
-            get { return _dataStorage == 0; }
-            set { SelectDataStorage(value, 0); }
+            get { return _dataStorage == (int)Enums.DataStorage.ENABLE; }
+            set { SelectDataStorage(value, Enums.DataStorage.ENABLE); }
         }
 
         public bool DataStorageSelectionDisable
         {
-            get { return _dataStorage == 1; }
-            set { SelectDataStorage(value, 1); }
+            get { return _dataStorage == (int)Enums.DataStorage.DISABLE; }
+            set { SelectDataStorage(value, Enums.DataStorage.DISABLE); }
         }
 
         public bool DataStorageSelectionClear
         {
-            get { return _dataStorage == 2; }
-            set { SelectDataStorage(value, 2); }
+            get { return _dataStorage == (int)Enums.DataStorage.CLEAR; }
+            set { SelectDataStorage(value, Enums.DataStorage.CLEAR); }
         }
 
         public bool DataEnableSelectionUpload
@@ -684,13 +684,13 @@ namespace Fieldbus.Configuration.ViewModel
             NotifyPropertyChanged("InspectionLevelSelectionIdentical");
         }
 
-        private void SelectDataStorage(bool isChecked, int storage)
+        private void SelectDataStorage(bool isChecked, Enums.DataStorage storage)
         {
             if (!isChecked)
             {
                 return;
             }
-            _dataStorage = storage;
+            _dataStorage = (int)storage;
             WriteParamServer();
             NotifyPropertyChanged("DataStorageSelectionEnable");
             NotifyPropertyChanged("DataStorageSelectionDisable");
@@ -714,8 +714,8 @@ namespace Fieldbus.Configuration.ViewModel
         {
             if (_dataStorage >= 0)
             {
-                IOLinkData.ParamServer = (short)(_dataStorage == 1 ? Enums.ParameterServer.Disable
-                    : _dataStorage == 2 ? Enums.ParameterServer.Clear : _dataDirection);
+                IOLinkData.ParamServer = (short)(_dataStorage == (int)Enums.DataStorage.DISABLE ? Enums.ParameterServer.Disable
+                    : _dataStorage == (int)Enums.DataStorage.CLEAR ? Enums.ParameterServer.Clear : _dataDirection);
             }
         }
 
@@ -746,7 +746,7 @@ namespace Fieldbus.Configuration.ViewModel
             try
             {
                 int index = DataSizeValues.IndexOf(DataSizeSelectedValue);
-                int size = DataSizes[index < 0 ? 2 : index];
+                int size = DataSizes[index < 0 ? (int)Enums.DATASIZEBYTES.FourBytes : index];
                 var row = FindRow(IndexParameter, SubIndexParameter);
                 bool isText = row != null && row.DataType.StartsWith("String");
                 string value = ParameterValue ?? string.Empty;
