@@ -318,11 +318,11 @@ namespace Fieldbus.Configuration.ViewModel
                 // If more than one Stamp element carries a crc attribute, the last one read wins.
                 // With none, crcvalue stays empty, no bytes are removed, and the decimal text of
                 // the CRC can never equal it.
-                foreach (XmlNode topicNode in doc.GetElementsByTagName("Stamp"))
+                foreach (XmlNode stampNode in doc.GetElementsByTagName("Stamp"))
                 {
 
 
-                    foreach (XmlAttribute attr in topicNode.Attributes)
+                    foreach (XmlAttribute attr in stampNode.Attributes)
                     {
 
                         if (attr.Name == "crc")
@@ -351,14 +351,14 @@ namespace Fieldbus.Configuration.ViewModel
                     // This reduces to pos + 5. That skips the three letters of crc and the two
                     // characters =" to land on the first digit of the value. For example, "crc" at
                     // offset 100 with a 10-digit value removes bytes 105 to 114.
-                    int t = (fileContents.Length - (fileContents.Length - (int)pos)) + 5;
-                    iodd.RemoveRange(t, crcvalue.Length);
+                    int crcValueStart = (fileContents.Length - (fileContents.Length - (int)pos)) + 5;
+                    iodd.RemoveRange(crcValueStart, crcvalue.Length);
                 }
                 // The stored value is compared as the decimal text of the unsigned CRC, so leading
                 // zeros or hex in the attribute never match.
-                uint val = Crc32.Get(iodd);
+                uint crc = Crc32.Get(iodd);
 
-                if (crcvalue == val.ToString())
+                if (crcvalue == crc.ToString())
                 {
                     return true;
                 }
@@ -832,11 +832,11 @@ namespace Fieldbus.Configuration.ViewModel
                 // Text nodes are trimmed and the file is saved without formatting to IODDfile.xml.
                 // The bytes of that copy are what get uploaded, so the size sent can be less than
                 // the FileSize shown, which is the original file's length.
-                var tv = loadedData.Elements().DescendantNodes().OfType<XText>().Select(ele => ele);
-                foreach (var tvv in tv)
+                var textNodes = loadedData.Elements().DescendantNodes().OfType<XText>().Select(ele => ele);
+                foreach (var textNode in textNodes)
                 {
 
-                    tvv.Value = tvv.Value.Trim();
+                    textNode.Value = textNode.Value.Trim();
                 }
 
                 loadedData.Save(System.IO.Path.Combine(Constants.IODDFilepath, "IODDfile.xml"), SaveOptions.DisableFormatting);
@@ -847,33 +847,33 @@ namespace Fieldbus.Configuration.ViewModel
                 // Attributes are read from the original file, not the trimmed copy.
                 iolink.Load(filename);
 
-                XmlNodeList doctv = iolink.GetElementsByTagName("DeviceIdentity");
-                XmlNodeList dict = iolink.GetElementsByTagName("DeviceVariant");
+                XmlNodeList deviceIdentities = iolink.GetElementsByTagName("DeviceIdentity");
+                XmlNodeList deviceVariants = iolink.GetElementsByTagName("DeviceVariant");
                 XmlNodeList processDataList = iolink.GetElementsByTagName("ProcessData");
                 XmlNodeList physicalLayer = iolink.GetElementsByTagName("PhysicalLayer");
                 XmlNodeList profileRevision = iolink.GetElementsByTagName("ProfileRevision");
                 // The form is cleared first so values from a previously chosen file never mix with
                 // this one. ClearItems also empties SelectedFile, which is set again below.
                 ClearItems();
-                foreach (XmlElement eletv in doctv)
+                foreach (XmlElement deviceIdentity in deviceIdentities)
                 {
 
-                   VendorID = eletv.GetAttribute("vendorId");
-                    VendorName = eletv.GetAttribute("vendorName");
-                    DeviceID = eletv.GetAttribute("deviceId");
+                   VendorID = deviceIdentity.GetAttribute("vendorId");
+                    VendorName = deviceIdentity.GetAttribute("vendorName");
+                    DeviceID = deviceIdentity.GetAttribute("deviceId");
                     SelectedFile = FileName = System.IO.Path.GetFileName(filename);
                     long length = new System.IO.FileInfo(filename).Length;
                     FileSize = length.ToString();
                     fileContents = ReadWholeArray(fileStream);
                     // A file without a VendorLogo element has no logo, not the previous file's.
                     VendorImageFileName = string.Empty;
-                    for (int j = 0; j < eletv.ChildNodes.Count; j++)
+                    for (int j = 0; j < deviceIdentity.ChildNodes.Count; j++)
                     {
-                        if (eletv.ChildNodes[j].Name == "VendorLogo")
+                        if (deviceIdentity.ChildNodes[j].Name == "VendorLogo")
                         {
                             // Takes the first attribute of VendorLogo as the image file name,
                             // relative to the description file's folder.
-                            VendorImageFileName = eletv.ChildNodes[j].Attributes[0].Value;
+                            VendorImageFileName = deviceIdentity.ChildNodes[j].Attributes[0].Value;
                         }
                     }
                     vendorImagePath = Path.Combine(Path.GetDirectoryName(filename), VendorImageFileName);
@@ -881,20 +881,20 @@ namespace Fieldbus.Configuration.ViewModel
 
 
 
-                foreach (XmlElement eledict in dict)
+                foreach (XmlElement deviceVariant in deviceVariants)
                 {
 
-                    for (int i = 0; i < eledict.ChildNodes.Count; i++)
+                    for (int i = 0; i < deviceVariant.ChildNodes.Count; i++)
                     {
-                        if (eledict.ChildNodes[i].Name == "ProductName" || eledict.ChildNodes[i].Name == "Name")
+                        if (deviceVariant.ChildNodes[i].Name == "ProductName" || deviceVariant.ChildNodes[i].Name == "Name")
                         {
                             // The name attribute holds a text reference, which is resolved through
                             // XMLParser against this document.
-                            devname = xmlParser.IODDName(eledict.ChildNodes[i].Attributes[0].Value, iolink);
+                            devname = xmlParser.IODDName(deviceVariant.ChildNodes[i].Attributes[0].Value, iolink);
                         }
                     }
-                    productId = eledict.GetAttribute("productId");
-                    string deviceImgdata = eledict.GetAttribute("deviceIcon");
+                    productId = deviceVariant.GetAttribute("productId");
+                    string deviceImgdata = deviceVariant.GetAttribute("deviceIcon");
 
                     string deviceImg = Path.Combine(Path.GetDirectoryName(filename), deviceImgdata);
                     if (File.Exists(deviceImg))
@@ -1005,7 +1005,7 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 string base64String = Convert.ToBase64String(fileContents);
                
-                byte[] ASCII = System.Text.Encoding.ASCII.GetBytes(base64String);
+                byte[] base64Bytes = System.Text.Encoding.ASCII.GetBytes(base64String);
               
                 byte[] crc = new byte[4];
                 result.AddRange(crc);
@@ -1024,7 +1024,7 @@ namespace Fieldbus.Configuration.ViewModel
                 loopnumber = BitConverter.GetBytes(ioLinkInstance);
                 result.AddRange(loopnumber);
 
-                result.AddRange(ASCII);
+                result.AddRange(base64Bytes);
 
                 // The CRC covers every byte after the first four and overwrites the placeholder in
                 // BitConverter byte order, which is little-endian on Windows.
@@ -1052,7 +1052,7 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 string base64String = Convert.ToBase64String(fileContents);
 
-                byte[] ASCII = System.Text.Encoding.ASCII.GetBytes(base64String);
+                byte[] base64Bytes = System.Text.Encoding.ASCII.GetBytes(base64String);
 
                 byte[] crc = new byte[4];
                 result.AddRange(crc);
@@ -1069,7 +1069,7 @@ namespace Fieldbus.Configuration.ViewModel
                 loopnumber = BitConverter.GetBytes(ioLinkInstance);
                 result.AddRange(loopnumber);
 
-                result.AddRange(ASCII);
+                result.AddRange(base64Bytes);
 
                 crc = BitConverter.GetBytes(HALCRC.Calculate(result.Skip(4).ToArray()));
                 result[0] = crc[0];
@@ -1131,15 +1131,15 @@ namespace Fieldbus.Configuration.ViewModel
 
                 // IDs must be decimal text within Int32 range, or Convert throws and the frame
                 // stays partial.
-                int  ioddid = Convert.ToInt32(IODDdeviceID);
+                int  deviceId = Convert.ToInt32(IODDdeviceID);
                 byte[] iodddevid = new byte[4];
-                iodddevid = BitConverter.GetBytes(ioddid);
+                iodddevid = BitConverter.GetBytes(deviceId);
                 result.AddRange(iodddevid);
 
-                int  iodvid = Convert.ToInt32(IODDvendorID);
-                byte[] iodevdvid = new byte[4];
-                iodevdvid = BitConverter.GetBytes(iodvid);
-                result.AddRange(iodevdvid);
+                int  vendorId = Convert.ToInt32(IODDvendorID);
+                byte[] ioddvendid = new byte[4];
+                ioddvendid = BitConverter.GetBytes(vendorId);
+                result.AddRange(ioddvendid);
 
                 result.Add(IODDPDInLength);
 
