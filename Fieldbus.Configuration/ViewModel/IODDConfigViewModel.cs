@@ -101,7 +101,7 @@ namespace Fieldbus.Configuration.ViewModel
             set
             {
                 _selectedIODD = value;
-                DeleteIODDIsEnabled = _selectedIODD != null && IODDLibraryCollection.Count > 0 ? true : false;
+                DeleteIODDIsEnabled = _selectedIODD != null && IODDLibraryCollection.Count > 0;
                 NotifyPropertyChanged("SelectedIODD");
             }
         }
@@ -289,7 +289,7 @@ namespace Fieldbus.Configuration.ViewModel
             FileName = string.Empty;
             FileSize = string.Empty;
             SelectedFile = string.Empty;
-            BrowseIsEnabled = IODDLibraryCollection.Count() < 12 ? true : false;
+            BrowseIsEnabled = IODDLibraryCollection.Count() < 12;
             UploadIsEnabled = false;
             LstFileData.Clear();
         }
@@ -348,10 +348,10 @@ namespace Fieldbus.Configuration.ViewModel
                 var iodd = new List<byte>(fileContents);
                 if (iodd != null)
                 {
-                    // This reduces to pos + 5. That skips the three letters of crc and the two
+                    // Adding 5 to pos skips the three letters of crc and the two
                     // characters =" to land on the first digit of the value. For example, "crc" at
                     // offset 100 with a 10-digit value removes bytes 105 to 114.
-                    int crcValueStart = (fileContents.Length - (fileContents.Length - (int)pos)) + 5;
+                    int crcValueStart = (int)pos + 5;
                     iodd.RemoveRange(crcValueStart, crcvalue.Length);
                 }
                 // The stored value is compared as the decimal text of the unsigned CRC, so leading
@@ -518,7 +518,7 @@ namespace Fieldbus.Configuration.ViewModel
         {
             // Stored IDs are numbers and the form holds strings, so they are compared as decimal
             // text. An ID typed with leading zeros would not match.
-            return IODDLibraryCollection.Where(x => x.FileName == FileName || (x.VendorID.ToString() == VendorID && x.DeviceID.ToString() == DeviceID)).Any() ? true : false;
+            return IODDLibraryCollection.Where(x => x.FileName == FileName || (x.VendorID.ToString() == VendorID && x.DeviceID.ToString() == DeviceID)).Any();
         }
         #endregion
 
@@ -832,7 +832,7 @@ namespace Fieldbus.Configuration.ViewModel
                 // Text nodes are trimmed and the file is saved without formatting to IODDfile.xml.
                 // The bytes of that copy are what get uploaded, so the size sent can be less than
                 // the FileSize shown, which is the original file's length.
-                var textNodes = loadedData.Elements().DescendantNodes().OfType<XText>().Select(ele => ele);
+                var textNodes = loadedData.Elements().DescendantNodes().OfType<XText>();
                 foreach (var textNode in textNodes)
                 {
 
@@ -1014,14 +1014,12 @@ namespace Fieldbus.Configuration.ViewModel
                 System.Text.Encoding.ASCII.GetBytes(name).CopyTo(filename, 0);
                 result.AddRange(filename);
 
-                byte[] filesize = new byte[4];
                 // The length field counts Base64 characters, not image bytes. The size parameter
                 // is not written.
-                filesize = BitConverter.GetBytes(base64String.Length);
+                byte[] filesize = BitConverter.GetBytes(base64String.Length);
                 result.AddRange(filesize);
 
-                byte[] loopnumber = new byte[4];
-                loopnumber = BitConverter.GetBytes(ioLinkInstance);
+                byte[] loopnumber = BitConverter.GetBytes(ioLinkInstance);
                 result.AddRange(loopnumber);
 
                 result.AddRange(base64Bytes);
@@ -1061,12 +1059,10 @@ namespace Fieldbus.Configuration.ViewModel
                 System.Text.Encoding.ASCII.GetBytes(name).CopyTo(filename, 0);
                 result.AddRange(filename);
 
-                byte[] filesize = new byte[4];
-                filesize = BitConverter.GetBytes(base64String.Length);
+                byte[] filesize = BitConverter.GetBytes(base64String.Length);
                 result.AddRange(filesize);
 
-                byte[] loopnumber = new byte[4];
-                loopnumber = BitConverter.GetBytes(ioLinkInstance);
+                byte[] loopnumber = BitConverter.GetBytes(ioLinkInstance);
                 result.AddRange(loopnumber);
 
                 result.AddRange(base64Bytes);
@@ -1117,12 +1113,10 @@ namespace Fieldbus.Configuration.ViewModel
                 System.Text.Encoding.ASCII.GetBytes(name).CopyTo(filename, 0);
                 result.AddRange(filename);
 
-                byte[] loopnumber = new byte[4];
-                loopnumber = BitConverter.GetBytes(ioLinkInstance);
+                byte[] loopnumber = BitConverter.GetBytes(ioLinkInstance);
                 result.AddRange(loopnumber);
 
-                byte[] filesize = new byte[4];
-                filesize = BitConverter.GetBytes(size);
+                byte[] filesize = BitConverter.GetBytes(size);
                 result.AddRange(filesize);
 
                 byte[] ioddvendorname = new byte[64];
@@ -1132,13 +1126,11 @@ namespace Fieldbus.Configuration.ViewModel
                 // IDs must be decimal text within Int32 range, or Convert throws and the frame
                 // stays partial.
                 int  deviceId = Convert.ToInt32(IODDdeviceID);
-                byte[] iodddevid = new byte[4];
-                iodddevid = BitConverter.GetBytes(deviceId);
+                byte[] iodddevid = BitConverter.GetBytes(deviceId);
                 result.AddRange(iodddevid);
 
                 int  vendorId = Convert.ToInt32(IODDvendorID);
-                byte[] ioddvendid = new byte[4];
-                ioddvendid = BitConverter.GetBytes(vendorId);
+                byte[] ioddvendid = BitConverter.GetBytes(vendorId);
                 result.AddRange(ioddvendid);
 
                 result.Add(IODDPDInLength);
@@ -1146,13 +1138,12 @@ namespace Fieldbus.Configuration.ViewModel
                 result.Add(IODDPDOutLength);
 
                 byte[] ioddprofrev = new byte[4];
-                // The profile revision is truncated to nothing; text over 4 ASCII bytes, for
+                // The profile revision is not truncated; text over 4 ASCII bytes, for
                 // example "1.1" fits but "1.1.2" throws.
                 System.Text.Encoding.ASCII.GetBytes(IODDProfileRev).CopyTo(ioddprofrev, 0);
                 result.AddRange(ioddprofrev);
 
-                byte[] ioddcycletime = new byte[4];
-                ioddcycletime = BitConverter.GetBytes(IODDCycletime);
+                byte[] ioddcycletime = BitConverter.GetBytes(IODDCycletime);
                 result.AddRange(ioddcycletime);
 
                 byte[] ioddprodid = new byte[64];
