@@ -825,11 +825,11 @@ namespace Fieldbus.Configuration.ViewModel
         #region TimerControls
 
         /// <summary>
-        /// Handles the Tick event of the _periodicUPDateTimer control.
+        /// Handles the Tick event of the _periodicUPdateTimerIOLink control.
         /// </summary>
         /// <param name="sender">The source of the event.</param>
         /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
-        private void _periodicUPDateTimer_Tick(object sender, EventArgs e)
+        private void _periodicUPdateTimerIOLink_Tick(object sender, EventArgs e)
         {
             // A tick that arrives while the worker is still running is dropped, not queued. This
             // means at most one background poll runs at a time.

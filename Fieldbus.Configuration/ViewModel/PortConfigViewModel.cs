@@ -216,7 +216,7 @@ namespace Fieldbus.Configuration.ViewModel
            _worker = new BackgroundWorker();
            _worker.DoWork += _worker_DoWork;
 
-            this._periodicUPdateTimerIOLink.Tick += _periodicUPDateTimer_Tick;
+            this._periodicUPdateTimerIOLink.Tick += _periodicUPdateTimerIOLink_Tick;
             // The TimeSpan arguments are days, hours, minutes, seconds and milliseconds, so the
             // IO-Link poll timer fires every 1500 ms, which is 1.5 seconds. It is a
             // DispatcherTimer, so its Tick runs on the UI thread.
