@@ -44,7 +44,7 @@ namespace Fieldbus.Configuration.Converter
                 {
                     if (ValveFlash == 1)
                     {
-                        return Brushes.Orange; ;
+                        return Brushes.Orange;
                     }
                     else
                     {

@@ -698,7 +698,7 @@ namespace Fieldbus.Configuration.ViewModel
         {
             try
             {
-                if (item.AlarmMode == 1)
+                if (item.AlarmMode == (short)Enums.ENABLEDISABLEMODE.ENABLE)
                 {
                     item.Warning = false;
                     if (item.CycleCountType == (uint)Enums.CYCLECOUNTTYPE.UPCOUNTER || item.CycleCountType == (uint)Enums.CYCLECOUNTTYPE.DOWNCOUNTER)
