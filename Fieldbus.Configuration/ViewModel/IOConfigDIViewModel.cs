@@ -45,7 +45,7 @@ namespace Fieldbus.Configuration.ViewModel
         public IOConfigDIViewModel()
         {
             // Validation starts in the failed state until the bound fields have been validated.
-            Validator.ErrorCount = false;
+            Validator.IsValid = false;
         }
 
         //To check the configModel Popup Control is Opened or not
@@ -314,7 +314,7 @@ namespace Fieldbus.Configuration.ViewModel
         }
 
         /// <summary>
-        /// ErrorCount is true only when all three messages are empty. Each message keeps the result
+        /// IsValid is true only when all three messages are empty. Each message keeps the result
         /// from the last time its property was queried, so a field that has not been re-queried
         /// still counts with its old message.
         /// </summary>
@@ -322,11 +322,11 @@ namespace Fieldbus.Configuration.ViewModel
         {
             if (_descriptionError == "" && _cycleLimitError == "" && _debounceTimeError == "")
             {
-                Validator.ErrorCount = true;
+                Validator.IsValid = true;
             }
             else
             {
-                Validator.ErrorCount = false;
+                Validator.IsValid = false;
             }
         }
 

@@ -38,7 +38,7 @@ namespace Fieldbus.Configuration.ViewModel
         public IOConfigDOViewModel()
         {
             // Validation starts in the failed state until the bound fields have been validated.
-            Validator.ErrorCount = false;
+            Validator.IsValid = false;
         }
 
         //To check the configModel Popup Control is Opened or not
@@ -271,16 +271,16 @@ namespace Fieldbus.Configuration.ViewModel
         {
             try
             {
-                // ErrorCount is true only when both messages are empty. A message that has never
+                // IsValid is true only when both messages are empty. A message that has never
                 // been set is still null and counts as an error.
                 if (_descriptionError == "" && _cycleLimitError == "")
 
                 {
-                    Validator.ErrorCount = true;
+                    Validator.IsValid = true;
                 }
                 else
                 {
-                    Validator.ErrorCount = false;
+                    Validator.IsValid = false;
                 }
             }
             catch (Exception exception)

@@ -882,12 +882,12 @@ namespace Fieldbus.Configuration.ViewModel
         /// </summary>
         private void IOConfigSave()
         {
-            // Saving goes ahead when Validator.ErrorCount is true, or when the IO-Link
+            // Saving goes ahead when Validator.IsValid is true, or when the IO-Link
             // configuration view is shown. The IO-Link view skips the validation check entirely;
             // every other case shows the validation error box and nothing is written.
             try
             {
-                if (Validator.ErrorCount || IOViewContent == IOLinkConfigViewModel)
+                if (Validator.IsValid || IOViewContent == IOLinkConfigViewModel)
                 {
                     // The modified list must be built before WriteModifiedData runs, because that
                     // method decides everything from _ioConfigManager.LstModifiedData.Count.

@@ -156,10 +156,10 @@ namespace Fieldbus.Configuration.ViewModel
         /// </summary>
         public SystemConfigViewModel()
         {
-            // ErrorCount is true only when every validated field is free of errors (see Count).
+            // IsValid is true only when every validated field is free of errors (see Count).
             // Starting at false means Save shows a validation error until the bindings have run
             // validation at least once.
-            Validator.ErrorCount = false;
+            Validator.IsValid = false;
         }
         #endregion Ctor
         #region Properties
@@ -547,7 +547,7 @@ namespace Fieldbus.Configuration.ViewModel
                 // Nothing is sent unless validation has marked all fields valid. The modified list
                 // is cleared first, so only the differences between the current data and the
                 // cached copies are written.
-                if (Validator.ErrorCount)
+                if (Validator.IsValid)
                 {
                     _systemManager.LstModifiedData.Clear();
                     // The action name becomes the topic of the device reply, and Execute routes on
@@ -1029,9 +1029,9 @@ namespace Fieldbus.Configuration.ViewModel
         private void Count()
         {
             if ((_ipAddressError == "" && _subnetMaskError == "" && _blueToothTimerError == "" && _stationNameError == "" && _gatewayError == "" && _dateError == ""))
-                Validator.ErrorCount = true;
+                Validator.IsValid = true;
             else
-                Validator.ErrorCount = false;
+                Validator.IsValid = false;
         }
         private void CallBack()
         {

@@ -77,7 +77,7 @@ namespace Fieldbus.Configuration.ViewModel
         public ValveConfigViewModel()
         {
             _valveConfigManager = new ValveConfigManager();
-            Validator.ErrorCount = false;
+            Validator.IsValid = false;
             ValveDTO.StringReturnEvent += ValveDTO_StringReturnEvent;
         }
 

@@ -32,9 +32,9 @@ namespace Fieldbus.DAL.DTO
         static string _alphaNumeric = @"^[-_/.#$%^*()}{:;+=|!,?~@&<>'"" ]";
        
         /// <summary>
-        /// Bool for error count turning on
+        /// True when the last validation of a page found no error.
         /// </summary>
-        public static bool ErrorCount = false;
+        public static bool IsValid = false;
 
 
         /// <summary>

@@ -15,7 +15,7 @@ namespace Fieldbus.Tests
             Assert.NotEmpty(viewModel[nameof(viewModel.IPAddressUI)]);
             Assert.Empty(viewModel[nameof(viewModel.DefaultGatewayUI)]);
 
-            Assert.False(Validator.ErrorCount);
+            Assert.False(Validator.IsValid);
         }
     }
 }
