@@ -22,14 +22,14 @@ namespace Fieldbus.DAL.DTO
         static string _alphabeticPatternOnly = @"^[a-zA-Z]+$";
 
         /// <summary>
-        /// Gets the alpha pattern expression.
+        /// Gets the letter or special character pattern expression.
         /// </summary>
         static string _specialCharacters = @"^[A-z-_/.#$%^*()}{:;+=|!,?~@&amp<>'"" ]";
 
         /// <summary>
-        /// Gets the alpha pattern expression.
+        /// Gets the non-alphanumeric (special character) pattern expression.
         /// </summary>
-        static string _alphaNumeric = @"^[-_/.#$%^*()}{:;+=|!,?~@&<>'"" ]";
+        static string _nonAlphaNumeric = @"^[-_/.#$%^*()}{:;+=|!,?~@&<>'"" ]";
        
         /// <summary>
         /// True when the last validation of a page found no error.
@@ -48,7 +48,7 @@ namespace Fieldbus.DAL.DTO
         static string _alphaNumericpattern = @"^[a-zA-Z0-9]*$";
 
         /// <summary>
-        /// gets the Special Characters are allowed except _
+        /// gets the station name pattern: lowercase letters, digits, '-' and '.' only
         /// </summary>
         static string _stationNamepattern = @"^[a-z0-9-.]*$";
 
@@ -625,8 +625,8 @@ namespace Fieldbus.DAL.DTO
         public static bool IsStationNameValid(string data)
         {
             // The whole string is matched, and an empty string returns true.
-            Regex _alphaPattern = new Regex(_stationNamepattern);
-            return _alphaPattern.IsMatch(data);
+            Regex _stationNameRegex = new Regex(_stationNamepattern);
+            return _stationNameRegex.IsMatch(data);
         }
 
         /// <summary>
