@@ -21,9 +21,9 @@ namespace Fieldbus.DAL
         /// <param name="noValue"></param>
         /// <param name="xDoc"></param>
         /// <param name="nodeDataType"></param>
-        /// <param name="report"></param>
+        /// <param name="variable"></param>
         /// <param name="bitLength"></param>
-        public void GetParamValueForIndex(out string idName, out string idDesc, out string dataType, out string subIndexAccess, string noValue, XmlDocument xDoc, XmlNodeList nodeDataType, XmlElement report, out string bitLength)
+        public void GetParamValueForIndex(out string idName, out string idDesc, out string dataType, out string subIndexAccess, string noValue, XmlDocument xDoc, XmlNodeList nodeDataType, XmlElement variable, out string bitLength)
         {
             // Out parameters must be set before the try, so a caught exception still returns empty
             // strings.
@@ -36,13 +36,13 @@ namespace Fieldbus.DAL
             {
                 // Every child is visited. A later Name, Description or type attribute overwrites
                 // an earlier one, so the last match wins.
-                for (int indexName = 0; indexName < report.ChildNodes.Count; indexName++)
+                for (int childIndex = 0; childIndex < variable.ChildNodes.Count; childIndex++)
                 {
                     //name
-                    if (report.ChildNodes[indexName].Name == "Name")
+                    if (variable.ChildNodes[childIndex].Name == "Name")
                     {
                         //name
-                        idName = report.ChildNodes[indexName].Attributes["textId"].Value;
+                        idName = variable.ChildNodes[childIndex].Attributes["textId"].Value;
                         // Replaces the textId with its text; if no text is found, the textId
                         // itself is kept.
                         idName = IODDName(idName, xDoc);
@@ -58,33 +58,33 @@ namespace Fieldbus.DAL
                     }
 
                     //datatype
-                    if (report.ChildNodes[indexName].Name == "Datatype")
+                    if (variable.ChildNodes[childIndex].Name == "Datatype")
                     {
                         // Bit length is taken from the first source present: the bitLength
                         // attribute, then a child SimpleDatatype, then fixedLength.
-                        if (report.ChildNodes[indexName].Attributes["bitLength"] != null)
+                        if (variable.ChildNodes[childIndex].Attributes["bitLength"] != null)
                         {
-                            bitLength = report.ChildNodes[indexName].Attributes["bitLength"].Value;
+                            bitLength = variable.ChildNodes[childIndex].Attributes["bitLength"].Value;
                         }
-                        else if (report.ChildNodes[indexName].ChildNodes.Count > 0 && report.ChildNodes[indexName].ChildNodes[0].Name == "SimpleDatatype")
+                        else if (variable.ChildNodes[childIndex].ChildNodes.Count > 0 && variable.ChildNodes[childIndex].ChildNodes[0].Name == "SimpleDatatype")
                         {
-                            if (report.ChildNodes[indexName].ChildNodes[0].Attributes["bitLength"] != null)
+                            if (variable.ChildNodes[childIndex].ChildNodes[0].Attributes["bitLength"] != null)
                             {
-                                bitLength = report.ChildNodes[indexName].ChildNodes[0].Attributes["bitLength"].Value;
+                                bitLength = variable.ChildNodes[childIndex].ChildNodes[0].Attributes["bitLength"].Value;
                             }
                         }
-                        else if (report.ChildNodes[indexName].Attributes["fixedLength"] != null)
+                        else if (variable.ChildNodes[childIndex].Attributes["fixedLength"] != null)
                         {
                             // fixedLength counts bytes, so it is turned into bits; for example,
                             // fixedLength 4 gives "32".
-                            bitLength = Convert.ToInt32(report.ChildNodes[indexName].Attributes["fixedLength"].Value) * 8 + "";
+                            bitLength = Convert.ToInt32(variable.ChildNodes[childIndex].Attributes["fixedLength"].Value) * 8 + "";
                         }
 
                     }
                     //description
-                    if (report.ChildNodes[indexName].Name == "Description")
+                    if (variable.ChildNodes[childIndex].Name == "Description")
                     {
-                        idDesc = report.ChildNodes[indexName].Attributes["textId"].Value;
+                        idDesc = variable.ChildNodes[childIndex].Attributes["textId"].Value;
                         idDesc = IODDName(idDesc, xDoc);
                     }
                     else
@@ -95,19 +95,19 @@ namespace Fieldbus.DAL
                         }
                     }
                     //attributes
-                    if (report.ChildNodes[indexName].Attributes != null)
+                    if (variable.ChildNodes[childIndex].Attributes != null)
                     {
 
                         // An explicit xsi:type wins. A datatypeId is instead resolved through
                         // nodeDataType to that entry's xsi:type.
-                        if (report.ChildNodes[indexName].Attributes["xsi:type"] != null)
+                        if (variable.ChildNodes[childIndex].Attributes["xsi:type"] != null)
                         {
-                            dataType = report.ChildNodes[indexName].Attributes["xsi:type"].Value;
+                            dataType = variable.ChildNodes[childIndex].Attributes["xsi:type"].Value;
 
                         }
-                        else if (report.ChildNodes[indexName].Attributes["datatypeId"] != null)
+                        else if (variable.ChildNodes[childIndex].Attributes["datatypeId"] != null)
                         {
-                            dataType = report.ChildNodes[indexName].Attributes["datatypeId"].Value;
+                            dataType = variable.ChildNodes[childIndex].Attributes["datatypeId"].Value;
                             // If no entry has this id, the raw datatypeId is kept as the data
                             // type.
                             foreach (XmlElement xNode in nodeDataType)
@@ -120,9 +120,9 @@ namespace Fieldbus.DAL
                         }
                         // An explicit attribute always wins. Otherwise noValue is set, unless the
                         // value is already "false"; a false seen on an earlier child is kept.
-                        if (report.ChildNodes[indexName].Attributes["subindexAccessSupported"] != null)
+                        if (variable.ChildNodes[childIndex].Attributes["subindexAccessSupported"] != null)
                         {
-                            subIndexAccess = report.ChildNodes[indexName].Attributes["subindexAccessSupported"].Value;
+                            subIndexAccess = variable.ChildNodes[childIndex].Attributes["subindexAccessSupported"].Value;
                         }
                         else
                         {
@@ -162,11 +162,11 @@ namespace Fieldbus.DAL
         /// <param name="dataType"></param>
         /// <param name="noValue"></param>
         /// <param name="xDoc"></param>
-        /// <param name="report"></param>
+        /// <param name="variable"></param>
         /// <param name="index"></param>
         /// <param name="subIndex"></param>
         /// <param name="bitLength"></param>
-        public void GetParamValueForSubIndex(out string idName, out string idDesc, out string dataType, string noValue, XmlDocument xDoc, XmlElement report, int index, int subIndex, out string bitLength)
+        public void GetParamValueForSubIndex(out string idName, out string idDesc, out string dataType, string noValue, XmlDocument xDoc, XmlElement variable, int index, int subIndex, out string bitLength)
         {
             idName = string.Empty;
             idDesc = string.Empty;
@@ -174,18 +174,18 @@ namespace Fieldbus.DAL
             bitLength = string.Empty;
             try
             {
-                // Works on report.ChildNodes[index].ChildNodes[subIndex]. Either index out of
+                // Works on variable.ChildNodes[index].ChildNodes[subIndex]. Either index out of
                 // range raises an exception, which is logged, and the outputs stay empty.
-                for (int indexName = 0; indexName < report.ChildNodes[index].ChildNodes[subIndex].ChildNodes.Count; indexName++)
+                for (int childIndex = 0; childIndex < variable.ChildNodes[index].ChildNodes[subIndex].ChildNodes.Count; childIndex++)
                 {
                     //name
-                    if (report.ChildNodes[index].ChildNodes[subIndex].ChildNodes[indexName].Name == "Name")
+                    if (variable.ChildNodes[index].ChildNodes[subIndex].ChildNodes[childIndex].Name == "Name")
                     {
                         // A Name with no textId leaves idName as it was. A noValue set by an
                         // earlier sibling stays.
-                        if (report.ChildNodes[index].ChildNodes[subIndex].ChildNodes[indexName].Attributes["textId"] != null)
+                        if (variable.ChildNodes[index].ChildNodes[subIndex].ChildNodes[childIndex].Attributes["textId"] != null)
                         {
-                            idName = report.ChildNodes[index].ChildNodes[subIndex].ChildNodes[indexName].Attributes["textId"].Value;
+                            idName = variable.ChildNodes[index].ChildNodes[subIndex].ChildNodes[childIndex].Attributes["textId"].Value;
                             idName = IODDName(idName, xDoc);
                         }
                     }
@@ -196,11 +196,11 @@ namespace Fieldbus.DAL
                             idName = noValue;
                         }
                     }
-                    if (report.ChildNodes[index].ChildNodes[subIndex].ChildNodes[indexName].Name == "SimpleDatatype")
+                    if (variable.ChildNodes[index].ChildNodes[subIndex].ChildNodes[childIndex].Name == "SimpleDatatype")
                     {
-                        if (report.ChildNodes[index].ChildNodes[subIndex].ChildNodes[indexName].Attributes["bitLength"] != null)
+                        if (variable.ChildNodes[index].ChildNodes[subIndex].ChildNodes[childIndex].Attributes["bitLength"] != null)
                         {
-                            bitLength = report.ChildNodes[index].ChildNodes[subIndex].ChildNodes[indexName].Attributes["bitLength"].Value;
+                            bitLength = variable.ChildNodes[index].ChildNodes[subIndex].ChildNodes[childIndex].Attributes["bitLength"].Value;
                         }
                     }
                     //datatype
@@ -210,11 +210,11 @@ namespace Fieldbus.DAL
                         nodeDataTypeCollection = xDoc.GetElementsByTagName("Datatype");
                     }
 
-                    if (report.ChildNodes[index].ChildNodes[subIndex].ChildNodes[indexName].Name == "DatatypeRef")
+                    if (variable.ChildNodes[index].ChildNodes[subIndex].ChildNodes[childIndex].Name == "DatatypeRef")
                     {
-                        if (report.ChildNodes[index].ChildNodes[subIndex].ChildNodes[indexName].Attributes["datatypeId"] != null)
+                        if (variable.ChildNodes[index].ChildNodes[subIndex].ChildNodes[childIndex].Attributes["datatypeId"] != null)
                         {
-                            string dataTypeIdValue = report.ChildNodes[index].ChildNodes[subIndex].ChildNodes[indexName].Attributes["datatypeId"].Value;
+                            string dataTypeIdValue = variable.ChildNodes[index].ChildNodes[subIndex].ChildNodes[childIndex].Attributes["datatypeId"].Value;
                             foreach (XmlElement xNode in nodeDataTypeCollection)
                             {
                                 if (xNode.GetAttribute("id") == dataTypeIdValue)
@@ -241,11 +241,11 @@ namespace Fieldbus.DAL
                     }
 
                     //description
-                    if (report.ChildNodes[index].ChildNodes[subIndex].ChildNodes[indexName].Name == "Description")
+                    if (variable.ChildNodes[index].ChildNodes[subIndex].ChildNodes[childIndex].Name == "Description")
                     {
-                        if (report.ChildNodes[index].ChildNodes[subIndex].ChildNodes[indexName].Attributes["textId"] != null)
+                        if (variable.ChildNodes[index].ChildNodes[subIndex].ChildNodes[childIndex].Attributes["textId"] != null)
                         {
-                            idDesc = report.ChildNodes[index].ChildNodes[subIndex].ChildNodes[indexName].Attributes["textId"].Value;
+                            idDesc = variable.ChildNodes[index].ChildNodes[subIndex].ChildNodes[childIndex].Attributes["textId"].Value;
                             idDesc = IODDName(idDesc, xDoc);
                         }
                     }
@@ -258,11 +258,11 @@ namespace Fieldbus.DAL
                     }
                     // Any xsi:type on the child overrides a dataType resolved through DatatypeRef
                     // earlier in the same pass.
-                    if (report.ChildNodes[index].ChildNodes[subIndex].ChildNodes[indexName].Attributes != null)
+                    if (variable.ChildNodes[index].ChildNodes[subIndex].ChildNodes[childIndex].Attributes != null)
                     {
-                        if (report.ChildNodes[index].ChildNodes[subIndex].ChildNodes[indexName].Attributes["xsi:type"] != null)
+                        if (variable.ChildNodes[index].ChildNodes[subIndex].ChildNodes[childIndex].Attributes["xsi:type"] != null)
                         {
-                            dataType = report.ChildNodes[index].ChildNodes[subIndex].ChildNodes[indexName].Attributes["xsi:type"].Value;
+                            dataType = variable.ChildNodes[index].ChildNodes[subIndex].ChildNodes[childIndex].Attributes["xsi:type"].Value;
                         }
 
                     }
@@ -290,25 +290,25 @@ namespace Fieldbus.DAL
         /// <param name="noValue"></param>
         /// <param name="xDoc"></param>
         /// <param name="nodeDataType"></param>
-        /// <param name="report1"></param>
+        /// <param name="report"></param>
         /// <param name="subIndex"></param>
-        public void GetParamValueForSubIndexWithRef(out string idName, out string idDesc, out string dataType, string noValue, XmlDocument xDoc, XmlNodeList nodeDataType, XmlElement report1, int subIndex)
+        public void GetParamValueForSubIndexWithRef(out string idName, out string idDesc, out string dataType, string noValue, XmlDocument xDoc, XmlNodeList nodeDataType, XmlElement report, int subIndex)
         {
             idName = string.Empty;
             idDesc = string.Empty;
             dataType = string.Empty;
             try
             {
-                // Reads only report1.ChildNodes[subIndex]. Unlike the other methods, there is no
+                // Reads only report.ChildNodes[subIndex]. Unlike the other methods, there is no
                 // bitLength output here.
-                for (int indexName = 0; indexName < report1.ChildNodes[subIndex].ChildNodes.Count; indexName++)
+                for (int childIndex = 0; childIndex < report.ChildNodes[subIndex].ChildNodes.Count; childIndex++)
                 {
                     //name
-                    if (report1.ChildNodes[subIndex].ChildNodes[indexName].Name == "Name")
+                    if (report.ChildNodes[subIndex].ChildNodes[childIndex].Name == "Name")
                     {
-                        if (report1.ChildNodes[subIndex].ChildNodes[indexName].Attributes["textId"] != null)
+                        if (report.ChildNodes[subIndex].ChildNodes[childIndex].Attributes["textId"] != null)
                         {
-                            idName = report1.ChildNodes[subIndex].ChildNodes[indexName].Attributes["textId"].Value;
+                            idName = report.ChildNodes[subIndex].ChildNodes[childIndex].Attributes["textId"].Value;
                             idName = IODDName(idName, xDoc);
                         }
                     }
@@ -321,12 +321,12 @@ namespace Fieldbus.DAL
                     }
 
                     //description
-                    if (report1.ChildNodes[subIndex].ChildNodes[indexName].Name == "Description")
+                    if (report.ChildNodes[subIndex].ChildNodes[childIndex].Name == "Description")
                     {
                         //Attributes
-                        if (report1.ChildNodes[subIndex].ChildNodes[indexName].Attributes["textId"] != null)
+                        if (report.ChildNodes[subIndex].ChildNodes[childIndex].Attributes["textId"] != null)
                         {
-                            idDesc = report1.ChildNodes[subIndex].ChildNodes[indexName].Attributes["textId"].Value;
+                            idDesc = report.ChildNodes[subIndex].ChildNodes[childIndex].Attributes["textId"].Value;
                             idDesc = IODDName(idDesc, xDoc);
                         }
                     }
@@ -338,13 +338,13 @@ namespace Fieldbus.DAL
                         }
                     }
                     //datatypeid
-                    if (report1.ChildNodes[subIndex].ChildNodes[indexName].Attributes != null)
+                    if (report.ChildNodes[subIndex].ChildNodes[childIndex].Attributes != null)
                     {
                         // The datatypeId is replaced by the xsi:type of the matching nodeDataType
                         // entry. If none matches, the id stays.
-                        if (report1.ChildNodes[subIndex].ChildNodes[indexName].Attributes["datatypeId"] != null)
+                        if (report.ChildNodes[subIndex].ChildNodes[childIndex].Attributes["datatypeId"] != null)
                         {
-                            dataType = report1.ChildNodes[subIndex].ChildNodes[indexName].Attributes["datatypeId"].Value;
+                            dataType = report.ChildNodes[subIndex].ChildNodes[childIndex].Attributes["datatypeId"].Value;
                             foreach (XmlElement xNode in nodeDataType)
                             {
                                 if (xNode.GetAttribute("id") == dataType)
@@ -517,21 +517,21 @@ namespace Fieldbus.DAL
         /// <param name="dataTypeRef"></param>
         /// <param name="xDoc"></param>
         /// <param name="nodeDataTypeCollection"></param>
-        /// <param name="report1"></param>
+        /// <param name="report"></param>
         /// <param name="p"></param>
         /// <param name="q"></param>
         /// <param name="r"></param>
-        public void GetParsedPDDataWithRef(ref string PDINName, string noValue, ref string dataType, ref string bitLength, ref string bitOffset, ref string dataTypeRef, XmlDocument xDoc, XmlNodeList nodeDataTypeCollection, XmlElement report1, int p, int q, int r)
+        public void GetParsedPDDataWithRef(ref string PDINName, string noValue, ref string dataType, ref string bitLength, ref string bitOffset, ref string dataTypeRef, XmlDocument xDoc, XmlNodeList nodeDataTypeCollection, XmlElement report, int p, int q, int r)
         {
             try
             {
                 //name
-                if (report1.ChildNodes[p].ChildNodes[q].ChildNodes[r].Name == "Name")
+                if (report.ChildNodes[p].ChildNodes[q].ChildNodes[r].Name == "Name")
                 {
                     //Attributes
-                    if (report1.ChildNodes[p].ChildNodes[q].ChildNodes[r].Attributes["textId"] != null)
+                    if (report.ChildNodes[p].ChildNodes[q].ChildNodes[r].Attributes["textId"] != null)
                     {
-                        PDINName = report1.ChildNodes[p].ChildNodes[q].ChildNodes[r].Attributes["textId"].Value;
+                        PDINName = report.ChildNodes[p].ChildNodes[q].ChildNodes[r].Attributes["textId"].Value;
                         PDINName = IODDName(PDINName, xDoc);
                     }
                 }
@@ -543,14 +543,14 @@ namespace Fieldbus.DAL
                     }
                 }
                 //datatyperef
-                if (report1.ChildNodes[p].ChildNodes[q].ChildNodes[r].Name == "DatatypeRef")
+                if (report.ChildNodes[p].ChildNodes[q].ChildNodes[r].Name == "DatatypeRef")
                 {
                     //Attributes
-                    if (report1.ChildNodes[p].ChildNodes[q].ChildNodes[r].Attributes != null)
+                    if (report.ChildNodes[p].ChildNodes[q].ChildNodes[r].Attributes != null)
                     {
-                        if (report1.ChildNodes[p].ChildNodes[q].ChildNodes[r].Attributes["datatypeId"] != null)
+                        if (report.ChildNodes[p].ChildNodes[q].ChildNodes[r].Attributes["datatypeId"] != null)
                         {
-                            dataTypeRef = report1.ChildNodes[p].ChildNodes[q].ChildNodes[r].Attributes["datatypeId"].Value;
+                            dataTypeRef = report.ChildNodes[p].ChildNodes[q].ChildNodes[r].Attributes["datatypeId"].Value;
                             // Each entry of every data type collection is compared by its id,
                             // and the matching entry gives bitLength and xsi:type.
                             foreach (XmlElement xNode in nodeDataTypeCollection)
