@@ -96,57 +96,56 @@ namespace Fieldbus.Configuration.ViewModel
 
         }
 
-        [STAThread]
         private void CommunicationSettingsViewModel_UpdateScanResponseEvent(object sender, ScanResponseEventArgs e)
         {
             List<byte[]> listAdvData = new List<byte[]>();
-            byte[] labelAdvData = new byte[0];
+            byte[] advDataBlock = new byte[0];
             int lenAdvData = 0;
-            int tmpIndex = 0;
+            int blockStart = 0;
             for (int i = 0; i < e.data.Length; i++)
             {
                 if (lenAdvData == 0)
                 {
                     lenAdvData = e.data[i];
-                    labelAdvData = new byte[e.data[i]];
-                    tmpIndex = i + 1;
+                    advDataBlock = new byte[e.data[i]];
+                    blockStart = i + 1;
                 }
                 else
                 {
-                    labelAdvData[i - tmpIndex] = e.data[i];
+                    advDataBlock[i - blockStart] = e.data[i];
                     lenAdvData--;
 
                     if (lenAdvData == 0)
                     {
-                        if (labelAdvData[0] == 0x02 || labelAdvData[0] == 0x03)
+                        if (advDataBlock[0] == 0x02 || advDataBlock[0] == 0x03)
                         {
-                            listAdvData.Add(labelAdvData.Skip(1).Take(2).Reverse().ToArray());
+                            listAdvData.Add(advDataBlock.Skip(1).Take(2).Reverse().ToArray());
                         }
-                        else if (labelAdvData[0] == 0x04 || labelAdvData[0] == 0x05)
+                        else if (advDataBlock[0] == 0x04 || advDataBlock[0] == 0x05)
                         {
-                            listAdvData.Add(labelAdvData.Skip(1).Take(4).Reverse().ToArray());
+                            listAdvData.Add(advDataBlock.Skip(1).Take(4).Reverse().ToArray());
                         }
 
                         //128Bit UUID = 06 - 07
-                        if (labelAdvData[0] == 0x06 || labelAdvData[0] == 0x07)
+                        if (advDataBlock[0] == 0x06 || advDataBlock[0] == 0x07)
                         {
-                            if (labelAdvData.Skip(1).Take(16).Reverse().ToArray().SequenceEqual(new byte[] { 0x6E, 0x40, 0x00, 0x01, 0xB5, 0xA3, 0xF3,
+                            if (advDataBlock.Skip(1).Take(16).Reverse().ToArray().SequenceEqual(new byte[] { 0x6E, 0x40, 0x00, 0x01, 0xB5, 0xA3, 0xF3,
                                 0x93, 0xE0, 0xA9, 0xE5, 0x0E, 0x24, 0xDC, 0xCA, 0x9E}))
                             {
-                                int lenDevName = e.data[0];
-                                int lenManData = 1 + lenDevName;
-                                if (lenManData >= e.data.Length)
+                                int lenFirstBlock = e.data[0];
+                                int secondBlockIndex = 1 + lenFirstBlock;
+                                if (secondBlockIndex >= e.data.Length)
                                 {
                                     continue;
                                 }
-                                int lenAdvertiseData = e.data[lenManData];
-                                byte[] tmpData = e.data.Skip(1 + lenManData + lenAdvertiseData).ToArray();
-                                if (tmpData.Length < 2)
+                                int lenSecondBlock = e.data[secondBlockIndex];
+                                byte[] thirdBlockData = e.data.Skip(1 + secondBlockIndex + lenSecondBlock).ToArray();
+                                if (thirdBlockData.Length < 2)
                                 {
                                     continue;
                                 }
-                                int tmpLenDevName = tmpData[1];
-                                byte[] bytDeviceName = tmpData.Skip(2).Take(tmpLenDevName).ToArray();
+                                int lenDevName = thirdBlockData[1];
+                                byte[] bytDeviceName = thirdBlockData.Skip(2).Take(lenDevName).ToArray();
                                 String strDeviceName = Encoding.UTF8.GetString(bytDeviceName, 0, bytDeviceName.Length);
 
 
