@@ -401,16 +401,16 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 // Only a request value of 1 asks for confirmation. If the user declines, the
                 // request is set back to 0 so that no reset is sent.
-                if (CycleCountReset_UI == 1)
+                if (CycleCountReset_UI == (short)Enums.ENABLEDISABLEMODE.ENABLE)
                 {
                     if (
                         CustomMessageBox.Show("",
                             LanguageHandlerService.GetValue("wng_Msg_Valve_CycleCountType"),
                             MessageBoxButton.YesNo, CustomMessageBox.MessageBoxImage.Question, CustomMessageBox.MessageBoxAlignment.Center,
                             LanguageHandlerService.GetValue("wng_Msg_Force")) == MessageBoxResult.Yes)
-                        DigitalInputData.ResetCycleCount = 1;
+                        DigitalInputData.ResetCycleCount = (short)Enums.ENABLEDISABLEMODE.ENABLE;
                     else
-                        DigitalInputData.ResetCycleCount = 0;
+                        DigitalInputData.ResetCycleCount = (short)Enums.ENABLEDISABLEMODE.DISABLE;
                 }
             }
             catch (Exception exception)

@@ -363,16 +363,16 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 // Only a request value of 1 opens the confirmation. Declining sets it back to 0 so
                 // that no reset is sent.
-                if (CycleCountReset_UI == 1)
+                if (CycleCountReset_UI == (short)Enums.ENABLEDISABLEMODE.ENABLE)
                 {
                     if (
                         CustomMessageBox.Show("",
                             LanguageHandlerService.GetValue("wng_Msg_Valve_CycleCountType"),
                             MessageBoxButton.YesNo, CustomMessageBox.MessageBoxImage.Question, CustomMessageBox.MessageBoxAlignment.Center,
                             LanguageHandlerService.GetValue("wng_Msg_Force")) == MessageBoxResult.Yes)
-                        DigitalOutputData.ResetCycleCount = 1;
+                        DigitalOutputData.ResetCycleCount = (short)Enums.ENABLEDISABLEMODE.ENABLE;
                     else
-                        DigitalOutputData.ResetCycleCount = 0;
+                        DigitalOutputData.ResetCycleCount = (short)Enums.ENABLEDISABLEMODE.DISABLE;
                 }
             }
             catch (Exception exception)

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Fieldbus.Configuration.View.CommonControls;
 using Fieldbus.Configuration.ViewModel;
+using Fieldbus.DAL.Constants;
 using Fieldbus.DAL.DTO;
 using Fieldbus.LogUtility;
 using NLog;
@@ -103,21 +104,21 @@ namespace Fieldbus.Configuration.View.UserControls
                 {
                     // The dialog only appears when the flag is already 1. Answering No clears it
                     // back to 0.
-                    if (_valveConfigViewModel.FirstGridValveDataList[firstGridIndex].ResetCycleCount == 1)
+                    if (_valveConfigViewModel.FirstGridValveDataList[firstGridIndex].ResetCycleCount == (short)Enums.ENABLEDISABLEMODE.ENABLE)
                     {
                         if (CustomMessageBox.Show("", LanguageResource.LanguageHandlerService.GetValue("wng_Msg_Valve_CycleCountType"),
                                 MessageBoxButton.YesNo, CustomMessageBox.MessageBoxImage.Question,
                                 CustomMessageBox.MessageBoxAlignment.Center,
                                 LanguageResource.LanguageHandlerService.GetValue("wng_Msg_Force")) ==
                             MessageBoxResult.Yes)
-                            _valveConfigViewModel.FirstGridValveDataList[firstGridIndex].ResetCycleCount = 1;
+                            _valveConfigViewModel.FirstGridValveDataList[firstGridIndex].ResetCycleCount = (short)Enums.ENABLEDISABLEMODE.ENABLE;
                         else
-                            _valveConfigViewModel.FirstGridValveDataList[firstGridIndex].ResetCycleCount = 0;
+                            _valveConfigViewModel.FirstGridValveDataList[firstGridIndex].ResetCycleCount = (short)Enums.ENABLEDISABLEMODE.DISABLE;
                     }
                 }
                 else
                 {
-                    if (_valveConfigViewModel.SecondGridValveDataList[secondGridIndex].ResetCycleCount == 1)
+                    if (_valveConfigViewModel.SecondGridValveDataList[secondGridIndex].ResetCycleCount == (short)Enums.ENABLEDISABLEMODE.ENABLE)
                     {
                         if (
                             CustomMessageBox.Show("", LanguageResource.LanguageHandlerService.GetValue("wng_Msg_Valve_CycleCountType"),
@@ -125,9 +126,9 @@ namespace Fieldbus.Configuration.View.UserControls
                                 CustomMessageBox.MessageBoxAlignment.Center,
                                 LanguageResource.LanguageHandlerService.GetValue("wng_Msg_Force")) ==
                             MessageBoxResult.Yes)
-                            _valveConfigViewModel.SecondGridValveDataList[secondGridIndex].ResetCycleCount = 1;
+                            _valveConfigViewModel.SecondGridValveDataList[secondGridIndex].ResetCycleCount = (short)Enums.ENABLEDISABLEMODE.ENABLE;
                         else
-                            _valveConfigViewModel.SecondGridValveDataList[secondGridIndex].ResetCycleCount = 0;
+                            _valveConfigViewModel.SecondGridValveDataList[secondGridIndex].ResetCycleCount = (short)Enums.ENABLEDISABLEMODE.DISABLE;
                     }
                 }
             }
