@@ -80,16 +80,16 @@ namespace Fieldbus.Configuration.View.CommonControls
         private static void AddressChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs e)
         {
             var ipAddressUserControl = dependencyObject as IPAddressUserControl;
-            var val = e.NewValue as string;
+            var address = e.NewValue as string;
             try
             {
-                if (val != null && ipAddressUserControl != null)
+                if (address != null && ipAddressUserControl != null)
                 {
                     var ipAddress = new int[4];
                     var i = 0;
-                    foreach (var s in val.Split('.'))
+                    foreach (var part in address.Split('.'))
                     {
-                        ipAddressUserControl._segments[i].Text = s;
+                        ipAddressUserControl._segments[i].Text = part;
                         ipAddress[i] = int.Parse(ipAddressUserControl._segments[i].Text);
                         i++;
                     }

@@ -56,16 +56,16 @@ namespace Fieldbus.Configuration.View.CommonControls
         private static void AddressChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs e)
         {
             var subnetGatewayControl = dependencyObject as SubnetGatewayControl;
-            var val = e.NewValue as string;
+            var address = e.NewValue as string;
             try
             {
-                if (val != null && subnetGatewayControl != null)
+                if (address != null && subnetGatewayControl != null)
                 {
                     var ipAddress = new int[4];
                     var i = 0;
-                    foreach (var s in val.Split('.'))
+                    foreach (var part in address.Split('.'))
                     {
-                        subnetGatewayControl._segments[i].Text = s;
+                        subnetGatewayControl._segments[i].Text = part;
                         ipAddress[i] = int.Parse(subnetGatewayControl._segments[i].Text);
                         i++;
                     }

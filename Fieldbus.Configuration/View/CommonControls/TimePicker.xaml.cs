@@ -65,14 +65,14 @@ namespace Fieldbus.Configuration.View.CommonControls
         private static void TimeChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs e)
         {
             var timeControl = dependencyObject as TimePicker;
-            var val = e.NewValue as string;
-            var splitDetail = new[] {':', ' '};
-            if (val != null && timeControl != null)
+            var time = e.NewValue as string;
+            var separators = new[] {':', ' '};
+            if (time != null && timeControl != null)
             {
                 var i = 0;
-                foreach (var s in val.Split(splitDetail))
+                foreach (var part in time.Split(separators))
                 {
-                    timeControl._segments[i].Text = s;
+                    timeControl._segments[i].Text = part;
                     i++;
                 }
             }
