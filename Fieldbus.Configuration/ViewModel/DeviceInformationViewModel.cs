@@ -380,7 +380,7 @@ namespace Fieldbus.Configuration.ViewModel
               .Select(x => x.ConfigData).ToList();
 
             // First() throws InvalidOperationException when no SystemDTO payload exists.
-            this.SystemData = systemData.Cast<SystemDTO>().ToList().First();
+            this.SystemData = systemData.Cast<SystemDTO>().First();
             // This is set after SystemData because the setter calls AssignBytesData on the new
             // data. Setting it to 0 refreshes the byte values even when the index is already 0.
             this.ProtocalSelectedIndex = 0;
