@@ -175,14 +175,14 @@ namespace Fieldbus.Configuration.ViewModel
                 {
                     // First throws when no payload has ObjCode 8. That is caught below, and then
                     // PortCallBack and PortSaveCompletedMethod are skipped.
-                    var res = args.LstAckPayload.First(x => x.ObjCode == (int)Enums.ConfigurationObject.IOCONFIG);
-                    if (res.AckOrNack == (int)Enums.ACKNACK.ACK)
+                    var frame = args.LstAckPayload.First(x => x.ObjCode == (int)Enums.ConfigurationObject.IOCONFIG);
+                    if (frame.AckOrNack == (int)Enums.ACKNACK.ACK)
                     {
                         StatusViewModel.SaveStatusAck();
                     }
                     else
                     {
-                        StatusViewModel.SaveStatusNack(res);
+                        StatusViewModel.SaveStatusNack(frame);
                         MasterViewViewModel.Instance.StopSessionActiveTimer();
                         SerialComManager.Instance.ActionName = LanguageHandlerService.GetValue("Action_PortConfig");
                         _masterManager.ReadPortConfigData();

@@ -256,18 +256,18 @@ namespace Fieldbus.Configuration.ViewModel
 
 
         /// <summary>
-        /// Class Invoked When the Force Button is Clicked for a Instance in DO
+        /// Invoked When the Force Button is Clicked for a Instance in DO
         /// </summary>
-        /// <param name="obj"></param>
-        private void DoForceClick(object obj)
+        /// <param name="param"></param>
+        private void DoForceClick(object param)
         {
             try
             {
-                if (obj != null)
+                if (param != null)
                 {
                     // The command parameter is a string list where index 0 is the DO instance
                     // number and index 1 is the forced field name.
-                    var strParam = (List<string>)obj;
+                    var strParam = (List<string>)param;
                     var instance = Convert.ToUInt16(strParam[0]);
 
                     int forceValue;

@@ -33,11 +33,11 @@ namespace Fieldbus.Configuration.ViewModel
                 IsDataModified();
                 if (_ioConfigManager.LstModifiedData.Count > 0)
                 {
-                    MessageBoxResult res = CustomMessageBox.Show(
+                    MessageBoxResult result = CustomMessageBox.Show(
                     LanguageHandlerService.GetValue("msg_CancelConfirmation"), MessageBoxButton.YesNo,
                     CustomMessageBox.MessageBoxImage.Warning);
 
-                    if (res == MessageBoxResult.Yes)
+                    if (result == MessageBoxResult.Yes)
                     {
                         if (IOViewContent is IOConfigDOViewModel)
                         {

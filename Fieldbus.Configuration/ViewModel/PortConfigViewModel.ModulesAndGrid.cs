@@ -207,9 +207,9 @@ namespace Fieldbus.Configuration.ViewModel
                 // The port letter and number are joined into an enum name, for example "B" and 3
                 // give "B3", which parses to Port.B3. A name that is not a Port member makes
                 // Enum.Parse throw, and the handler then only logs.
-                string strGetPort = e.Port + e.PortNum.ToString();
+                string strPort = e.Port + e.PortNum.ToString();
 
-                Port result = (Port)Enum.Parse(typeof(Port), strGetPort);
+                Port port = (Port)Enum.Parse(typeof(Port), strPort);
 
                 short pinValue = 0;
                 // The chosen mode arrives as display text, so it is compared with the localized
@@ -229,11 +229,11 @@ namespace Fieldbus.Configuration.ViewModel
                 }
                 // Only A1 to A4 and B1 to B4 are routed to the value-change methods, because each
                 // module has four ports with one A pin and one B pin.
-                if (result == Port.A1 || result == Port.A2 || result == Port.A3 || result == Port.A4)
+                if (port == Port.A1 || port == Port.A2 || port == Port.A3 || port == Port.A4)
                 {
                     ValueChange2A(e.ModuleLocation, e.PortNum, e.PortValue);
                 }
-                if (result == Port.B1 || result == Port.B2 || result == Port.B3 || result == Port.B4)
+                if (port == Port.B1 || port == Port.B2 || port == Port.B3 || port == Port.B4)
                 {
                     ValueChange4B(e.ModuleLocation, e.PortNum, e.PortValue);
                 }
@@ -248,13 +248,13 @@ namespace Fieldbus.Configuration.ViewModel
 
                 {
                     case 1:
-                        Module1BlinkData(result, pinValue, strGetPort);
+                        Module1BlinkData(port, pinValue, strPort);
                         break;
                     case 2:
-                        Module2BlinkData(result, pinValue, strGetPort);
+                        Module2BlinkData(port, pinValue, strPort);
                         break;
                     case 3:
-                        Module3BlinkData(result, pinValue, strGetPort);
+                        Module3BlinkData(port, pinValue, strPort);
                         break;
                 }
 
