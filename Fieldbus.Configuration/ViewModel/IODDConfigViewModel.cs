@@ -327,8 +327,7 @@ namespace Fieldbus.Configuration.ViewModel
 
                         if (attr.Name == "crc")
                         {
-                            if (attr.Name != null)
-                                crcvalue = attr.Value;
+                            crcvalue = attr.Value;
 
                         }
 
@@ -346,14 +345,11 @@ namespace Fieldbus.Configuration.ViewModel
                 }
 
                 var iodd = new List<byte>(fileContents);
-                if (iodd != null)
-                {
-                    // Adding 5 to pos skips the three letters of crc and the two
-                    // characters =" to land on the first digit of the value. For example, "crc" at
-                    // offset 100 with a 10-digit value removes bytes 105 to 114.
-                    int crcValueStart = (int)pos + 5;
-                    iodd.RemoveRange(crcValueStart, crcvalue.Length);
-                }
+                // Adding 5 to pos skips the three letters of crc and the two
+                // characters =" to land on the first digit of the value. For example, "crc" at
+                // offset 100 with a 10-digit value removes bytes 105 to 114.
+                int crcValueStart = (int)pos + 5;
+                iodd.RemoveRange(crcValueStart, crcvalue.Length);
                 // The stored value is compared as the decimal text of the unsigned CRC, so leading
                 // zeros or hex in the attribute never match.
                 uint crc = Crc32.Get(iodd);
@@ -956,13 +952,13 @@ namespace Fieldbus.Configuration.ViewModel
                     }
                 }
 
-                foreach (XmlElement eleph in physicalLayer)
+                foreach (XmlElement layer in physicalLayer)
                 {
-                    MinCycleTime = Convert.ToInt32(eleph.GetAttribute("minCycleTime"));
+                    MinCycleTime = Convert.ToInt32(layer.GetAttribute("minCycleTime"));
                 }
-                foreach (XmlElement elepr in profileRevision)
+                foreach (XmlElement revision in profileRevision)
                 {
-                    profileRev = elepr.InnerText;
+                    profileRev = revision.InnerText;
                 }
                 LstFileData = GenerateIODDFileHeader(FileName, fileContents.Length, fileContents, PortConfigViewModel.IOLinkInstance, VendorName, DeviceID, VendorID, pdinlength, pdoutlength, profileRev, MinCycleTime, productId, devname);
 
