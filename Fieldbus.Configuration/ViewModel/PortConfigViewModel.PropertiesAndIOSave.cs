@@ -784,7 +784,7 @@ namespace Fieldbus.Configuration.ViewModel
         }
         #endregion
 
-        #region Module2 Channel LED Status
+        #region Page State
 
         /// <summary>
         /// The page starts active. SendModifiedData sets it to false while a write is in progress.
@@ -796,7 +796,7 @@ namespace Fieldbus.Configuration.ViewModel
             set { _isPageActive = value; NotifyPropertyChanged("IsPageActive"); }
         }
 
-        #endregion Module2 Channel LED Status
+        #endregion Page State
 
         #endregion Properties
 

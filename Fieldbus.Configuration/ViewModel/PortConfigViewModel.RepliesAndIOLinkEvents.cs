@@ -45,8 +45,8 @@ namespace Fieldbus.Configuration.ViewModel
                     // A module error or configuration mismatch shows the modules without
                     // channel data.
                     var system = SerialComManager.Instance.LstObjPayload.Select(x => x.ConfigData).OfType<SystemDTO>().FirstOrDefault();
-                    if (system != null && (system.ModuleStatus == Convert.ToInt32(Enums.MODELSPECSTATUS.MODULE_ERROR) ||
-                        system.ModuleStatus == Convert.ToInt32(Enums.MODELSPECSTATUS.MODESPEC_ERROR)))
+                    if (system != null && (system.ModuleStatus == (int)Enums.MODELSPECSTATUS.MODULE_ERROR ||
+                        system.ModuleStatus == (int)Enums.MODELSPECSTATUS.MODESPEC_ERROR))
                     {
                         LoadModuleList();
                         AssignErrorData();
