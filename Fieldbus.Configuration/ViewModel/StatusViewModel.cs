@@ -502,9 +502,9 @@ namespace Fieldbus.Configuration.ViewModel
                 auxsupply = LanguageHandlerService.GetValue("msg_AuxLEDDescNoSupVolt");
                 return auxsupply;
             }
-            var bitsAuxin_current = Convert.ToString(systemDto.EventAuxCurrent, 2);
+            var bitsAux_current = Convert.ToString(systemDto.EventAuxCurrent, 2);
             var bitsAux_power = Convert.ToString(systemDto.EventAuxPower, 2);
-            var curindexes = PositionIndexes(bitsAuxin_current, '1');
+            var curindexes = PositionIndexes(bitsAux_current, '1');
             var Auxvoltages = PositionIndexes(bitsAux_power, '1');
 
             // Bit 3 (high volts) and bit 0 (low volts) are checked before the current-limit bit
@@ -598,7 +598,7 @@ namespace Fieldbus.Configuration.ViewModel
             var bitsnet = Convert.ToString(systemDto.EventNetwork, 2);
             var bitsiolink = Convert.ToString(systemDto.EventIOLink, 2);
             var bitsValve = Convert.ToString(systemDto.EventValve, 2);
-            var indexeselco = PositionIndexes(bitsCo, '1');
+            var indexesco = PositionIndexes(bitsCo, '1');
             var indexestem = PositionIndexes(bitsTemp, '1');
             var indexesnet = PositionIndexes(bitsnet, '1');
             var indexesiolk = PositionIndexes(bitsiolink, '1');
@@ -607,37 +607,37 @@ namespace Fieldbus.Configuration.ViewModel
             // The checks run in priority order and the first set bit wins, so only one message is
             // shown even when several event bits are set. This chain must stay in the same order
             // as GetDeviceStatus, or the description and the indicator colour will disagree.
-            if (indexeselco.Count > 0 && indexeselco.Contains(8))
+            if (indexesco.Count > 0 && indexesco.Contains(8))
             {
                 ///Factory Reset  
                 devicestatus = LanguageHandlerService.GetValue("msg_FactoryResetInprogress");
                 return devicestatus;
             }
-            if (indexeselco.Count > 0 && indexeselco.Contains(1))
+            if (indexesco.Count > 0 && indexesco.Contains(1))
             {
                 ///Backplane fault
                 devicestatus = LanguageHandlerService.GetValue("msg_Backplane_InitFail");
                 return devicestatus;
             }
-            if (indexeselco.Count > 0 && indexeselco.Contains(2))
+            if (indexesco.Count > 0 && indexesco.Contains(2))
             {
                 ///B40 fault
                 devicestatus = LanguageHandlerService.GetValue("msg_B40_InitFail");
                 return devicestatus;
             }
-            if (indexeselco.Count > 0 && indexeselco.Contains(0))
+            if (indexesco.Count > 0 && indexesco.Contains(0))
             {
                 ///ModSpec fault
                 devicestatus = LanguageHandlerService.GetValue("msg_ModSpecMismatch");
                 return devicestatus;
             }
-            if (indexeselco.Count > 0 && indexeselco.Contains(3))
+            if (indexesco.Count > 0 && indexesco.Contains(3))
             {
                 ///Database fault
                 devicestatus = LanguageHandlerService.GetValue("msg_DBInitFail");
                 return devicestatus;
             }
-            if (indexeselco.Count > 0 && indexeselco.Contains(5))
+            if (indexesco.Count > 0 && indexesco.Contains(5))
             {
                 ///CommBreak fault
                 devicestatus = LanguageHandlerService.GetValue("msg_CommBreak_Fault");
@@ -697,13 +697,13 @@ namespace Fieldbus.Configuration.ViewModel
                 devicestatus = LanguageHandlerService.GetValue("msg_USRTComm_IOLinkTrans_fault");
                 return devicestatus;
             }
-            if (indexeselco.Count > 0 && indexeselco.Contains(7))
+            if (indexesco.Count > 0 && indexesco.Contains(7))
             {
                 ///Invalid Comm Config
                 devicestatus = LanguageHandlerService.GetValue("msg_InvalidConfig_PLC");
                 return devicestatus;
             }
-            if (indexeselco.Count > 0 && indexeselco.Contains(6))
+            if (indexesco.Count > 0 && indexesco.Contains(6))
             {
                 ///SPI Comm B40 warning
                 devicestatus = LanguageHandlerService.GetValue("msg_SPIComm_B40_Warning");
@@ -715,7 +715,7 @@ namespace Fieldbus.Configuration.ViewModel
                 devicestatus = LanguageHandlerService.GetValue("enum_ModelSpecStatus_Rotory");
                 return devicestatus;
             }
-            if (indexeselco.Count > 0 && indexeselco.Contains(4))
+            if (indexesco.Count > 0 && indexesco.Contains(4))
             {
                 ///Comm Break
                 devicestatus = LanguageHandlerService.GetValue("msg_CommBreak");
@@ -753,7 +753,7 @@ namespace Fieldbus.Configuration.ViewModel
             }
             // Bit 31 sits last, so it is reported only when no other listed bit is set in any of
             // the five event words.
-            if (indexeselco.Count > 0 && indexeselco.Contains(31))
+            if (indexesco.Count > 0 && indexesco.Contains(31))
             {
                 ///System Error
                 devicestatus = LanguageHandlerService.GetValue("msg_SystemError");
@@ -765,10 +765,10 @@ namespace Fieldbus.Configuration.ViewModel
         private Indicators GetAuxPowerStatus(SystemDTO systemDto)
         {
             var bitsAux_power = Convert.ToString(systemDto.EventAuxPower, 2);
-            var bitsAuxin_current = Convert.ToString(systemDto.EventAuxCurrent, 2);
+            var bitsAux_current = Convert.ToString(systemDto.EventAuxCurrent, 2);
 
             var Auxvoltages = PositionIndexes(bitsAux_power, '1');
-            var curindexes = PositionIndexes(bitsAuxin_current, '1');
+            var curindexes = PositionIndexes(bitsAux_current, '1');
 
             if (Auxvoltages.Count > 0 && Auxvoltages.Contains(3))///High Volts
                 return Indicators.Red;
@@ -819,7 +819,7 @@ namespace Fieldbus.Configuration.ViewModel
             var bitsnet = Convert.ToString(systemDto.EventNetwork, 2);
             var bitsiolink = Convert.ToString(systemDto.EventIOLink, 2);
             var bitsValve = Convert.ToString(systemDto.EventValve, 2);
-            var indexeselco = PositionIndexes(bitsCo, '1');
+            var indexesco = PositionIndexes(bitsCo, '1');
             var indexestem = PositionIndexes(bitsTemp, '1');
             var indexesnet = PositionIndexes(bitsnet, '1');
             var indexesiolk = PositionIndexes(bitsiolink, '1');
@@ -827,17 +827,17 @@ namespace Fieldbus.Configuration.ViewModel
 
             // This has the same bit-to-priority order as GetDeviceStatusDescription. Keep the two
             // in step when adding or reordering a bit.
-            if (indexeselco.Count > 0 && indexeselco.Contains(8))///Factory Reset  
+            if (indexesco.Count > 0 && indexesco.Contains(8))///Factory Reset  
                 return Indicators.BlueFlashing;
-            if (indexeselco.Count > 0 && indexeselco.Contains(1))///Backplane fault
+            if (indexesco.Count > 0 && indexesco.Contains(1))///Backplane fault
                 return Indicators.Red;
-            if (indexeselco.Count > 0 && indexeselco.Contains(2))///B40 fault
+            if (indexesco.Count > 0 && indexesco.Contains(2))///B40 fault
                 return Indicators.Red;
-            if (indexeselco.Count > 0 && indexeselco.Contains(0))///ModSpec fault
+            if (indexesco.Count > 0 && indexesco.Contains(0))///ModSpec fault
                 return Indicators.Yellow;
-            if (indexeselco.Count > 0 && indexeselco.Contains(3))///Database fault
+            if (indexesco.Count > 0 && indexesco.Contains(3))///Database fault
                 return Indicators.Yellow;
-            if (indexeselco.Count > 0 && indexeselco.Contains(5))///CommBreak fault
+            if (indexesco.Count > 0 && indexesco.Contains(5))///CommBreak fault
                 return Indicators.Yellow;
             if (indexestem.Count > 0 && indexestem.Contains(1))///Temperature High
                 return Indicators.YellowFastWink;
@@ -857,13 +857,13 @@ namespace Fieldbus.Configuration.ViewModel
                 return Indicators.YellowFlashing;
             if (indexesiolk.Count > 0 && indexesiolk.Contains(10))///IOLInk(Slave) SPI Fault
                 return Indicators.YellowFlashing;
-            if (indexeselco.Count > 0 && indexeselco.Contains(7))///Invalid Comm Config
+            if (indexesco.Count > 0 && indexesco.Contains(7))///Invalid Comm Config
                 return Indicators.YellowSmallWink;
-            if (indexeselco.Count > 0 && indexeselco.Contains(6))///SPI Comm B40 warning
+            if (indexesco.Count > 0 && indexesco.Contains(6))///SPI Comm B40 warning
                 return Indicators.YellowBigWink;
             if (indexesnet.Count > 0 && indexesnet.Contains(0))///Model Spec rotory warning
                 return Indicators.GreenFlashing;
-            if (indexeselco.Count > 0 && indexeselco.Contains(4))///Comm Break
+            if (indexesco.Count > 0 && indexesco.Contains(4))///Comm Break
                 return Indicators.RedFlashing;
             if (indexestem.Count > 0 && indexestem.Contains(0))///Temperature with in range
                 return Indicators.BlueFlashing;
@@ -875,7 +875,7 @@ namespace Fieldbus.Configuration.ViewModel
                 return Indicators.YellowBigWink;
             if (indexesiolk.Count > 0 && indexesiolk.Contains(6))///IO Link Trans warning
                 return Indicators.YellowBigWink;
-            if (indexeselco.Count > 0 && indexeselco.Contains(31))///System Error
+            if (indexesco.Count > 0 && indexesco.Contains(31))///System Error
                 return Indicators.Magenta;
             return Indicators.Green;
         }
