@@ -1004,21 +1004,21 @@ namespace Fieldbus.Configuration.ViewModel
         private Indicators NetworkLinkIndicator(int networkStatus)
         {
             //NETLINKLED
-            //Faulted
-            //Idle
-            //Star_Up
-            //Running
-            //Fault_Recive
+            //NO_ACTIVITY
+            //LINK100
+            //ACTIVITY100
+            //LINK10
+            //ACTIVITY10
             if (networkStatus == 1)
-                return Indicators.Blue;//Faulted 
+                return Indicators.Blue;//NO_ACTIVITY
             if (networkStatus == 2)
-                return Indicators.Green;//Idle
+                return Indicators.Green;//LINK100
             if (networkStatus == 3)
-                return Indicators.GreenFlashing;//Star_Up
+                return Indicators.GreenFlashing;//ACTIVITY100
             if (networkStatus == 4)
-                return Indicators.RedFlashing;//Running
+                return Indicators.RedFlashing;//LINK10
             if (networkStatus == 5)
-                return Indicators.YellowSmallWink;//Fault_Recive
+                return Indicators.YellowSmallWink;//ACTIVITY10
             return Indicators.Blue;
         }
 
