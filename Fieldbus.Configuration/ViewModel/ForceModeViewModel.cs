@@ -822,7 +822,7 @@ namespace Fieldbus.Configuration.ViewModel
 		/// </summary>
 		public bool Clean()
 		{
-			bool blnCanLeave = IsDeviceInUse ? true : ClearForcedConfig();
+			bool blnCanLeave = IsDeviceInUse || ClearForcedConfig();
 			// Access is released here only when closing the app with module configuration checked.
 			if(MasterViewViewModel.Instance.ModuleConfigChecked && Constants.IsAppClosing)
 			{

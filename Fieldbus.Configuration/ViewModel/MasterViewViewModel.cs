@@ -275,7 +275,7 @@ namespace Fieldbus.Configuration.ViewModel
                 // Only a changed value restarts the countdown, so the same minutes reported again
                 // by each keep-alive poll leave the running deadline alone. Convert.ToInt32 throws
                 // FormatException on non-numeric text.
-                if (_BLERemainingTime.Equals(value) != true)
+                if (!_BLERemainingTime.Equals(value))
                 {
                     _BLERemainingTime = value;
                     clockTimer.Stop();
@@ -603,7 +603,7 @@ namespace Fieldbus.Configuration.ViewModel
                 _uiContent = value;
                 // Device mode selection is off in force mode, on the force page, or while a PLC is
                 // connected.
-                IsDeviceMode = (deviceMode == DEVICEMODE.FORCE || (UIContent != null && UIContent is ForceModeViewModel) || Constants.PLCConnectionStatus) ? false : true;
+                IsDeviceMode = !(deviceMode == DEVICEMODE.FORCE || (UIContent != null && UIContent is ForceModeViewModel) || Constants.PLCConnectionStatus);
                 NotifyPropertyChanged("UIContent");
             }
         }
@@ -2029,7 +2029,7 @@ namespace Fieldbus.Configuration.ViewModel
                 _forceControlViewModel.IsLoggedInEnable = true;
                 // Pin configuration is enabled only outside force mode and with configuration
                 // access.
-                _portConfigControlViewModel.PinConfigEnabled = (deviceMode != DEVICEMODE.FORCE) && IsConfigEnabled ? true : false;
+                _portConfigControlViewModel.PinConfigEnabled = (deviceMode != DEVICEMODE.FORCE) && IsConfigEnabled;
 
                 ModuleConfigEnabled = true;
             }
@@ -2503,7 +2503,7 @@ namespace Fieldbus.Configuration.ViewModel
                 Constants.PLCConnectionStatus = Convert.ToBoolean(systemDTO.PLCConnectionStatus);
                 BLERemainingTime = systemDTO.BluetoothRemainingTime.ToString();
                 // A connected PLC disables device mode selection.
-                IsDeviceMode = Constants.PLCConnectionStatus ? false : true;
+                IsDeviceMode = !Constants.PLCConnectionStatus;
                 NotifyBLEExtension();
             }
         }

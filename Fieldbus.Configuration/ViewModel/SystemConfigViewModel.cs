@@ -293,7 +293,7 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 // A null or empty value leaves the stored time unchanged, but the change
                 // notification still fires.
-                if (!string.IsNullOrEmpty(value?.ToString()))
+                if (!string.IsNullOrEmpty(value))
                 {
                     // A non-empty value must have three colon-separated parts when the hour has
                     // one digit, for example "9:05:30" becomes "09:05:30". A two-digit hour is
@@ -349,7 +349,7 @@ namespace Fieldbus.Configuration.ViewModel
             get => _date;
             set
             {
-                if (!string.IsNullOrEmpty(value?.ToString()))
+                if (!string.IsNullOrEmpty(value))
                 {
                     // Parsing uses the current culture. The result is stored in
                     // month/day/four-digit-year form, and the cache and dirty checks compare
@@ -490,7 +490,7 @@ namespace Fieldbus.Configuration.ViewModel
             if ((RotarySwitch_UI == 0 || (LstNCdata.PortOwner == (int)PORTOWNER.PROFINET && RotarySwitch_UI != 333)))
                 IPAddress = false;
             else
-                IPAddress = (EnableDHCPUI == 1) ? false : true;
+                IPAddress = EnableDHCPUI != 1;
         }
         private string _webVersion = string.Empty;
 
