@@ -299,11 +299,11 @@ namespace Fieldbus.Configuration.ViewModel
                     // one digit, for example "9:05:30" becomes "09:05:30". A two-digit hour is
                     // stored unchanged. SetTime relies on this padding because it reads the first
                     // 8 characters.
-                    string[] s = value.Split(':');
-                    if (s[0].Length == 1)
+                    string[] timeParts = value.Split(':');
+                    if (timeParts[0].Length == 1)
                     {
-                        s[0] = "0" + s[0];
-                        _time = s[0] + ":" + s[1] + ":" + s[2];
+                        timeParts[0] = "0" + timeParts[0];
+                        _time = timeParts[0] + ":" + timeParts[1] + ":" + timeParts[2];
                     }
                     else
                     {
@@ -863,10 +863,10 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 if (WriteResponseCollection != null && WriteResponseCollection.Count > 0)
                 {
-                    var ackNackResponse = WriteResponseCollection.Where(x => x.CmdId == CMDID.NACK);
-                    if (ackNackResponse.Any())
+                    var nackFrames = WriteResponseCollection.Where(x => x.CmdId == CMDID.NACK);
+                    if (nackFrames.Any())
                     {
-                        ErrorCode errorCode = (ErrorCode)Enum.Parse(typeof(ErrorCode), ackNackResponse.FirstOrDefault().ErrorCode.ToString());
+                        ErrorCode errorCode = (ErrorCode)Enum.Parse(typeof(ErrorCode), nackFrames.FirstOrDefault().ErrorCode.ToString());
                         Common.Common.Constants.StatusBarStatus = LanguageHandlerService.GetValue(Enums.GetEnumDescription(errorCode));
                         CustomMessageBox.Show((LanguageHandlerService.GetValue("err_Msg_SaveError")), LanguageHandlerService.GetValue(Enums.GetEnumDescription(errorCode)), MessageBoxButton.OK, CustomMessageBox.MessageBoxImage.Error);
                         LstNCdata = (CommDTO)_lstNCDataCache.Clone();
@@ -992,20 +992,20 @@ namespace Fieldbus.Configuration.ViewModel
                             {
                                 // The validator returns a numeric code. Codes 1 to 7 map to
                                 // distinct messages, and any other value means the name is valid.
-                                int isValidStn = Validator.StationNameValidation(StationName, StationNameCache);
-                                if (isValidStn == 1)
+                                int stationNameCode = Validator.StationNameValidation(StationName, StationNameCache);
+                                if (stationNameCode == 1)
                                     _stationNameError = LanguageHandlerService.GetValue("err_Msg_StationLabel_CharAllowed");
-                                else if (isValidStn == 2)
+                                else if (stationNameCode == 2)
                                     _stationNameError = LanguageHandlerService.GetValue("err_Msg_StationLabel_StartChar_NotAllowed");
-                                else if(isValidStn == 3)
+                                else if(stationNameCode == 3)
                                     _stationNameError = LanguageHandlerService.GetValue("err_Msg_StationLabel_EndChar_NotAllowed");
-                                else if(isValidStn == 4)
+                                else if(stationNameCode == 4)
                                     _stationNameError = LanguageHandlerService.GetValue("err_Msg_StationLabel_CharLimit");
-                                else if(isValidStn == 5)
+                                else if(stationNameCode == 5)
                                     _stationNameError = LanguageHandlerService.GetValue("err_Msg_StationLabel_DigitsLimit");
-                                else if(isValidStn == 6)
+                                else if(stationNameCode == 6)
                                     _stationNameError = LanguageHandlerService.GetValue("err_Msg_StationLabel_PortCharWithNoNum");
-                                else if (isValidStn == 7)
+                                else if (stationNameCode == 7)
                                     _stationNameError = LanguageHandlerService.GetValue("enum_ErrorCode_StationName_Failed");
                                 else
                                     _stationNameError = string.Empty;
