@@ -2436,7 +2436,7 @@ namespace Fieldbus.Configuration.ViewModel
 
                 if (args.LstAckNACKPayload != null && args.LstAckNACKPayload.Count > 0)
                 {
-                    var response = args.LstAckNACKPayload.Where(x => x.CmdId == default(CMDID));
+                    var response = args.LstAckNACKPayload.Where(x => x.CmdId == CMDID.NACK);
                     if (response.Any())
                     {
                         SaveErrorCode(response.FirstOrDefault());
@@ -2452,7 +2452,7 @@ namespace Fieldbus.Configuration.ViewModel
                 IsPollInProgress = false;
                 if (args.LstAckNACKPayload != null && args.LstAckNACKPayload.Count > 0)
                 {
-                    var response = args.LstAckNACKPayload.Where(x => x.CmdId == default(CMDID));
+                    var response = args.LstAckNACKPayload.Where(x => x.CmdId == CMDID.NACK);
                     if (response.Any())
                     {
                         SaveErrorCode(response.FirstOrDefault());
@@ -2469,7 +2469,7 @@ namespace Fieldbus.Configuration.ViewModel
             {
                 if (args.LstAckNACKPayload != null && args.LstAckNACKPayload.Count > 0)
                 {
-                    var response = args.LstAckNACKPayload.Where(x => x.CmdId == default(CMDID));
+                    var response = args.LstAckNACKPayload.Where(x => x.CmdId == CMDID.NACK);
                     if (response.Any())
                     {
                         SaveErrorCode(response.FirstOrDefault());
