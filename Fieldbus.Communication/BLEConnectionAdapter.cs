@@ -848,15 +848,15 @@ namespace Fieldbus.Communication
         /// frame of 20 bytes or fewer goes as one write. intCounter is kept in _requestCounter and
         /// counts down in ProcessData.
         /// </summary>
-        public void SendCommand(byte[] bytArrTRCs, int intCounter)
+        public void SendCommand(byte[] bytArrFrame, int intCounter)
         {
             try
             {
                 // Frames whose byte at index 2 (the CID position in the SOF, SID, CID header) is
                 // READ_IODD_PARAM, WRITE_IODD_PARAM or GETMOREIOLINKINFO set _blnIsTimeOut, so the
                 // resend timer is not started for them further down.
-                if (bytArrTRCs[2] == (byte)Enums.CMDID.READ_IODD_PARAM || bytArrTRCs[2] == (byte)Enums.CMDID.WRITE_IODD_PARAM
-                    || bytArrTRCs[2] == (byte)Enums.CMDID.GETMOREIOLINKINFO)
+                if (bytArrFrame[2] == (byte)Enums.CMDID.READ_IODD_PARAM || bytArrFrame[2] == (byte)Enums.CMDID.WRITE_IODD_PARAM
+                    || bytArrFrame[2] == (byte)Enums.CMDID.GETMOREIOLINKINFO)
                     _blnIsTimeOut = true;
 
                 BlnIsDataReceived = false;
@@ -868,14 +868,14 @@ namespace Fieldbus.Communication
                 {
                     // The whole frame is cached so the resend timer can send it again with the
                     // same counter.
-                    _bytCachedDataFrame = bytArrTRCs;
+                    _bytCachedDataFrame = bytArrFrame;
 
                     var j = 0;
                     var splitlength = 20; // Max length to split..
                     _requestCounter = intCounter;
                     // remainingLength is 0 for frames longer than 20, which keeps splitlength at 20. Once
                     // the remainder drops below 20, the last chunk shrinks to fit it.
-                    int remainingLength = bytArrTRCs.Length > 20 ? 0 : bytArrTRCs.Length;
+                    int remainingLength = bytArrFrame.Length > 20 ? 0 : bytArrFrame.Length;
                     // Drops unread serial bytes first, so leftovers from an earlier exchange are
                     // not parsed as part of this reply.
                     _serialPort.DiscardInBuffer();
@@ -884,12 +884,12 @@ namespace Fieldbus.Communication
                     // cleared by that task; a link loss empties the current list.
                     List<byte[]> packets = new List<byte[]>();
                     lstReqPackets = packets;
-                    while (j < bytArrTRCs.Length)
+                    while (j < bytArrFrame.Length)
                     {
                         if (remainingLength != 0 && remainingLength < 20) splitlength = remainingLength;
-                        byte[] dataFrame = bytArrTRCs.Skip(j).Take(splitlength).ToArray();
+                        byte[] dataFrame = bytArrFrame.Skip(j).Take(splitlength).ToArray();
                         j = j + splitlength;
-                        remainingLength = bytArrTRCs.Length - j;
+                        remainingLength = bytArrFrame.Length - j;
                         
                         byte[] cmd = bglib.BLECommandATTClientAttributeWrite(connection_handle,
                                                                att_handle_measurement, dataFrame);

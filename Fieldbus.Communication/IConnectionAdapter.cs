@@ -25,7 +25,7 @@ namespace Fieldbus.Communication
         bool ReConnect(string comPortName);
         void Disconnect();
         void UnSubscribeEvents();
-        void SendCommand(byte[] bytArrTRCs, int intCounter);
+        void SendCommand(byte[] bytArrFrame, int intCounter);
         void SendACKCommand();
         void SendNACKCommand();
     }

@@ -327,12 +327,12 @@ namespace Fieldbus.Communication
         /// down in ProcessData. The resend timer is not started for READ_IODD_PARAM,
         /// WRITE_IODD_PARAM and GETMOREIOLINKINFO.
         /// </summary>
-        public void SendCommand(byte[] bytArrTRCs, int intCounter)
+        public void SendCommand(byte[] bytArrFrame, int intCounter)
         {
             try
             {
-                if (bytArrTRCs[2] == (byte)Enums.CMDID.READ_IODD_PARAM || bytArrTRCs[2] == (byte)Enums.CMDID.WRITE_IODD_PARAM
-                    || bytArrTRCs[2] == (byte)Enums.CMDID.GETMOREIOLINKINFO)
+                if (bytArrFrame[2] == (byte)Enums.CMDID.READ_IODD_PARAM || bytArrFrame[2] == (byte)Enums.CMDID.WRITE_IODD_PARAM
+                    || bytArrFrame[2] == (byte)Enums.CMDID.GETMOREIOLINKINFO)
                     _blnIsTimeOut = true;
 
                 BlnIsDataReceived = false;
@@ -342,9 +342,9 @@ namespace Fieldbus.Communication
                 if (_serialPort != null && _serialPort.IsOpen && _blnIsMaxRetry == false)
                 {
                     // Cached so the resend timer can send it again with the same counter.
-                    _bytCachedDataFrame = bytArrTRCs;
+                    _bytCachedDataFrame = bytArrFrame;
                     _serialPort.DiscardInBuffer();
-                    WriteFrame(bytArrTRCs);
+                    WriteFrame(bytArrFrame);
 
                     if (_blnIsTimeOut == false)
                     {

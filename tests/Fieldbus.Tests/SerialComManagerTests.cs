@@ -37,7 +37,7 @@ namespace Fieldbus.Tests
         public int Disconnects;
         public void Disconnect() => Disconnects++;
         public void UnSubscribeEvents() { }
-        public void SendCommand(byte[] bytArrTRCs, int intCounter) => Sent.Add(Tuple.Create(bytArrTRCs, intCounter));
+        public void SendCommand(byte[] bytArrFrame, int intCounter) => Sent.Add(Tuple.Create(bytArrFrame, intCounter));
         public void SendACKCommand() => Acks++;
         public void SendNACKCommand() => Nacks.Add(ErrorCodeBytes);
         public void Reply(params byte[] frame) => SendAckNackOrNextFrameEvent?.Invoke(this, new RawDataEventArgs { BytData = frame });
