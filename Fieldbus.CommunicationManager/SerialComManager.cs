@@ -1438,7 +1438,7 @@ namespace Fieldbus.CommunicationManager
             try
             {
                 var lstHeaderBytes = new List<byte>();
-                const ushort RESPONSE_LENGTH = 1;
+                const ushort RESPONSE_COUNT = 1;
                 var _dataFrame = new DataFrame();
 
                 _dataFrame.CID = Convert.ToByte(cmdId);
@@ -1455,7 +1455,7 @@ namespace Fieldbus.CommunicationManager
 
                 ClearRequestFrames();
 
-                ConnectionAdapter.SendCommand(lstHeaderBytes.ToArray(), RESPONSE_LENGTH);
+                ConnectionAdapter.SendCommand(lstHeaderBytes.ToArray(), RESPONSE_COUNT);
             }
             catch (Exception ex)
             {
@@ -1484,7 +1484,7 @@ namespace Fieldbus.CommunicationManager
             {
                 var lstHeaderBytes = new List<byte>();
                 DateTime dt = DateTime.Now;
-                const ushort RESPONSE_LENGTH = 1;
+                const ushort RESPONSE_COUNT = 1;
                 var _dataFrame = new DataFrame();
 
                 _dataFrame.CID = Convert.ToByte(cmdId);
@@ -1522,7 +1522,7 @@ namespace Fieldbus.CommunicationManager
 
                 ClearRequestFrames();
 
-                ConnectionAdapter.SendCommand(lstHeaderBytes.ToArray(), RESPONSE_LENGTH);
+                ConnectionAdapter.SendCommand(lstHeaderBytes.ToArray(), RESPONSE_COUNT);
             }
             catch (Exception ex)
             {
@@ -1536,7 +1536,7 @@ namespace Fieldbus.CommunicationManager
             {
                 var lstHeaderBytes = new List<byte>();
                 DateTime dt = DateTime.Now;
-                const ushort RESPONSE_LENGTH = 1;
+                const ushort RESPONSE_COUNT = 1;
                 var _dataFrame = new DataFrame();
 
                 _dataFrame.CID = Convert.ToByte(cmdId);
@@ -1571,7 +1571,7 @@ namespace Fieldbus.CommunicationManager
                 }
 
                 ClearRequestFrames();
-                ConnectionAdapter.SendCommand(lstHeaderBytes.ToArray(), RESPONSE_LENGTH);
+                ConnectionAdapter.SendCommand(lstHeaderBytes.ToArray(), RESPONSE_COUNT);
             }
             catch (Exception ex)
             {
@@ -1590,7 +1590,7 @@ namespace Fieldbus.CommunicationManager
             {
                 var lstHeaderBytes = new List<byte>();
                 byte[] bytSessionOrTimer = new byte[1];
-                const ushort RESPONSE_LENGTH = 1;
+                const ushort RESPONSE_COUNT = 1;
                 var _dataFrame = new DataFrame();
 
                 _dataFrame.CID = Convert.ToByte(cmdId);
@@ -1614,7 +1614,7 @@ namespace Fieldbus.CommunicationManager
 
                 ClearRequestFrames();
 
-                ConnectionAdapter.SendCommand(lstHeaderBytes.ToArray(), RESPONSE_LENGTH);
+                ConnectionAdapter.SendCommand(lstHeaderBytes.ToArray(), RESPONSE_COUNT);
             }
             catch (Exception ex)
             {
@@ -1627,7 +1627,7 @@ namespace Fieldbus.CommunicationManager
             try
             {
                 var lstHeaderBytes = new List<byte>();
-                const ushort RESPONSE_LENGTH = 1;
+                const ushort RESPONSE_COUNT = 1;
                 var _dataFrame = new DataFrame();
 
                 _dataFrame.CID = Convert.ToByte(cmdId);
@@ -1646,7 +1646,7 @@ namespace Fieldbus.CommunicationManager
                 ClearRequestFrames();
 
 
-                ConnectionAdapter.SendCommand(lstHeaderBytes.ToArray(), RESPONSE_LENGTH);
+                ConnectionAdapter.SendCommand(lstHeaderBytes.ToArray(), RESPONSE_COUNT);
 
             }
             catch (Exception ex)
@@ -1683,7 +1683,7 @@ namespace Fieldbus.CommunicationManager
             try
             {
                 int payloadLength = 2;
-                const ushort RESPONSE_LENGTH = 1;
+                const ushort RESPONSE_COUNT = 1;
                 byte[] bytesDataLength = BitConverter.GetBytes((short)payloadLength);
                 byte[] lstValue = BitConverter.GetBytes(instance);
                 var lstHeaderBytes = new List<byte>();
@@ -1703,7 +1703,7 @@ namespace Fieldbus.CommunicationManager
 
 
                 ClearRequestFrames();
-                ConnectionAdapter.SendCommand(lstHeaderBytes.ToArray(), RESPONSE_LENGTH);
+                ConnectionAdapter.SendCommand(lstHeaderBytes.ToArray(), RESPONSE_COUNT);
             }
             catch (Exception ex)
             {
@@ -2002,8 +2002,8 @@ namespace Fieldbus.CommunicationManager
                             lstResponseBytes.AddRange(CalculateDataCRC(lstTRCs));
                         }
                         lstResponseBytes.Add(_dataFrame.EOF);
-                        const ushort RESPONSE_LENGTH = 1;
-                        ConnectionAdapter.SendCommand(lstResponseBytes.ToArray(), RESPONSE_LENGTH);
+                        const ushort RESPONSE_COUNT = 1;
+                        ConnectionAdapter.SendCommand(lstResponseBytes.ToArray(), RESPONSE_COUNT);
                         break;
                 }
             }
@@ -2268,7 +2268,7 @@ namespace Fieldbus.CommunicationManager
 
         public void SendAbortCommand()
         {
-            const ushort RESPONSE_LENGTH = 1;
+            const ushort RESPONSE_COUNT = 1;
 
             var lstHeaderBytes = new List<byte>();
             lstHeaderBytes.Add(_dataFrame.SOF);
@@ -2281,7 +2281,7 @@ namespace Fieldbus.CommunicationManager
             lstHeaderBytes.Add(CalculateHeaderCRC(lstHeaderBytes));
             lstHeaderBytes.Add(_dataFrame.EOF);
             ClearRequestFrames();
-            ConnectionAdapter.SendCommand(lstHeaderBytes.ToArray(),RESPONSE_LENGTH);
+            ConnectionAdapter.SendCommand(lstHeaderBytes.ToArray(),RESPONSE_COUNT);
         }
     }
 }
