@@ -313,7 +313,7 @@ namespace Fieldbus.CommunicationManager
             }
         }
 
-        private int ReadIODDFileDatalenth = 0;
+        private int ReadIODDFileDataLength = 0;
         /// <summary>
         /// To process buffered data.
         /// </summary>
@@ -346,9 +346,9 @@ namespace Fieldbus.CommunicationManager
                         // The ManageIODDFiles length is also kept in a field, because
                         // ParseManageIODDResponseData reads it from there rather than from its
                         // arguments.
-                        ReadIODDFileDatalenth = 0;
+                        ReadIODDFileDataLength = 0;
                         responseDataLength = binaryData.ReadUInt16();
-                        ReadIODDFileDatalenth = responseDataLength;
+                        ReadIODDFileDataLength = responseDataLength;
                     }
 
                     var endPosition = binaryData.BaseStream.Position;
@@ -585,9 +585,9 @@ namespace Fieldbus.CommunicationManager
         {
             try
             {
-                var serialNumBytes = binaryData.ReadBytes(dataLength);
+                var stationNameBytes = binaryData.ReadBytes(dataLength);
 
-                string strStationName = Encoding.ASCII.GetString(serialNumBytes, 0, serialNumBytes.Length);
+                string strStationName = Encoding.ASCII.GetString(stationNameBytes, 0, stationNameBytes.Length);
 
                 UpdateData (new DataEventArgs() { StationName = strStationName});
 
@@ -740,12 +740,12 @@ namespace Fieldbus.CommunicationManager
         {
 
             int beforeData = Convert.ToInt32(binaryData.BaseStream.Position);
-            ReadConfigurationData _readConfigdFileData = new ReadConfigurationData();
+            ReadConfigurationData readConfigData = new ReadConfigurationData();
 
             if (datalength > 0)
             {
-                _readConfigdFileData.ConfigurationData = binaryData.ReadBytes(datalength);
-                _lstPayload.Add(_readConfigdFileData);
+                readConfigData.ConfigurationData = binaryData.ReadBytes(datalength);
+                _lstPayload.Add(readConfigData);
                 index = index + ((int)binaryData.BaseStream.Position - beforeData);
 
             }
@@ -755,13 +755,13 @@ namespace Fieldbus.CommunicationManager
         {
 
             int beforeData = Convert.ToInt32(binaryData.BaseStream.Position);
-            IODDFileData _readIODDFileData = new IODDFileData();
+            IODDFileData readIODDFileData = new IODDFileData();
 
             if (datalength > 0)
             {
                 //Read the IODD data 
-                _readIODDFileData.IODDData = binaryData.ReadBytes(datalength);
-                _lstPayload.Add(_readIODDFileData);
+                readIODDFileData.IODDData = binaryData.ReadBytes(datalength);
+                _lstPayload.Add(readIODDFileData);
                 index = index + ((int)binaryData.BaseStream.Position - beforeData);
 
             }
@@ -931,7 +931,7 @@ namespace Fieldbus.CommunicationManager
         {
             int originalIndex = Convert.ToInt32(binaryData.BaseStream.Position);
             ReadManageIODDParamDataResponseFrame readmanageIODDFileData = new ReadManageIODDParamDataResponseFrame();
-            readmanageIODDFileData.DataLengthOfParam = ReadIODDFileDatalenth;
+            readmanageIODDFileData.DataLengthOfParam = ReadIODDFileDataLength;
             //Read IODD Details and vender logo
             _lstPayload.Clear();
 
@@ -1047,12 +1047,12 @@ namespace Fieldbus.CommunicationManager
         /// <summary>
         /// Returns a new array each time, so the accumulated file is copied once per chunk.
         /// </summary>
-        byte[] Combine(byte[] array1, byte[] array2)
+        byte[] Combine(byte[] first, byte[] second)
         {
-            byte[] array3 = new byte[array1.Length + array2.Length];
-            System.Array.Copy(array1, 0, array3, 0, array1.Length);
-            System.Array.Copy(array2, 0, array3, array1.Length, array2.Length);
-            return array3;
+            byte[] combined = new byte[first.Length + second.Length];
+            System.Array.Copy(first, 0, combined, 0, first.Length);
+            System.Array.Copy(second, 0, combined, first.Length, second.Length);
+            return combined;
         }
         /// <summary>
         /// IODD read layout: 2-byte object code, 2-byte instance, 2-byte row, 1-byte column, 1-byte
@@ -1262,11 +1262,11 @@ namespace Fieldbus.CommunicationManager
         {
             try
             {
-                var serialNumBytes = binaryData.ReadBytes(dataLength);
+                var modSpecBytes = binaryData.ReadBytes(dataLength);
 
-                string strSerialNum = Encoding.ASCII.GetString(serialNumBytes, 0, serialNumBytes.Length);
+                string strModSpec = Encoding.ASCII.GetString(modSpecBytes, 0, modSpecBytes.Length);
 
-                UpdateData(new DataEventArgs() { ModSpecData = strSerialNum });
+                UpdateData(new DataEventArgs() { ModSpecData = strModSpec });
             }
             catch (Exception ex)
             {
@@ -1685,7 +1685,7 @@ namespace Fieldbus.CommunicationManager
                 int payloadLength = 2;
                 const ushort RESPONSE_COUNT = 1;
                 byte[] bytesDataLength = BitConverter.GetBytes((short)payloadLength);
-                byte[] lstValue = BitConverter.GetBytes(instance);
+                byte[] bytInstance = BitConverter.GetBytes(instance);
                 var lstHeaderBytes = new List<byte>();
                 DataFrame _dataFrame = new DataFrame();
                 lstHeaderBytes.Add(_dataFrame.SOF);
@@ -1697,8 +1697,8 @@ namespace Fieldbus.CommunicationManager
                 lstHeaderBytes.Add(CalculateHeaderCRC(lstHeaderBytes));
                 // The instance is reversed, which makes it big-endian on little-endian hosts. The
                 // CRC is computed over those same reversed bytes.
-                lstHeaderBytes.AddRange(lstValue.Reverse());
-                lstHeaderBytes.AddRange(CalculateDataCRC((lstValue.Reverse()).ToList()));
+                lstHeaderBytes.AddRange(bytInstance.Reverse());
+                lstHeaderBytes.AddRange(CalculateDataCRC((bytInstance.Reverse()).ToList()));
                 lstHeaderBytes.Add(this._dataFrame.EOF);
 
 
