@@ -479,7 +479,7 @@ namespace Fieldbus.CommunicationManager
                 string expectedExtension = ".xml";
                 FileHeaderInfo fileHeaderInfo = new FileHeaderInfo();
                 uint response = binaryData.ReadUInt32();
-                fileHeaderInfo.FileAvailable = response == 0 ? false : true;
+                fileHeaderInfo.FileAvailable = response != 0;
                 fileHeaderInfo.DeviceID = binaryData.ReadUInt32();
                 fileHeaderInfo.VendorID = binaryData.ReadUInt32();
                 var fileName = new string(binaryData.ReadChars(256));
@@ -775,7 +775,7 @@ namespace Fieldbus.CommunicationManager
             ReadManageIODDParamDataResponseFrame readVenderlogoFileData = new ReadManageIODDParamDataResponseFrame();
             _lstPayload.Clear();
 
-            readVenderlogoFileData.DataLengthOfParam = Convert.ToInt32(binaryData.ReadByte());
+            readVenderlogoFileData.DataLengthOfParam = binaryData.ReadByte();
             if (readVenderlogoFileData.DataLengthOfParam != 0)
             {
                 index = index + ((int)binaryData.BaseStream.Position - originalIndex);
@@ -878,7 +878,7 @@ namespace Fieldbus.CommunicationManager
             if (binaryData.BaseStream.Length != 7)
             {
                 readIOLinkEventClearData.Instance = binaryData.ReadUInt16();
-                readIOLinkEventClearData.AckOrNack = Convert.ToInt32(binaryData.ReadByte());
+                readIOLinkEventClearData.AckOrNack = binaryData.ReadByte();
                 _lstPayload.Add(readIOLinkEventClearData);
                 index = index + ((int)binaryData.BaseStream.Position - originalIndex);
             }
@@ -943,7 +943,7 @@ namespace Fieldbus.CommunicationManager
                     readmanageIODDFileData.IODDFileName = (new string(binaryData.ReadChars(readmanageIODDFileData.DataLengthOfParam), 0, readmanageIODDFileData.DataLengthOfParam));
                     readmanageIODDFileData.IODDFileName = readmanageIODDFileData.IODDFileName.Replace('\0', ' ');
                     binaryData.ReadBytes(10);
-                    readmanageIODDFileData.DataLengthOfParam = Convert.ToInt32(binaryData.ReadByte());
+                    readmanageIODDFileData.DataLengthOfParam = binaryData.ReadByte();
                     binaryData.ReadBytes(2);
                     readmanageIODDFileData.IODDFileSize = binaryData.ReadUInt32();
                     readmanageIODDFileData.VendorName = new string(binaryData.ReadChars(64));
@@ -955,7 +955,7 @@ namespace Fieldbus.CommunicationManager
                     if (binaryData.BaseStream.Length - binaryData.BaseStream.Position != 05)
                     {
                         binaryData.ReadBytes(10);
-                        readmanageIODDFileData.DataLengthOfParam = Convert.ToInt32(binaryData.ReadByte());
+                        readmanageIODDFileData.DataLengthOfParam = binaryData.ReadByte();
                         // A sub-length of 0 here means no image section follows, and the
                         // vendor-logo section comes next.
                         if (readmanageIODDFileData.DataLengthOfParam == 0)
@@ -970,7 +970,7 @@ namespace Fieldbus.CommunicationManager
                             readmanageIODDFileData.ImageFileName = new string(binaryData.ReadChars(250));
                             readmanageIODDFileData.ImageFileName = readmanageIODDFileData.ImageFileName.Replace('\0', ' ');
                             binaryData.ReadBytes(11);
-                            readmanageIODDFileData.DataLengthOfParam = Convert.ToInt32(binaryData.ReadByte());
+                            readmanageIODDFileData.DataLengthOfParam = binaryData.ReadByte();
                             binaryData.ReadBytes(6);
                             readmanageIODDFileData.ImageFileSize = binaryData.ReadUInt32();
                             binaryData.ReadUInt32();
@@ -981,7 +981,7 @@ namespace Fieldbus.CommunicationManager
                             do
                             {
                                 binaryData.ReadBytes(10);
-                                readmanageIODDFileData.DataLengthOfParam = Convert.ToInt32(binaryData.ReadByte());
+                                readmanageIODDFileData.DataLengthOfParam = binaryData.ReadByte();
                                 binaryData.ReadByte();
                                 byte[] secondFileData = binaryData.ReadBytes(readmanageIODDFileData.DataLengthOfParam);
                                 readmanageIODDFileData.FileData = Combine(firstFileData, secondFileData);
@@ -1017,13 +1017,13 @@ namespace Fieldbus.CommunicationManager
         /// </summary>
         private void ParseVendorLogoData(BinaryReaderWrapper binaryData, ReadManageIODDParamDataResponseFrame ManageIODDData)
         {
-            ManageIODDData.DataLengthOfParam = Convert.ToInt32(binaryData.ReadByte());
+            ManageIODDData.DataLengthOfParam = binaryData.ReadByte();
             binaryData.ReadUInt32();
             binaryData.ReadByte();
             ManageIODDData.VendorFileName = new string(binaryData.ReadChars(250));
             ManageIODDData.VendorFileName = ManageIODDData.VendorFileName.Replace('\0', ' ');
             binaryData.ReadBytes(11);
-            ManageIODDData.DataLengthOfParam = Convert.ToInt32(binaryData.ReadByte());
+            ManageIODDData.DataLengthOfParam = binaryData.ReadByte();
             binaryData.ReadBytes(6);
             ManageIODDData.VendorLogoFileSize = binaryData.ReadUInt32();
             binaryData.ReadUInt32();
@@ -1031,7 +1031,7 @@ namespace Fieldbus.CommunicationManager
             do
             {
                 binaryData.ReadBytes(10);
-                ManageIODDData.DataLengthOfParam = Convert.ToInt32(binaryData.ReadByte());
+                ManageIODDData.DataLengthOfParam = binaryData.ReadByte();
 
                 binaryData.ReadByte();
                 byte[] secondFileData = binaryData.ReadBytes(ManageIODDData.DataLengthOfParam);
@@ -1068,7 +1068,7 @@ namespace Fieldbus.CommunicationManager
                 rcvReadDataResponseFrame.Instance = binaryData.ReadUInt16();
                 rcvReadDataResponseFrame.RowNo = binaryData.ReadUInt16();
                 rcvReadDataResponseFrame.ColNo = binaryData.ReadByte();
-                count = Convert.ToInt32(binaryData.ReadByte());
+                count = binaryData.ReadByte();
                 rcvReadDataResponseFrame.DataLengthOfParam = count;
                 if (rcvReadDataResponseFrame.DataLengthOfParam == 0)
                 {
@@ -1111,7 +1111,6 @@ namespace Fieldbus.CommunicationManager
             try
             {
                 var EventId = Logsdata.EventID;
-                var result = string.Empty;
                 if (languageObject.Any())
                 {
 
@@ -1149,7 +1148,7 @@ namespace Fieldbus.CommunicationManager
                 rcvReadDataResponseFrame.Instance = binaryData.ReadUInt16();
                 rcvReadDataResponseFrame.RowNo = binaryData.ReadUInt16();
                 rcvReadDataResponseFrame.ColNo = binaryData.ReadUInt16();
-                rcvReadDataResponseFrame.DataLengthOfParam = Convert.ToInt32(binaryData.ReadUInt16());
+                rcvReadDataResponseFrame.DataLengthOfParam = binaryData.ReadUInt16();
                 if (rcvReadDataResponseFrame.DataLengthOfParam == 0)
                 {
                     rcvReadDataResponseFrame.Data = binaryData.ReadBytes(2);
@@ -1184,7 +1183,7 @@ namespace Fieldbus.CommunicationManager
                     Instance = binaryData.ReadUInt16(),
                     RowNo = binaryData.ReadUInt16(),
                     ColNo = binaryData.ReadUInt16(),
-                    AckOrNack = Convert.ToInt32(binaryData.ReadByte())
+                    AckOrNack = binaryData.ReadByte()
                 };
 
                 // After an ACK byte, 2 error-code bytes follow (8 + 1 + 2 = 11 counted). Otherwise
@@ -1217,7 +1216,7 @@ namespace Fieldbus.CommunicationManager
                     Instance = binaryData.ReadUInt16(),
                     RowNo = binaryData.ReadUInt16(),
                     ColNo = binaryData.ReadByte(),
-                    AckOrNack = Convert.ToInt32(binaryData.ReadByte())
+                    AckOrNack = binaryData.ReadByte()
                 };
 
                 if (rcvWriteDataResponseFrame.AckOrNack == (int)ACKNACK.ACK)
@@ -1727,7 +1726,6 @@ namespace Fieldbus.CommunicationManager
                 var lstHeaderBytes = new List<byte>();
                 var lstDataBytes = new List<byte>();
                 var lstBytes = new List<byte[]>();
-                _lstMultipleFrames.Clear();
 
                 #region
                 //// Size of the response is 255 Bytes. 
