@@ -36,11 +36,11 @@ namespace Fieldbus.ConfigurationManager
                         byte[] objBytes = ObjToArray(Convert.ToUInt16(configObj.Key));
                         byte[] objInstBytes = ObjToArray(Convert.ToUInt16(j));
                         byte[] rowNumBytes = ObjToArray((ushort)0);
-                        byte[] isReadBytes = ObjToArray((ushort)3);
+                        byte[] colNumBytes = ObjToArray((ushort)3);
                         LstBytArr.AddRange(objBytes);
                         LstBytArr.AddRange(objInstBytes);
                         LstBytArr.AddRange(rowNumBytes);
-                        LstBytArr.AddRange(isReadBytes);
+                        LstBytArr.AddRange(colNumBytes);
                     }
                 }
             }
@@ -73,11 +73,11 @@ namespace Fieldbus.ConfigurationManager
                             // 0.
                             byte[] objInstBytes = ObjToArray((ushort)0);
                             byte[] rowNumBytes = ObjToArray(Convert.ToUInt16(j));
-                            byte[] isReadBytes = ObjToArray((ushort)3);
+                            byte[] colNumBytes = ObjToArray((ushort)3);
                             LstBytArr.AddRange(objBytes);
                             LstBytArr.AddRange(objInstBytes);
                             LstBytArr.AddRange(rowNumBytes);
-                            LstBytArr.AddRange(isReadBytes);
+                            LstBytArr.AddRange(colNumBytes);
                         }
                         maxTRCCount += intNoOfRows;
                     }
@@ -202,11 +202,11 @@ namespace Fieldbus.ConfigurationManager
                 byte[] objBytes = ObjToArray(Convert.ToUInt16(configObject));
                 byte[] objInstBytes = ObjToArray(Convert.ToUInt16(instanceNum));
                 byte[] rowNumBytes = ObjToArray(Convert.ToUInt16(i));
-                byte[] isReadBytes = ObjToArray((ushort)3);
+                byte[] colNumBytes = ObjToArray((ushort)3);
                 lstTRCs.AddRange(objBytes);
                 lstTRCs.AddRange(objInstBytes);
                 lstTRCs.AddRange(rowNumBytes);
-                lstTRCs.AddRange(isReadBytes);
+                lstTRCs.AddRange(colNumBytes);
             }
             return lstTRCs;
         }
@@ -229,11 +229,11 @@ namespace Fieldbus.ConfigurationManager
                     byte[] objBytes = ObjToArray(Convert.ToUInt16(configObject));
                     byte[] objInstBytes = ObjToArray(Convert.ToUInt16(j));
                     byte[] rowNumBytes = ObjToArray(Convert.ToUInt16(rownum));
-                    byte[] isReadBytes = ObjToArray((ushort)3);
+                    byte[] colNumBytes = ObjToArray((ushort)3);
                     lstTRCs.AddRange(objBytes);
                     lstTRCs.AddRange(objInstBytes);
                     lstTRCs.AddRange(rowNumBytes);
-                    lstTRCs.AddRange(isReadBytes);
+                    lstTRCs.AddRange(colNumBytes);
                 }
             }
             catch (Exception ex)
@@ -255,7 +255,7 @@ namespace Fieldbus.ConfigurationManager
                 byte[] objBytes = ObjToArray(Convert.ToUInt16(configObject));
                 byte[] objInstBytes = ObjToArray(Convert.ToUInt16(0));
                 byte[] rowNumBytes = ObjToArray(Convert.ToUInt16(rowNumber));
-                byte[] isReadBytes = ObjToArray((ushort)3);
+                byte[] colNumBytes = ObjToArray((ushort)3);
                 List<byte> lstDataValues = new List<byte>();
                 for (int j = 0; j < maxInstanceNum; j++)
                 {
@@ -266,7 +266,7 @@ namespace Fieldbus.ConfigurationManager
                 result.AddRange(objBytes);
                 result.AddRange(objInstBytes);
                 result.AddRange(rowNumBytes);
-                result.AddRange(isReadBytes);
+                result.AddRange(colNumBytes);
                 result.AddRange(dataLength);
                 result.AddRange(lstDataValues.ToArray());
             }
@@ -291,7 +291,7 @@ namespace Fieldbus.ConfigurationManager
                 byte[] objBytes = ObjToArray(Convert.ToUInt16(configObject));
                 byte[] objInstBytes = ObjToArray(Convert.ToUInt16(instanceNum));
                 byte[] rowNumBytes = ObjToArray(Convert.ToUInt16(rowNumber));
-                byte[] isReadBytes = ObjToArray((ushort)3);
+                byte[] colNumBytes = ObjToArray((ushort)3);
                 byte[] dataBytes = GetBytesForDataValue(ref dataValue, ref dataTypeLength);
                 // The length field counts the data bytes that follow, also for a text longer
                 // than its row.
@@ -299,7 +299,7 @@ namespace Fieldbus.ConfigurationManager
                 result.AddRange(objBytes);
                 result.AddRange(objInstBytes);
                 result.AddRange(rowNumBytes);
-                result.AddRange(isReadBytes);
+                result.AddRange(colNumBytes);
                 result.AddRange(dataLength);
                 result.AddRange(dataBytes);
             }
