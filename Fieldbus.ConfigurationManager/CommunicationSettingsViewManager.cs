@@ -45,11 +45,11 @@ namespace Fieldbus.ConfigurationManager
                     {
                         using (portSearcher)
                         {
-                            foreach (ManagementObject obj in portSearcher.Get())
+                            foreach (ManagementObject device in portSearcher.Get())
                             {
-                                if (obj != null)
+                                if (device != null)
                                 {
-                                    object CaptionObj = obj["Caption"];
+                                    object CaptionObj = device["Caption"];
                                     if (CaptionObj != null)
                                     {
                                         string caption = CaptionObj.ToString();
@@ -59,7 +59,7 @@ namespace Fieldbus.ConfigurationManager
                                             // Takes the text from "COM" to the end and removes the
                                             // closing ')'. For example, "Serial (COM3)" gives "COM3".
                                             string portName = caption.Substring(indexOfStringCOM + 1).TrimEnd(')');
-                                            var deviceId = obj["deviceid"].ToString();
+                                            var deviceId = device["deviceid"].ToString();
 
                                             if (!isUSBChecked)
                                             {

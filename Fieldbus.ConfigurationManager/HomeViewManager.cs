@@ -28,13 +28,13 @@ namespace Fieldbus.ConfigurationManager
             if (_dictModelDetails != null)
                 _dictModelDetails.Clear();
 
-            foreach (var _modItem in lstIOConfig)
+            foreach (var modItem in lstIOConfig)
             {
                 // Only installed modules are kept. If a location appears more than once, the first
                 // entry wins.
-                if (Convert.ToBoolean(_modItem.Installed) && !_dictModelDetails.ContainsKey((int)_modItem.ModuleLocation))
+                if (Convert.ToBoolean(modItem.Installed) && !_dictModelDetails.ContainsKey(modItem.ModuleLocation))
                 {
-                    _dictModelDetails.Add((int)_modItem.ModuleLocation, _modItem.ModuleType);
+                    _dictModelDetails.Add(modItem.ModuleLocation, modItem.ModuleType);
                 }
             }
         }
